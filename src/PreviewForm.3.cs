@@ -1,0 +1,823 @@
+#region Using directives
+
+using System;
+using System.IO;
+using System.ComponentModel;
+using System.Drawing;
+using System.Data;
+using System.Windows.Forms;
+using DShowNET;
+using DShowNET.Dvd;
+using SubtitleCreator;
+
+#endregion
+
+namespace SubtitleCreator
+{
+	/// <summary>
+	/// The Form PreviewForm ...
+	/// </summary>
+	public partial class PreviewForm : System.Windows.Forms.Form
+	{
+		private void jump2Subtitle_Click(object sender, System.EventArgs e)
+		{
+			// Only while paused, playback restarts two seconds before the selected subtitle
+			// starts. Frames are 0, so the jump lands on a whole second.
+			if (playState == PlayState.Paused)
+			{
+				DateTime dt = mySubs.GetSubtitle(SelectedSub).StartTime;
+				dt = dt.AddSeconds(-2);
+				DvdTimeCode dtc;
+				dtc.bHours   = (byte)dt.Hour;
+				dtc.bMinutes = (byte)dt.Minute;
+				dtc.bSeconds = (byte)dt.Second;
+				dtc.bFrames  = 0;
+
+				dvdCtrl.PlayAtTime(ref dtc, DvdCmdFlags.Flush, null);
+				
+				menuPbackPlay_Click(null, null);
+			}
+		}
+		
+		private void bFont_Click(object sender, System.EventArgs e)
+		{
+			FontDialog myFontDialog = new FontDialog();
+			myFontDialog.Font = mySettings.drawFont;
+			myFontDialog.ShowEffects = false;
+			myFontDialog.AllowScriptChange = false;
+			if ( myFontDialog.ShowDialog() == DialogResult.OK)
+			{
+				// While the current subtitle is being edited, the chosen font is discarded and the
+				// global font stays.
+				if (IsEdditingCurrent) return;
+
+				mySettings.drawFont.Dispose();
+				mySettings.drawFont = new Font(myFontDialog.Font.Name, (int)Math.Round(myFontDialog.Font.Size), myFontDialog.Font.Style);
+				// The box height follows the font. Example: 2 lines, font height 20, lineHeight 1
+				// gives (2*20+10)*1 = 50.
+				mySettings.subtitleWindow.Height = (int)Math.Round((mySettings.maxLinesPerSubtitle * mySettings.drawFont.GetHeight()+10)* mySettings.lineHeight);
+				// The vertical maximum shrinks with the box so it stays inside the frame: 576 - 50
+				// = 526 for a frame 576 high.
+				nupVerticalPos.Maximum = myDVDInfo.VideoSizeY - mySettings.subtitleWindow.Height;
+				// A manual change means the settings no longer match a saved profile, so profile
+				// mode is turned off and the selection reset to 0.
+				mySettings.profilesActive = false;
+				mySettings.selectedProfile = 0;
+				if (mySettings.CheckSubtitleLength) CheckSub(-1);
+				Invalidate();
+			}
+		}
+		
+		private void buttonClose_Click(object sender, System.EventArgs e)
+		{
+			Close();
+		}
+
+		private void nupHorizontalPos_ValueChanged(object sender, System.EventArgs e)
+		{
+			// ReadProfiles sets IsInitialized to false while it loads the controls, so those
+			// programmatic changes are not written back or treated as user edits.
+			if (!IsInitialized) return;
+
+			// When editing one subtitle, all four controls are copied into it together, so a
+			// change to any of them stores the full geometry; the global window is left alone.
+			if (IsEdditingCurrent)
+			{
+				Subtitle sub = mySubs.GetSubtitle(SelectedSub);
+				sub.x = (int)nupHorizontalPos.Value;
+				sub.y = (int)nupVerticalPos.Value;
+				sub.width  = (int)nupWidth.Value;
+				sub.lines = (int)nupSetLines.Value;                
+				mySubs.SetSubtitle(SelectedSub, sub);
+				// During a drag, MouseMove redraws once after all controls are updated.
+				if (!IsDrag) Invalidate();
+			}
+			else
+			{
+				mySettings.profilesActive = false;
+				mySettings.selectedProfile = 0;
+				// The maximum is tightened first so the box cannot extend past the right edge of
+				// the frame.
+				nupHorizontalPos.Maximum = myDVDInfo.VideoSizeX - mySettings.subtitleWindow.Width;
+
+				mySettings.subtitleWindow.X = (int)nupHorizontalPos.Value;
+				if (!IsDrag) Invalidate();
+			}
+		}
+		
+		private void nupVerticalPos_ValueChanged(object sender, System.EventArgs e)
+		{
+			if (!IsInitialized) return;
+
+			if (IsEdditingCurrent)
+			{
+				Subtitle sub = mySubs.GetSubtitle(SelectedSub);
+				sub.x = (int)nupHorizontalPos.Value;
+				sub.y = (int)nupVerticalPos.Value;
+				sub.width  = (int)nupWidth.Value;
+				sub.lines = (int)nupSetLines.Value;
+				mySubs.SetSubtitle(SelectedSub, sub);
+				if (!IsDrag) Invalidate();
+			}
+			else
+			{
+				mySettings.profilesActive = false;
+				mySettings.selectedProfile = 0;
+				nupVerticalPos.Maximum = myDVDInfo.VideoSizeY - mySettings.subtitleWindow.Height;
+				
+				mySettings.subtitleWindow.Y = (int)nupVerticalPos.Value;
+				if (!IsDrag) Invalidate();
+			}
+		}
+		
+		private void nupWidth_ValueChanged(object sender, System.EventArgs e)
+		{
+			if (!IsInitialized) return;
+
+			if (IsEdditingCurrent)
+			{
+				Subtitle sub = mySubs.GetSubtitle(SelectedSub);
+				sub.x = (int)nupHorizontalPos.Value;
+				sub.y = (int)nupVerticalPos.Value;
+				sub.width  = (int)nupWidth.Value;
+				sub.lines = (int)nupSetLines.Value;
+				mySubs.SetSubtitle(SelectedSub, sub);
+				if (!IsDrag) Invalidate();
+			}
+			else
+			{
+				mySettings.profilesActive = false;
+				mySettings.selectedProfile = 0;
+                // The width never drops below 40 pixels or exceeds the frame width.
+                nupWidth.Minimum = 40;
+				nupWidth.Maximum = myDVDInfo.VideoSizeX;
+
+				mySettings.subtitleWindow.Width = (int)nupWidth.Value;
+				// If the wider box passes the right edge, X is pulled left; setting
+				// nupHorizontalPos.Value raises its own handler, which redraws, so no Invalidate
+				// is needed here.
+				if (mySettings.subtitleWindow.Width + mySettings.subtitleWindow.X > myDVDInfo.VideoSizeX)
+				{
+					nupHorizontalPos.Value = myDVDInfo.VideoSizeX - mySettings.subtitleWindow.Width;
+				}
+				else
+					if (!IsDrag) Invalidate();
+			}
+		}
+		
+		private void SelectPAL_NTSC_CheckedChanged(object sender, System.EventArgs e)
+		{
+			if (!IsInitialized) return;
+			menuItemPAL.Checked = false;
+			menuItemNTSC.Checked = false;
+			// The PAL and NTSC items share this handler and are told apart by their text, so the
+			// texts must stay "PAL" and "NTSC".
+			MenuItem clickedButton = ((MenuItem)sender);
+			clickedButton.Checked = true;
+
+			switch(clickedButton.Text)
+			{
+				case "PAL":
+					myDVDInfo.IsPAL = true;
+					break;
+				case "NTSC":
+					myDVDInfo.IsPAL = false;
+					break;
+			}
+			SetPAL_NTSC();
+		}
+
+		private void SetPAL_NTSC()
+		{
+			if (myDVDInfo.IsPAL)
+			{
+				myDVDInfo.SetPAL();
+				nupVerticalPos.Maximum = (decimal)(myDVDInfo.VideoSizeY - mySettings.subtitleWindow.Height);
+				// Value is limited to the new maximum, because assigning a larger Value would
+				// throw.
+				nupVerticalPos.Value = Math.Min(nupVerticalPos.Maximum, mySettings.subtitleWindow.Y);
+				
+				// The list sits 8 pixels below the video and fills the remaining client height
+				// less 4 pixels.
+				listViewEx1.Location = new Point(listViewEx1.Location.X, myDVDInfo.VideoSizeY+8);
+				listViewEx1.Size = new Size(listViewEx1.Size.Width, ClientSize.Height - listViewEx1.Location.Y - 4);
+				pSubOptions.Location = new Point(pSubOptions.Location.X, myDVDInfo.VideoSizeY);
+
+				// Only the bundled background is swapped for the other standard; a picture the
+				// user chose is kept. The file name comparison is case-sensitive.
+				if (Path.GetFileName(mySettings.backgndFile).EndsWith("NTSC720x480.JPG"))
+				{
+					mySettings.backgndFile = Path.GetDirectoryName(Application.ExecutablePath) + @"\Data\Pal720x576.JPG";
+					CreateBitmapFromFile(g, mySettings.backgndFile);
+				}
+			}
+			else
+			{
+				myDVDInfo.SetNTSC();
+				nupVerticalPos.Maximum = (decimal)myDVDInfo.VideoSizeY - (decimal)mySettings.subtitleWindow.Height;
+				nupVerticalPos.Value = Math.Min(nupVerticalPos.Maximum, mySettings.subtitleWindow.Y);
+
+				listViewEx1.Location = new Point(listViewEx1.Location.X, myDVDInfo.VideoSizeY+8);
+				listViewEx1.Size = new Size(listViewEx1.Size.Width, ClientSize.Height - listViewEx1.Location.Y - 4);
+                pSubOptions.Location = new Point(pSubOptions.Location.X, myDVDInfo.VideoSizeY + 4);
+
+				if (Path.GetFileName(mySettings.backgndFile).EndsWith("Pal720x576.JPG"))
+				{
+					mySettings.backgndFile = Path.GetDirectoryName(Application.ExecutablePath) + @"\Data\NTSC720x480.JPG";
+					CreateBitmapFromFile(g, mySettings.backgndFile);
+				}
+			}
+			Invalidate();
+		}
+
+		private void buttonBackgroundPicture_Click(object sender, System.EventArgs e)
+		{
+			OpenFileDialog myOpenFileDialog = new OpenFileDialog();
+			
+			myOpenFileDialog.Filter = "Image Files(*.BMP;*.JPG;*.GIF;*.TIF)|*.BMP;*.JPG;*.GIF;*.TIF|All files (*.*)|*.*";
+			myOpenFileDialog.FilterIndex = 1 ;
+			myOpenFileDialog.RestoreDirectory = true ;
+			myOpenFileDialog.ShowReadOnly = true;
+			myOpenFileDialog.AddExtension = true;
+			myOpenFileDialog.CheckFileExists = true;
+			myOpenFileDialog.CheckPathExists = true;
+			myOpenFileDialog.Title = "Open the background image that you wish to use";
+			
+			if (myOpenFileDialog.ShowDialog() == DialogResult.OK)
+			{
+				mySettings.backgndFile = myOpenFileDialog.FileName;
+				CreateBitmapFromFile(g, mySettings.backgndFile);
+				Invalidate();
+
+				BgndPicScale bgndPicScale = new BgndPicScale();
+				// The scale is saved first so the preview is redrawn only when the dialog changed
+				// it.
+				float currentScale = mySettings.bckgndPicScale;
+				if ((bgndPicScale.ShowDialog() == DialogResult.OK) && (mySettings.bckgndPicScale != currentScale)) Invalidate();
+			}
+		}
+
+		private void ReadProfiles(int selectedProfile)
+		{
+			Profile p = (Profile)mySettings.Profiles[selectedProfile];
+			mySettings.outlineWidth = p.Outline;
+			// mySettings owns drawFont; the old font is disposed before it is replaced.
+			mySettings.drawFont.Dispose();
+			// Style names other than "Bold" and "Italic" load as Regular, and only one style is
+			// applied.
+			if (p.FontStyle.Equals("Bold"))
+			{
+				mySettings.drawFont = new Font(p.FontName, p.FontSize, FontStyle.Bold);
+			}
+			else if (p.FontStyle.Equals("Italic"))
+			{
+				mySettings.drawFont = new Font(p.FontName, p.FontSize, FontStyle.Italic);
+			}
+			else
+				mySettings.drawFont = new Font(p.FontName, p.FontSize, FontStyle.Regular);
+
+			mySettings.lineHeight = p.LineHeight;
+			mySettings.maxLinesPerSubtitle = p.maxLinesPerSubtitle;
+			
+			mySettings.subtitleWindow.X = p.DistanceToLeftBorder;
+			mySettings.subtitleWindow.Width = p.Width;
+			mySettings.subtitleWindow.Y = p.DistanceToTopBorder;
+			mySettings.subtitleWindow.Height = (int)Math.Round((mySettings.maxLinesPerSubtitle * mySettings.drawFont.GetHeight()+10) * mySettings.lineHeight);
+
+			mySettings.StretchInX = p.StretchInX;
+			mySettings.StretchInY = p.StretchInY;
+			mySettings.IsWrap = p.IsWrap;
+			mySettings.IsVerticalFont = p.IsVerticalFont;
+			mySettings.VerticalAlignment = p.VerticalAlignment;
+			if (mySettings.IsVerticalFont)
+			{
+				mySettings.CheckSubDuration = mySettings.CheckSubtitleLength = false;
+				miCheckSubDuration.Checked = miCheckSubDuration.Checked = false;
+				miCheckSubDuration.Visible = miCheckSubDuration.Visible = false;
+				miWritingTopDown.Checked = true;
+			}
+			else
+			{
+				miCheckSubDuration.Visible = miCheckSubDuration.Visible = true;
+				miWritingTopDown.Checked = false;
+			}
+			// While false, the ValueChanged handlers ignore the assignments below, so loading a
+			// profile does not turn profile mode off again.
+			IsInitialized = false;
+			// Maximums are set before Values, since a Value outside the range throws.
+			nupHorizontalPos.Maximum  = 700;
+			nupHorizontalPos.Value    = mySettings.subtitleWindow.X;
+			nupVerticalPos.Maximum    = myDVDInfo.VideoSizeY;
+			nupVerticalPos.Value      = Math.Min(nupVerticalPos.Maximum, mySettings.subtitleWindow.Y);
+			nupWidth.Maximum          = myDVDInfo.VideoSizeX;
+			nupWidth.Value            = mySettings.subtitleWindow.Width;
+			nupHorizontalScale.Value  = (decimal)p.StretchInX;
+			nupVerticalScale.Value    = (decimal)p.StretchInY;
+			nupLineHeight.Value       = (decimal)p.LineHeight;				
+			nupSetLines.Value         = p.maxLinesPerSubtitle;
+			IsInitialized  = true;
+			Invalidate();
+		}
+
+		
+		private void buttonCancel_Click(object sender, System.EventArgs e)
+		{
+			mySettings.myPreviewForm = null;
+			Close();		
+		}
+		
+		private void nupSetLines_ValueChanged(object sender, System.EventArgs e)
+		{
+			if (!IsInitialized) return;
+
+			if (IsEdditingCurrent)
+			{
+				Subtitle sub = mySubs.GetSubtitle(SelectedSub);
+				sub.x = (int)nupHorizontalPos.Value;
+				sub.y = (int)nupVerticalPos.Value;
+				sub.width  = (int)nupWidth.Value;
+				sub.lines = (int)nupSetLines.Value;
+				mySubs.SetSubtitle(SelectedSub, sub);
+				if (!IsDrag) Invalidate();
+			}
+			else
+			{
+				// Growing the box can push its bottom below the frame; the top is then moved up to
+				// fit. Example: frame height 576, box height 70, Y 520 gives Y 506.
+				mySettings.maxLinesPerSubtitle = (int)nupSetLines.Value;
+				mySettings.subtitleWindow.Height = (int)Math.Round((mySettings.maxLinesPerSubtitle * mySettings.drawFont.GetHeight()+10) * mySettings.lineHeight);
+				if (mySettings.subtitleWindow.Height + mySettings.subtitleWindow.Y > myDVDInfo.VideoSizeY)
+				{
+					mySettings.subtitleWindow.Y = myDVDInfo.VideoSizeY - mySettings.subtitleWindow.Height;
+				}
+				mySettings.profilesActive = false;
+				mySettings.selectedProfile = 0;
+				if (!IsDrag) Invalidate();
+			}
+		}
+		
+		private void bAlign_Click(object sender, System.EventArgs e)
+		{
+			SubtitleTextHasChanged = true;
+			Button clickedButton = ((Button)sender);	
+			Subtitle sub = Subtitles.Instance.GetSubtitle(Selected);
+			// The text is taken from the list cell, column 5, so edits shown there are included.
+			sub.Text = listViewEx1.Items[Selected].SubItems[5].Text;
+			// Existing left and right tags, with one or two spaces, are removed first so repeated
+			// clicks do not stack them; any other button only strips them.
+			if (sub.Text.StartsWith("<a "))
+			{
+				sub.Text = sub.Text.Replace("<a left/>", "");
+				sub.Text = sub.Text.Replace("<a  left/>", "");
+				sub.Text = sub.Text.Replace("<a right/>", "");
+				sub.Text = sub.Text.Replace("<a  right/>", "");
+				sub.Text = sub.Text.Trim();
+			}
+			switch(clickedButton.Name)
+			{
+				case "bAlignLeft": 
+					sub.Text = "<a left/>" + sub.Text;
+					// Each "|" starts a new line, and every line gets its own tag. Example: "A|B"
+					// becomes "<a left/>A|<a left/>B".
+					sub.Text = sub.Text.Replace("|", "|<a left/>");
+					break;
+
+				case "bAlignRight":
+					sub.Text = "<a right/>" + sub.Text;
+					sub.Text = sub.Text.Replace("|", "|<a right/>");
+					break;
+			}
+
+			mySubs.SetSubtitle(SelectedSub, sub);
+			listViewEx1.Items[Selected].SubItems[5].Text = sub.Text;
+			listViewEx1.Items[Selected].Selected = true;
+			listViewEx1.Select();
+
+			Invalidate();
+		}
+		
+		private void bFormatStyle_Click(object sender, System.EventArgs e)
+		{
+			SubtitleTextHasChanged = true;
+			Button clickedButton = ((Button)sender);	
+			Subtitle sub = Subtitles.Instance.GetSubtitle(Selected);
+			sub.Text = listViewEx1.Items[Selected].SubItems[5].Text;
+			#region bBold - type tags && italic - type tags
+			// Each style toggles: if its opening tag appears anywhere, all its tags are removed,
+			// otherwise the whole text is wrapped. Any button other than bold and italic is
+			// treated as underline.
+			if (clickedButton.Name.Equals("bBold"))
+			{
+				if (sub.Text.IndexOf("<b>", 0, sub.Text.Length) >= 0)
+				{
+					sub.Text = sub.Text.Replace("<b>", "");
+					sub.Text = sub.Text.Replace("</b>", "");
+				}
+				else
+				{
+					sub.Text = "<b>" + sub.Text + "</b>";
+				}
+			}
+			else if (clickedButton.Name.Equals("bItalic"))
+			{
+				if (sub.Text.IndexOf("<i>", 0, sub.Text.Length) >= 0)
+				{
+					sub.Text = sub.Text.Replace("<i>", "");
+					sub.Text = sub.Text.Replace("</i>", "");
+				}
+				else
+				{
+					sub.Text = "<i>" + sub.Text + "</i>";
+				}
+			}
+			#endregion
+			else
+			{
+				if (sub.Text.IndexOf("<u>", 0, sub.Text.Length) >= 0)
+				{
+					sub.Text = sub.Text.Replace("<u>", "");
+					sub.Text = sub.Text.Replace("</u>", "");
+				}
+				else
+				{
+					sub.Text = "<u>" + sub.Text + "</u>";
+				}
+			}
+			mySubs.SetSubtitle(SelectedSub, sub);
+			listViewEx1.Items[Selected].SubItems[5].Text = sub.Text;
+			listViewEx1.Items[Selected].Selected = true;
+			listViewEx1.Select();
+
+			Invalidate();
+		}
+		
+		private void cbColor_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			switch(((ComboBox)sender).Name)
+			{
+				case "cbBackgroundColor":
+					// Slots in colorIndex: 0 background, 1 text, 2 outline, 3 antialias; each
+					// indexes mySettings.Colors.
+					mySettings.colorIndex[0] =  cbBackgroundColor.SelectedIndex;
+					mySettings.backgndColor =  mySettings.Colors[mySettings.colorIndex[0]];
+					mySettings.backgndBrush =  new SolidBrush(mySettings.backgndColor);
+					break;
+				
+				case "cbTextColor":
+					mySettings.colorIndex[1] =  cbTextColor.SelectedIndex;
+					mySettings.foregndColor =  mySettings.Colors[mySettings.colorIndex[1]];
+					mySettings.foregndBrush =  new SolidBrush(mySettings.foregndColor);
+					break;
+				
+				case "cbOutlineColor":
+					mySettings.colorIndex[2] =  cbOutlineColor.SelectedIndex;
+					mySettings.outlineColor =  mySettings.Colors[mySettings.colorIndex[2]];
+					break;
+				
+				case "cbAntialiasColor":
+					mySettings.colorIndex[3] =  cbAntialiasColor.SelectedIndex;
+					mySettings.antialiasColor =  mySettings.Colors[mySettings.colorIndex[3]];
+					break;
+			}
+			Invalidate();
+		}
+
+		private void cbColor_DrawItem(object sender, DrawItemEventArgs e)
+		{
+			// create the colour-swatch for the combobox
+			Graphics g    = e.Graphics;
+			Bitmap bitmap = new Bitmap(14, 14, this.CreateGraphics());
+			Graphics tmp  = Graphics.FromImage(bitmap);
+			tmp.Clear(mySettings.Colors[ e.Index]);
+			Rectangle source = new Rectangle(0, 0, 14, 14);
+
+			// place the swatch infront of the color name
+			Rectangle r = e.Bounds;
+			r.Y += 1;
+			r.Height = source.Height;
+			r.X += 2;
+			r.Width = source.Width;
+
+			// bounds of the color text
+			Rectangle textBounds = new Rectangle(2, r.Y + (r.Height - e.Font.Height) / 2, (int)e.Graphics.MeasureString("999", e.Font).Width, e.Font.Height); ;
+
+			// draw the color swatch
+			r.X += textBounds.Right;
+
+			g.DrawImage(bitmap, r, source, GraphicsUnit.Pixel);
+
+			SolidBrush fillBrush = new SolidBrush(mySettings.Colors[e.Index]);
+			g.DrawRectangle(Pens.Black, r);
+
+			if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
+			{
+				fillBrush.Color = SystemColors.Highlight;
+				g.FillRectangle(fillBrush, textBounds);
+				fillBrush.Color = SystemColors.HighlightText;
+
+			}
+			else
+			{
+				fillBrush.Color = e.BackColor;
+				g.FillRectangle(fillBrush, textBounds);
+				fillBrush.Color = SystemColors.WindowText;
+			}
+
+			// The brush colour was set to the text colour above, so the label is drawn in
+			// highlight text when selected.
+			g.DrawString(e.Index.ToString("00"), e.Font, fillBrush, textBounds);
+
+		}
+		
+		private void checkBox_CheckedChanged(object sender, System.EventArgs e)
+		{
+			CheckBox clickedBox = (CheckBox)sender;
+			switch(clickedBox.Name)
+			{
+				case "cbBackgroundTransparency":
+					mySettings.backgndTransparency = clickedBox.Checked;
+					break;
+
+				case "cbTextTransparency":
+					mySettings.foregndTransparency = clickedBox.Checked;
+					break;
+				
+				case "cbOutlineTransparency":
+					mySettings.outlineTransparency = clickedBox.Checked;
+					break;
+				
+				case "cbAntialiasTransparency":
+					mySettings.antialiasTransparency = clickedBox.Checked;
+					break;
+			}
+			Invalidate();
+		}
+		
+		private void PreviewForm_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			IsDrag = false;
+			Invalidate();
+		}
+		
+		private void PreviewForm_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			// While a DVD menu shows buttons, mouse movement goes to the player for button
+			// selection and the subtitle box cannot be dragged.
+			if (dvdCtrl != null && menuMode == MenuMode.Buttons)
+			{
+				DsPOINT p;
+				p.X = e.X;
+				p.Y = e.Y;
+				dvdCtrl.SelectAtPosition(p);
+				return;
+			}
+			// Mouse coordinates are in preview pixels; dividing by previewScale gives video
+			// pixels, the unit of the position controls. Example: scale 2, e.X 300 gives 150.
+			decimal pX = (decimal)(float)(e.X / previewScale);
+			decimal pY = (decimal)(float)(e.Y / previewScale);
+			// Each border is a band 5 pixels either side of the edge. The box height is (lines *
+			// font height + 10) * lineHeight, the same formula used for subtitleWindow.Height.
+			// Side borders are tested first, so a corner resizes the width.
+			if (pX <= nupHorizontalPos.Value+ 5 && pX >= nupHorizontalPos.Value- 5 && // left border
+				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + 5 && pY >= nupVerticalPos.Value - 5)
+			{
+				IsVerticalBorder = true;
+				Cursor = Cursors.SizeWE;
+			}
+			else if (pX <= nupHorizontalPos.Value + nupWidth.Value + 5 && pX >= (nupHorizontalPos.Value + nupWidth.Value) - 5 && // right border
+				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + 5 && pY >= nupVerticalPos.Value - 5)
+			{
+				IsVerticalBorder = true;
+				Cursor = Cursors.SizeWE;
+			}
+			else if (pY <= nupVerticalPos.Value + 5 && pY >= nupVerticalPos.Value - 5) // upper border
+			{
+				IsHorizontalBorder = true;
+				Cursor = Cursors.SizeNS;
+			}
+			else if (
+				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + 5 &&  //lower border
+				pY >= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) - 5 &&
+				pX <= mySettings.subtitleWindow.X + nupWidth.Value + 5 &&
+				pX >= mySettings.subtitleWindow.X - 5
+				)
+			{
+				IsHorizontalBorder = true;
+				Cursor = Cursors.SizeNS;
+			}
+			else if (pX <= nupHorizontalPos.Value + (nupWidth.Value) - 5 && pX >= nupHorizontalPos.Value + 5 &&
+				     pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) - 5 && pY >= (nupVerticalPos.Value) + 5)
+			{
+				IsInside = true;
+				Cursor = Cursors.Hand;
+			}
+			else Cursor = Cursors.Arrow;
+
+			if (IsDrag)
+			{
+				// Subtracting distance2corner keeps the box at the same offset from the pointer
+				// while it is moved.
+				int actDiffX = (int)pX - distance2corner.X;
+				int actDiffY = (int)pY - distance2corner.Y;
+				if (IsInside)
+				{
+					// Out-of-range positions are skipped rather than clamped, because
+					// NumericUpDown.Value throws outside Minimum..Maximum; the box simply stops at
+					// the edge.
+					if (nupHorizontalPos.Minimum <= actDiffX && actDiffX <= nupHorizontalPos.Maximum)
+					{
+						nupHorizontalPos.Value = actDiffX;
+					}
+					if (nupVerticalPos.Minimum <= actDiffY && actDiffY <= nupVerticalPos.Maximum)
+					{
+						nupVerticalPos.Value = actDiffY;
+					}
+				}
+				else if (IsVerticalBorder)
+				{
+					if (distance2corner.X < 5) // the left border is part of the resizing
+					{
+						// The right edge is captured before X moves, so the width can be
+						// recomputed to keep that edge fixed.
+						int rightBorder = (int)(nupHorizontalPos.Value + nupWidth.Value);
+						if (nupHorizontalPos.Minimum <= pX && pX <= nupHorizontalPos.Maximum)
+						{
+							nupHorizontalPos.Value = pX;
+						}
+						if (nupWidth.Minimum <= rightBorder - nupHorizontalPos.Value && rightBorder - nupHorizontalPos.Value <= nupWidth.Maximum)
+						{
+							nupWidth.Value = rightBorder - nupHorizontalPos.Value;
+						}
+					}
+					else if (nupWidth.Minimum <= pX - nupHorizontalPos.Value && pX - nupHorizontalPos.Value <= nupWidth.Maximum)
+					{
+						nupWidth.Value = pX - nupHorizontalPos.Value;
+					}
+				}
+				else if (IsHorizontalBorder)// vertical movement
+				{
+					int nLines = (int)nupSetLines.Value;
+					IsDrag = false; // otherwise nupSetLines will not change its value
+
+					if (distance2corner.Y < 5) // the upper border is part of the resizing
+					{
+						// Before the line count changes, actDiffY is set to the box's bottom edge,
+						// so the new top can be found by subtracting the new height, keeping the
+						// bottom in place. Example: top 400, font height 20, lineHeight 1, two
+						// lines: bottom = 400 + (2*20+10)*1 = 450; with three lines the height is
+						// 70 and the top becomes 380.
+						actDiffY = (int)((float)nupVerticalPos.Value + ((float)nupSetLines.Value * mySettings.drawFont.GetHeight()+10) * mySettings.lineHeight);
+
+						// On the upper border, moving above the press point adds a line and moving
+						// below removes one.
+						if (pY - startPoint.Y < 0)
+						{
+							nLines++;
+							if (nLines <= nupSetLines.Maximum) nupSetLines.Value = nLines;
+						}						
+						else
+						{
+							nLines--;
+							if (nLines >= nupSetLines.Minimum) nupSetLines.Value = nLines;
+						}
+						actDiffY -= (int)(((float)nupSetLines.Value * mySettings.drawFont.GetHeight()+10) * mySettings.lineHeight);
+						// The new top is applied only inside the control's range; otherwise the
+						// line count changes but the top stays where it was.
+						if (nupVerticalPos.Minimum <= actDiffY && actDiffY <= nupVerticalPos.Maximum)
+						{
+							nupVerticalPos.Value = actDiffY;
+						}
+					}					
+					else 
+					{
+						// On the lower border the direction is reversed: moving up removes a line,
+						// moving down adds one.
+						if (pY - startPoint.Y < 0)
+						{
+							nLines--;
+							if (nLines >= nupSetLines.Minimum) nupSetLines.Value = nLines;
+						}						
+						else
+						{
+							nLines++;
+							if (nLines <= nupSetLines.Maximum) nupSetLines.Value = nLines;
+						}						
+					}
+				}
+				Invalidate();				
+			}
+
+			// The hit flags are worked out again on every move, so they are cleared here; only
+			// IsDrag lasts between events.
+			this.IsHorizontalBorder = false;
+			this.IsVerticalBorder = false;
+			this.IsInside = false;
+		}
+		
+		private void menuVerticalAlignment_Click(object sender, System.EventArgs e)
+		{
+			menuItemVATop.Checked = false;
+			menuItemVACentre.Checked = false;
+			menuItemVABottom.Checked = false;
+			MenuItem clickedButton = ((MenuItem)sender);
+			clickedButton.Checked = true;
+			// Vertical alignment is stored as 1 top, 2 middle, 3 bottom; the menu texts must match
+			// these cases.
+			switch(clickedButton.Text)
+			{
+				case "Top" :
+					mySettings.VerticalAlignment = 1;
+					break;
+				case "Middle":
+					mySettings.VerticalAlignment = 2;
+					break;
+				case "Bottom":
+					mySettings.VerticalAlignment = 3;
+					break;
+			}
+			Invalidate();
+		}
+		
+		private void menuItemProfile_Click(object sender, System.EventArgs e)
+		{
+			MenuItem clickedItem = ((MenuItem)sender);
+			for (int n=0; n<mySettings.Profiles.Count; n++) menuItemProfile.MenuItems[n].Checked = false;
+			clickedItem.Checked = true;
+			// The clicked item's Index is used as the profile index, so the menu order must match
+			// Profiles.
+			ReadProfiles(clickedItem.Index);
+			mySettings.selectedProfile = clickedItem.Index;
+			CheckSub(-1);
+		}		
+
+		private void PreviewForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{			
+			if (mySettings.CheckForChanges && SubtitleTextHasChanged)
+			{
+				// Yes saves and closes, No closes without saving, Cancel keeps the form open and
+				// skips the cleanup below.
+				switch (MessageBox.Show(this, "Your subtitle file has changed. Do you wish to save it before exiting?", "Save changes?", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question))
+				{
+					case DialogResult.Yes: 
+						Subtitles.Instance.SaveSubtitles("");
+						break;
+					case DialogResult.Cancel:
+						e.Cancel = true;
+						return;
+				}
+			}
+
+			mySettings.myPreviewForm = null;
+			mySettings.myDVDfile = null;
+			// DirectShow interfaces are released only when DVD playback was set up, judged by the
+			// playback menu being enabled.
+			if (mbDVDplayback.Enabled)
+			{
+				CloseInterfaces(); // clean up DirectShow interfaces
+			}
+			if (readSUPThread != null) readSUPThread.Abort();
+		}
+
+		private void PreviewForm_Load(object sender, System.EventArgs e)
+		{
+			mySettings.myPreviewForm = this;
+			// Indexes match the list columns: 2 show time, 3 hide time, 5 text; null entries are
+			// columns with no editor.
+			Editors = new Control[] {null, null, textBoxShow, textBoxHide, null, textBoxSubtitle};
+			EditorsLV2 = new Control[] {textBoxSyncTime};
+
+			listViewEx1.DoubleClickActivation = true;
+
+			// Column 4 is hidden by giving it zero width.
+			listViewEx1.Columns[4].Width = 0;
+			listViewEx1.Columns[5].Width = 536;
+		}
+
+		private void listViewEx1_SubItemClicked(object sender, ListViewEx.SubItemEventArgs e)
+		{
+			SubtitleTextHasChanged = true;
+			// SubtitleTextHasChanged is set on every click, before the column check.
+			if (e.SubItem == 0 || e.SubItem == 1 || e.SubItem == 4)
+			{
+				return; 
+			}
+
+			Selected = e.Item.Index;
+
+			listViewEx1.StartEditing(Editors[e.SubItem], e.Item, e.SubItem);
+		}
+		
+		private void listViewEx2_SubItemClicked(object sender, ListViewEx.SubItemEventArgs e)
+		{
+			SubtitleTextHasChanged = true;
+			if (e.SubItem == 1)
+			{
+				return; 
+			}
+
+			Selected = e.Item.Index;
+
+			listViewEx2.StartEditing(EditorsLV2[e.SubItem], e.Item, e.SubItem);
+		}
+	}
+}

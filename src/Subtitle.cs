@@ -1,0 +1,602 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using System.Text;
+
+namespace SubtitleCreator
+{
+	// This class is used for showing a subtitle in the GUI. It mainly converts the RichTextBox strings to
+	// graphical paths, including the outline and the autoline break functions.
+
+	public class Subtitle
+	{
+     
+        public DateTime   StartTime;
+        public DateTime   EndTime;
+        public int        x;
+        public int        y;
+        public int        width;
+        public int        lines;
+        public string     Text;
+        public bool       Include;
+
+        private int i;
+
+        private int colorIndex;
+        private int difference;
+        private int currentDifference;
+		
+        public enum RenderStyle 
+        {
+            FullAntiAlias = 0x01,
+            ActualOutput  = 0x02
+        }
+
+		private const int HA_LEFT    = 1;
+		private const int HA_RIGHT   = 2;
+		private const int HA_CENTER  = 0;
+
+		private unsafe bool ComparePixel(byte* bitmapData, Color color)
+		{
+			return (*bitmapData == color.B && *(bitmapData+1) == color.G && 
+				    *(bitmapData+2) == color.R && *(bitmapData+3) == color.A);
+		}
+
+		private unsafe void SetPixel(byte* bitmapData, Color color)
+		{
+			*bitmapData     = color.B;
+			*(bitmapData+1) = color.G;
+			*(bitmapData+2) = color.R;
+			*(bitmapData+3) = color.A;
+		}
+
+		public GraphicsPath VerticalString2Path(string orgString, Graphics g, Rectangle subWindow, int lines)
+		{
+			Settings settings = Settings.Instance;
+
+			// Narrows the window by the outline width on each side so the outline stays inside.
+			subWindow.X     += (int) settings.outlineWidth;
+			subWindow.Width -= (int)(2*settings.outlineWidth);
+
+			StringFormat fmt = new StringFormat(StringFormatFlags.DirectionRightToLeft | StringFormatFlags.DirectionVertical);
+			GraphicsPath path = new GraphicsPath();
+
+			int fontstyle = (int) settings.drawFont.Style;
+
+			// Only a leading tag sets the style, and it replaces the base style rather than adding
+			// to it.
+			if (orgString.StartsWith("<i>")) fontstyle = (int) FontStyle.Italic;
+			if (orgString.StartsWith("<b>")) fontstyle = (int) FontStyle.Bold;
+
+			path.AddString(RemoveFormatting(orgString), settings.drawFont.FontFamily, fontstyle, 
+				settings.drawFont.Size, subWindow, fmt);
+			return path;
+		}
+
+		public GraphicsPath String2Path(string orgString, Graphics g, Rectangle subWindow, int lines)
+		{
+			Settings settings = Settings.Instance;
+
+			if(settings.IsVerticalFont)
+				return VerticalString2Path(orgString, g, subWindow, lines);
+
+			GraphicsPath outputPath  = new GraphicsPath(FillMode.Winding);
+			GraphicsPath currentPath = new GraphicsPath();
+			
+			char[] separators        = {'<','>'};
+
+			PointF orgPoint     = new Point(subWindow.X, subWindow.Y);
+			PointF currentPoint = orgPoint;
+
+			RectangleF pBounds;
+
+			int lineSum  = 0;
+			int halign   =  0;           // 0=CENTER; 1=LEFT; 2=RIGHT;
+			int override_halign = 0;
+
+			Font drawing = (Font)settings.drawFont.Clone(); 
+			Font nextDrawing = null;
+
+			int drawingStyleI;
+			int nextDrawingStyleI = 0;
+
+			StringFormat drawingFormat = StringFormat.GenericTypographic;
+
+			drawingFormat.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
+			drawingFormat.Alignment    = StringAlignment.Near;
+			drawingFormat.FormatFlags |= StringFormatFlags.NoWrap;
+
+			Matrix rotation = new Matrix();
+
+			string[]    line2Par = orgString.Split('|');
+	
+			if(settings.IsWrap) 
+			{
+				// Only rewraps when there is a single line or more lines than allowed; more lines
+				// are first joined into one paragraph.
+				if (line2Par.Length == 1 || line2Par.Length > lines) 
+				{
+					if (line2Par.Length > lines) 
+					{   // ceate one big parapgraph
+						orgString = orgString.Replace("|", " ");
+					}
+
+					float width = 0;
+					bool terminate = true;
+					int textLength = 0;
+					if(orgString.IndexOfAny("<".ToCharArray(), 0, orgString.Length) != -1) 
+					{ 
+						// Tags is found 
+						string orgString2 = RemoveFormatting(orgString);
+						width = MeasureDisplayStringWidth(g, orgString2, settings.drawFont, drawingFormat);
+						textLength = orgString2.Length;
+					}
+					else
+					{
+						width = MeasureDisplayStringWidth(g, orgString, settings.drawFont, drawingFormat);   
+						textLength = orgString.Length;
+					}
+					// Average character width from the unformatted text; an empty string gives 0/0
+					// here.
+					float stringWidth = (width / textLength);
+
+					if(width > settings.subtitleWindow.Width || line2Par.Length > lines)
+					{
+						int parts;
+						if (line2Par.Length > lines)
+							parts = lines;
+						else
+							parts = (int) Math.Min(lines,
+								Math.Ceiling((textLength*stringWidth/settings.subtitleWindow.Width)));
+
+						for(int j=1; j<parts; j++) 
+						{ // walk through the string and look after the best break point.
+							// Target break at the j-th equal share of visible characters, mapped
+							// back to an index in the tagged string.
+							int k = EquivalentPositionInFormattedLine(orgString, j*textLength/parts);
+							int i = 0;  terminate = true;
+
+							// Searches back for the last space outside a tag; an opening '<' also
+							// counts as a break candidate so a tag starts the next line.
+							for(int x=0; x < k; x++) 
+							{
+								if(orgString[x] == '<') { terminate = false; i = x; }
+								else if(orgString[x] == '>') terminate = true;
+								else if(terminate && orgString[x] == ' ') i = x;
+							}
+							int p = i;
+
+							// Then searches forward the same distance for a space or tag end
+							// outside a tag; the nearer of the two is used.
+							for(int x=i+1; x < k+(k-i); x++) 
+							{
+								if(orgString[x] == '<') 
+									terminate = false;
+								else if(orgString[x] == '>') 
+								{
+									terminate = true; 
+									i = x;
+								}
+								else if(terminate && orgString[x] == ' ') 
+								{ 
+									i = x; 
+									break; 
+								}
+							}
+
+							if(k-p < i-k) i = p;         // use the back one if it was closer to the optimal.
+
+							// The chosen character is replaced by '|', so a '<' picked as break
+							// point is lost along with its tag start.
+							orgString = orgString.Remove(i, 1);
+							orgString = orgString.Insert(i, "|");
+						}
+
+						line2Par = orgString.Split('|');
+					}
+				}
+			}
+
+			drawingStyleI = (int)settings.drawFont.Style;
+
+			/*..Go through all lines..*/
+			for(int i=0; i<line2Par.Length; i++) 
+			{
+				string line = line2Par[i];
+
+				if (line.IndexOf("<s", 0, line.Length) >= 0) 
+					line = translateChar(line);
+				// Prefixing every tag with a backslash lets the split on '<' and '>' tell tag
+				// pieces (starting with '\') from text pieces, so text between tags keeps its own
+				// piece.
+				line = line.Replace("<", @"<\");
+
+				// At most 100 pieces are produced; anything past that stays joined in the last
+				// piece.
+				string[] enumStringCommandSep = line.Split(separators, 100);
+				if (enumStringCommandSep.Length > 1) 
+				{ // String contained command characters
+					for (int k=0; k < enumStringCommandSep.Length; k ++) 
+					{
+						string s = enumStringCommandSep[k];
+
+						if (s.Length > 0) 
+						{
+							// A tag piece needs at least two characters, and a closing tag at
+							// least three, or indexing s[1] or s[2] throws.
+							if (s[0] == '\\') 
+								switch(s[1]) 
+								{
+									// Opening tags flip the style relative to the current font, so
+									// "<i>" on an already italic font turns italic off.
+									case 'i' :
+										if (drawing.Italic)
+											drawingStyleI &= ~((int)FontStyle.Italic);
+										else
+											drawingStyleI |= ( (int)FontStyle.Italic );
+										break;
+									case 'b' :
+										if (drawing.Bold)
+											drawingStyleI &= ~((int)FontStyle.Bold);
+										else
+											drawingStyleI |= ( (int)FontStyle.Bold );
+										break;
+									case 'a' :
+									{
+										char[] c = {' ', '/'};
+										if (s.ToLower().TrimEnd(c).EndsWith("left")) 
+											halign = HA_LEFT;
+										else if (s.ToLower().TrimEnd(c).EndsWith("right"))
+											halign = HA_RIGHT;
+										else
+											halign = HA_CENTER;
+										// The first non-centre alignment tag sets the whole-block
+										// alignment; a second tag, or a centre tag, clears it back
+										// to centre.
+										if (halign != 0 && override_halign == 0)
+											override_halign = halign;
+										else
+											override_halign = 0;
+										break;
+									}
+									// A font tag is split on single quotes, so name, style and
+									// size must sit in quoted fields 1, 3 and 5; if parsing fails
+									// the previous font is already disposed and is not replaced.
+									case 'f' :
+									{ 
+										nextDrawing      = (Font)drawing.Clone(); 
+										nextDrawingStyleI = drawingStyleI;
+										drawing.Dispose();
+										try 
+										{
+											string[] space = s.Split(new char[] {'\''}, 7);
+											drawing = new Font(space[1], float.Parse(space[5]));
+							
+											// Any style word other than "regular" or "italic"
+											// gives bold (1); italic is 2.
+											if (space[3].ToLower().Equals("regular"))
+												drawingStyleI = 0;
+											else if (space[3].ToLower().Equals("italic"))
+												drawingStyleI = 2;
+											else
+												drawingStyleI = 1;
+										} 
+										catch 
+										{
+										}
+										break;
+									}
+									// Size tags step from the current font, e.g. a 20pt font
+									// becomes 18 for 's', 22 for 'l' and 24 for 'L'. Only one
+									// previous font is kept, so nested size or font tags restore
+									// just one level.
+									case 's' :
+									{
+										nextDrawing      = (Font)drawing.Clone();
+										nextDrawingStyleI = drawingStyleI;
+										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size - 2);
+										break;
+									}
+									case 'l' :
+									{
+										nextDrawing  = (Font)drawing.Clone();
+										nextDrawingStyleI = drawingStyleI;
+										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size + 2);
+										break;
+									}
+									case 'L' :
+									{
+										nextDrawing  = (Font)drawing.Clone();
+										nextDrawingStyleI = drawingStyleI;
+										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size + 4);
+										break;
+									}
+									case 'u' :
+										if (drawing.Underline)
+											drawingStyleI &= ~((int)FontStyle.Underline);
+										else
+											drawingStyleI |= ((int)FontStyle.Underline);
+										break;
+
+									// Closing tags mirror the opening ones: they restore the
+									// font's own style bit rather than simply clearing it.
+									case '/' :
+										switch(s[2]) 
+										{
+											case 'i' :
+												if (drawing.Italic)
+													drawingStyleI |= ( (int)FontStyle.Italic);
+												else
+													drawingStyleI &= ~((int)FontStyle.Italic);
+												break;
+											case 'b' :
+												if (drawing.Bold)
+													drawingStyleI |=   (int)FontStyle.Bold;
+												else
+													drawingStyleI &= ~((int)FontStyle.Bold);
+												break;
+											case 'u' :
+												if (drawing.Underline)
+													drawingStyleI |= (int)FontStyle.Underline;
+												else
+													drawingStyleI &= ~((int)FontStyle.Underline);
+												break;
+											case 'l' :
+											case 'L' :
+											case 'f' :
+											case 's' :
+												if (nextDrawing != null) 
+												{
+													try 
+													{
+														drawing           = (Font) nextDrawing.Clone();
+														drawingStyleI = nextDrawingStyleI;
+														nextDrawing.Dispose();
+													} 
+													catch{}
+												}
+												break;
+								
+										}
+										break;
+								}
+							else 
+							{
+								currentPath.AddString(enumStringCommandSep[k], drawing.FontFamily, drawingStyleI, 
+									drawing.GetHeight()/(float)1.15, currentPoint, drawingFormat);
+
+								Font temporaryFont = new Font(drawing.FontFamily, drawing.Size, (FontStyle)drawingStyleI);
+								
+								currentPoint.X += MeasureDisplayStringWidth(g, enumStringCommandSep[k], temporaryFont, drawingFormat);
+								temporaryFont.Dispose();
+							}
+						}
+					}
+				}
+				else 
+				{
+					currentPath.AddString(line, drawing.FontFamily, drawingStyleI, 
+						drawing.GetHeight()/(float)1.15, currentPoint, drawingFormat);
+				}
+
+				pBounds = currentPath.GetBounds();
+
+				// Per-line alignment uses the line's width only; halign resets to centre for each
+				// line.
+				if (halign == 0) 
+				{
+					rotation.Translate(((subWindow.Width - pBounds.Width) / 2), 0);
+					currentPath.Transform(rotation);
+				} 
+				else 
+					if (halign == 2) 
+				{
+					rotation.Translate( subWindow.Width-pBounds.Width, 0);
+					currentPath.Transform(rotation);
+				}
+
+				// Lines without visible glyphs are left out, but they still advance the vertical
+				// position.
+				if(pBounds.Height != 0) 
+					outputPath.AddPath(currentPath, false);
+
+				lineSum++;
+				halign = 0;
+
+				rotation.Reset();
+				currentPath.Reset();
+
+				currentPoint.X = orgPoint.X;
+				// Line spacing follows the font active at the end of this line times the
+				// configured line height.
+				currentPoint.Y += drawing.GetHeight() * settings.lineHeight;
+			}
+
+			// A reference string with tall capitals and descenders is laid out once per line so
+			// vertical placement depends on the line count, not on which letters the text holds.
+			GraphicsPath pathLower = new GraphicsPath();
+
+			PointF orgLowerPoint = orgPoint;
+			for(int j=0; j<lineSum; j++) 
+			{
+				// This adds a lower case alphabet to find the highest point for the alignment
+				// Surely the ugliest solution, but didn't find any better one
+				pathLower.AddString("ÎAHKLMþçgjpqy", drawing.FontFamily, 0, drawing.GetHeight()/(float)1.15, 
+					orgLowerPoint, drawingFormat);
+
+				orgLowerPoint.Y += settings.drawFont.GetHeight() * settings.lineHeight;
+			}
+
+			if(settings.StretchInX != 1.0f || settings.StretchInY != 1.0f) 
+			{
+				rotation.Scale(settings.StretchInX, settings.StretchInY);
+				outputPath.Transform(rotation);
+				pathLower.Transform(rotation);
+				rotation.Reset();
+			}
+			
+			pBounds = outputPath.GetBounds();
+			// Extra 4 px of height margin; only pBounds width is later used.
+			pBounds.Height+= 4;
+			
+			RectangleF bBounds = pathLower.GetBounds();
+			if(pBounds.Width > subWindow.Width ||  bBounds.Height > subWindow.Height) 
+			{
+				rotation.Reset();
+
+				// Uniform scaling by the smaller factor keeps the aspect ratio, with 4 px and 10
+				// px margins.
+				float scaleX = subWindow.Width / (pBounds.Width + 4);
+				float scaleY = subWindow.Height / (bBounds.Height + 10);
+
+				if(scaleX < scaleY) 
+					rotation.Scale(scaleX, scaleX); 
+				else
+					rotation.Scale(scaleY, scaleY);
+
+				outputPath.Transform(rotation);
+				pathLower.Transform(rotation);
+				rotation.Reset();
+			}
+
+			pBounds = outputPath.GetBounds();
+			bBounds = pathLower.GetBounds();
+
+			float dx = 0;
+
+			if (override_halign == 0)
+				dx = (subWindow.Width - pBounds.Width) / 2 - pBounds.X + orgPoint.X;
+			else if (override_halign == HA_LEFT)
+				dx = -pBounds.X + orgPoint.X;
+			else
+				dx = subWindow.Width - pBounds.Width - pBounds.X + orgPoint.X;
+
+			// VerticalAlignment 3 places the block at the bottom, 2 in the middle, anything else
+			// at the top with small fixed offsets.
+			if (settings.VerticalAlignment == 3) 
+				rotation.Translate(dx, ((subWindow.Height-bBounds.Height))-bBounds.Y + orgPoint.Y - 7);
+			else if (settings.VerticalAlignment == 2) 
+				rotation.Translate(dx, ((subWindow.Height-bBounds.Height)/2)-bBounds.Y + orgPoint.Y);
+			else
+				rotation.Translate(dx, -bBounds.Y + orgPoint.Y + 5);
+
+			outputPath.Transform(rotation);
+
+
+			drawingFormat.Dispose();
+			drawing.Dispose();
+
+			return outputPath;
+		}
+
+
+		private string translateChar(string str) 
+		{
+			Settings settings = Settings.Instance;
+			if(settings.SpecialKeys.Count == 0) 
+				return str;
+
+			string identifier;
+
+			foreach (string key in settings.SpecialKeys.Keys)
+			{
+				identifier = string.Format("<s {0}/>", key);
+
+				str = str.Replace(identifier, settings.SpecialKeys[key]);
+			}
+			return str;
+		}
+
+        /// <summary>
+        /// Returns the right edge of the measured range inside a fixed 3000x300 box, which includes
+        /// trailing spaces by the format flag; an empty string returns 0.
+        /// </summary>
+        public static float MeasureDisplayStringWidth(Graphics g, string text, Font font, StringFormat format) 
+		{
+			RectangleF rect = new RectangleF(0f, 0f, 3000f, 300f);
+			CharacterRange[] ranges = { new CharacterRange(0, text.Length) };
+			Region[] regions = new Region[1];
+
+			format.SetMeasurableCharacterRanges(ranges);
+
+			if (text.Equals("")) 
+				return 0.0f;
+
+            regions = g.MeasureCharacterRanges(text, font, rect, format);
+			rect = regions[0].GetBounds(g);
+
+            return rect.Right;
+        }
+
+		/*..This function gives the position in the formatted string..*/
+		private int EquivalentPositionInFormattedLine(string line, int pos) 
+		{
+			string parsingString = line;
+			char[] separator = {'<'};
+
+			// Without tags the visible position equals the string position.
+			if(parsingString.IndexOfAny(separator) == -1) return pos;       // No formatings i the line..
+
+			int count = 0;
+			bool terminate = true;
+
+			int i = 0;
+			for(;i<line.Length; i++) 
+			{
+				if(line[i] == '<') terminate = false;
+				else
+					if(line[i] == '>') terminate = true;
+				else
+					if(terminate) 
+					count++;
+
+				// Returns the index of the pos-th visible character; if it is never reached the
+				// string length is returned.
+				if(count == pos) return i;
+			}
+
+			return i;
+		}
+
+		/*..This function check if the character is within a "<...>" sequence..*/
+		public bool InsideCommandSequence(string line, int pos) 
+		{
+			int count = 0;
+			for(int i=0; i<Math.Min(line.Length, pos); i++) 
+			{
+				if(line[i] == '<') count++;
+				else
+					if(line[i] == '>') count--;
+			}
+
+			return (count > 0);
+		}
+
+
+		/*..Remove formatting from the strings..*/
+		public string RemoveFormatting(string line) 
+		{
+			// Line separators become newlines so the plain text keeps its line breaks.
+			line = line.Replace("|", System.Environment.NewLine);
+
+			if(line.IndexOf("<") < 0) 
+				return line;
+
+			StringBuilder sb = new StringBuilder();
+			for(int i=0; i<line.Length; i++) 
+			{
+				if(line[i] == '<') 
+				{
+					while(line[++i] != '>');
+				}
+				else 
+				{
+					sb.Append(line[i]);
+				}
+			}
+
+			return sb.ToString();
+		}
+	}
+}
