@@ -662,14 +662,14 @@ namespace SubtitleCreator
 				if (this.VideoSizeY==480)
 				{
 					SetNTSC();
-					mySettings.backgndFile = Path.GetDirectoryName(Application.ExecutablePath) + @"\Data\NTSC720x480.JPG";
+					mySettings.backgndFile = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Data", "NTSC720x480.JPG");
 					this.IsPAL=false;
 
 				}
 				else
 				{
 					SetPAL();
-					mySettings.backgndFile = Path.GetDirectoryName(Application.ExecutablePath) + @"\Data\Pal720x576.JPG";
+					mySettings.backgndFile = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Data", "Pal720x576.JPG");
 					this.IsPAL=true;
 				}
 			}

@@ -681,7 +681,8 @@ namespace SubtitleCreator
           pPgc.StartInfo.Arguments += "-noaud -nosub ";
       }
 
-      pPgc.StartInfo.Arguments += "\"" + IfoFileName + "\" \"" + TempPath;
+      // TempPath ends in a backslash: doubled before the closing quote, Windows and Mono both pass one.
+      pPgc.StartInfo.Arguments += "\"" + IfoFileName + "\" \"" + TempPath + "\\\"";
       try
       {
        // The process is only started here; callers poll pPgc.HasExited to wait for it.

@@ -207,7 +207,7 @@ namespace SubtitleCreator
 				// user chose is kept. The file name comparison is case-sensitive.
 				if (Path.GetFileName(mySettings.backgndFile).EndsWith("NTSC720x480.JPG"))
 				{
-					mySettings.backgndFile = Path.GetDirectoryName(Application.ExecutablePath) + @"\Data\Pal720x576.JPG";
+					mySettings.backgndFile = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Data", "Pal720x576.JPG");
 					CreateBitmapFromFile(g, mySettings.backgndFile);
 				}
 			}
@@ -223,7 +223,7 @@ namespace SubtitleCreator
 
 				if (Path.GetFileName(mySettings.backgndFile).EndsWith("Pal720x576.JPG"))
 				{
-					mySettings.backgndFile = Path.GetDirectoryName(Application.ExecutablePath) + @"\Data\NTSC720x480.JPG";
+					mySettings.backgndFile = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Data", "NTSC720x480.JPG");
 					CreateBitmapFromFile(g, mySettings.backgndFile);
 				}
 			}
@@ -818,6 +818,289 @@ namespace SubtitleCreator
 			Selected = e.Item.Index;
 
 			listViewEx2.StartEditing(EditorsLV2[e.SubItem], e.Item, e.SubItem);
+		}
+			private void PreviewForm_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Right)
+			{
+				contextMenuPreview.Show(this, new Point(e.X, e.Y));
+				return;
+			}
+			// MouseMove has set the cursor for the window's inside or border under the pointer;
+			// the drag it continues keeps the pointer's distance to the window's corner.
+			if (e.Button != MouseButtons.Left || (Cursor != Cursors.Hand && Cursor != Cursors.SizeWE && Cursor != Cursors.SizeNS)) return;
+			startPoint = new Point((int)(e.X / previewScale), (int)(e.Y / previewScale));
+			distance2corner = new Point(startPoint.X - (int)nupHorizontalPos.Value, startPoint.Y - (int)nupVerticalPos.Value);
+			IsDrag = true;
+		}
+
+		private void PreviewForm_Resize(object sender, System.EventArgs e)
+		{
+			if (WindowState == FormWindowState.Minimized) return;
+			// The preview fills the area left of the controls down to the list, which keeps at
+			// least about 100 pixels of height below it.
+			previewScale = Math.Min((float)(gbSubtitleWindow.Left - 8) / myDVDInfo.VideoSizeX, (float)(ClientSize.Height - 110) / myDVDInfo.VideoSizeY);
+			listViewEx1.Location = new Point(listViewEx1.Left, (int)(myDVDInfo.VideoSizeY * previewScale) + 8);
+			listViewEx1.Size = new Size(pSubOptions.Left - 8, ClientSize.Height - listViewEx1.Top - 4);
+			pSubOptions.Location = new Point(pSubOptions.Left, listViewEx1.Top - 8);
+			Invalidate();
+		}
+
+		private void PreviewForm_KeyDown_1(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+			if (!e.Control) return;
+			if (e.KeyCode == Keys.A)
+				bABrepeat_Click(bABrepeat, e);
+			else if (e.KeyCode == Keys.F)
+				bFind_Click(bFind, e);
+			else
+				return;
+			e.Handled = true;
+		}
+
+		private void listViewEx1_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			if (listViewEx1.SelectedIndices.Count == 0) return;
+			Selected = listViewEx1.SelectedIndices[0];
+			// The rows need not be all subtitles (only the errors shown), so the subtitle comes
+			// from the row's number.
+			SelectedSub = int.Parse(listViewEx1.Items[Selected].SubItems[1].Text) - 1;
+			ShowPositionControls();
+			Invalidate();
+		}
+
+		private void listViewEx1_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
+		{
+			mySubs.SetIncludeSub(int.Parse(listViewEx1.Items[e.Index].SubItems[1].Text) - 1, e.NewValue == CheckState.Checked);
+		}
+
+		private void textBoxSubtitle_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
+		{
+			// Enter commits the start or end time, as textBoxSubtitle_KeyPress_1 does for the text.
+			if (e.KeyChar == '\r')
+			{
+				textBoxShow_TextChanged(sender, null);
+				e.Handled = true;
+				listViewEx1.Items[Selected].Checked = true;
+				listViewEx1.Items[Selected].Selected = true;
+				listViewEx1.Items[Selected].EnsureVisible();
+				listViewEx1.Select();
+			}
+		}
+
+		private void cbInsertSymbol_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			// Item 0 is the prompt; the others read "KEY: definition".
+			if (cbInsertSymbol.SelectedIndex <= 0 || listViewEx1.Items.Count == 0) return;
+			string item = (string)cbInsertSymbol.SelectedItem;
+			Subtitle sub = mySubs.GetSubtitle(SelectedSub);
+			sub.Text = "<s " + item.Substring(0, item.IndexOf(": ")) + "/>" + sub.Text;
+			listViewEx1.Items[Selected].SubItems[5].Text = sub.Text;
+			SubtitleTextHasChanged = true;
+			cbInsertSymbol.SelectedIndex = 0;
+			Invalidate();
+		}
+
+		private void miInsertSub_Click(object sender, System.EventArgs e)
+		{
+			// A new subtitle after the selected one, or before it; Selected and SelectedSub move
+			// to it (miSplitSub_Click relies on that).
+			int index = (sender == miInsertSubBefore) ? SelectedSub : SelectedSub + 1;
+			if (sender != miInsertSubBefore) Selected++;
+			Subtitle sub = new Subtitle();
+			if (playState == PlayState.ABrepeat)
+			{
+				float fps = myDVDInfo.IsPAL ? 25.0f : 29.97f;
+				sub.StartTime = new DateTime(1970, 2, 28, timeA.bHours, timeA.bMinutes, timeA.bSeconds, (int)(timeA.bFrames * 1000.0f / fps));
+				sub.EndTime = new DateTime(1970, 2, 28, timeB.bHours, timeB.bMinutes, timeB.bSeconds, (int)(timeB.bFrames * 1000.0f / fps));
+			}
+			else
+			{
+				// Between the neighbours: from 1 ms after the previous one to 1 ms before the
+				// next one; at the end of the list it lasts two seconds.
+				sub.StartTime = (index > 0 ? mySubs.GetSubtitle(index - 1).EndTime : new DateTime(1970, 2, 28)).AddMilliseconds(1);
+				sub.EndTime = index < mySubs.GetNoOfSubtitles() ? mySubs.GetSubtitle(index).StartTime.AddMilliseconds(-1) : sub.StartTime.AddSeconds(2);
+			}
+			sub.Text = mySettings.NewSubtitleText;
+			sub.Include = true;
+			mySubs.InsertSubtitle(index, sub);
+			SelectedSub = index;
+			ListViewItem lvi = new ListViewItem(new string[] { "", "", Time2String(sub.StartTime), Time2String(sub.EndTime), "", sub.Text });
+			lvi.Checked = true;
+			listViewEx1.Items.Insert(Selected, lvi);
+			UpdateLineNumbers();
+			if (mySettings.CheckSubtitleLength || mySettings.CheckSubDuration) CheckSub(Selected);
+			SubtitleTextHasChanged = true;
+			Invalidate();
+		}
+
+		private void bFind_Click(object sender, System.EventArgs e)
+		{
+			FindText ftform = new FindText();
+			if (ftform.ShowDialog() == DialogResult.OK)
+				miFind_Click(sender, e);
+		}
+
+		private void miChangeAllSubtitles_Click(object sender, System.EventArgs e)
+		{
+			miChangeAllSubtitles.Checked = !miChangeAllSubtitles.Checked;
+			// Off: the position controls edit the selected subtitle alone.
+			IsEdditingCurrent = !miChangeAllSubtitles.Checked;
+			ShowPositionControls();
+			Invalidate();
+		}
+
+		private void miRendering_Click(object sender, System.EventArgs e)
+		{
+			mySettings.OrgRendering = !mySettings.OrgRendering;
+			miRendering.Checked = !mySettings.OrgRendering;
+		}
+
+		private void IDButtonBrowseSRT_Click(object sender, System.EventArgs e)
+		{
+			OpenFileDialog dialog = new OpenFileDialog();
+			dialog.Filter = "Subtitle files (*.srt, *.sub)|*.srt;*.sub";
+			dialog.RestoreDirectory = true;
+			dialog.CheckFileExists = true;
+			dialog.Title = "Open the text subtitles";
+			if (dialog.ShowDialog() == DialogResult.OK)
+				OpenSubtitleFile(dialog.FileName);
+		}
+
+		StreamReader OpenSubtitleReader(string fileName)
+		{
+			// As Main: code page 0 is ANSI without byte order mark detection.
+			if (mySettings.CodePage == 0)
+				return new StreamReader(fileName, System.Text.Encoding.GetEncoding(0), false, 1024);
+			return new StreamReader(fileName, System.Text.Encoding.GetEncoding(mySettings.CodePage), true);
+		}
+
+		/// <summary>
+		/// Reads a SubRip or MicroDVD file as Main's conversion does (joined to the loaded
+		/// subtitles when AddSubtitles is set) and shows it.
+		/// </summary>
+		public void OpenSubtitleFile(string fileName)
+		{
+			StreamReader reader = OpenSubtitleReader(fileName);
+			float fps = 0.0F;
+			if (fileName.ToLower().EndsWith(".sub") | (reader.Peek() == '{'))
+			{
+				// A MicroDVD rate line {1}{1}25 gives the rate; without one, the user is asked.
+				try
+				{
+					fps = float.Parse(reader.ReadLine().Split(new char[] { '{', '}' })[4]);
+				}
+				catch
+				{
+				}
+				if (fps != 23.976F && fps != 23.978F && fps != 24.0F && fps != 25F && fps != 29.97F && fps != 30F)
+				{
+					reader.Close();
+					reader = OpenSubtitleReader(fileName);
+					new dialogSubtitleFrameRate().ShowDialog();
+					fps = mySettings.fps;
+				}
+			}
+			mySubs.ReadSubtitles(reader, mySettings.AddSubtitles, fps);
+			reader.Close();
+			mySettings.InputSRTFile = fileName;
+			mySettings.OutputSUPFile = Path.ChangeExtension(fileName, "sup");
+			Selected = SelectedSub = 0;
+			DisplaySubtitles();
+			Text = "SubtitleCreator " + mySettings.VersionNumber + " (" + mySubs.GetNoOfSubtitles() + " lines)";
+			bFind.Enabled = true;
+			Invalidate();
+		}
+
+		private void miAddSubtitles_Click(object sender, System.EventArgs e)
+		{
+			miAddSubtitles.Checked = !miAddSubtitles.Checked;
+			mySettings.AddSubtitles = miAddSubtitles.Checked;
+		}
+
+		private void miCreateNewSubtitleFile_Click(object sender, System.EventArgs e)
+		{
+			SaveFileDialog dialog = new SaveFileDialog();
+			dialog.Filter = "SubRip files (*.srt)|*.srt";
+			dialog.RestoreDirectory = true;
+			dialog.Title = "Name the new subtitle file";
+			if (dialog.ShowDialog() == DialogResult.OK)
+			{
+				File.WriteAllText(dialog.FileName, "1" + Environment.NewLine + "00:00:01,000 --> 00:00:03,000" + Environment.NewLine
+					+ mySettings.NewSubtitleText + Environment.NewLine, System.Text.Encoding.GetEncoding(mySettings.CodePage));
+				OpenSubtitleFile(dialog.FileName);
+			}
+		}
+
+		/// <summary>
+		/// Open IFO: asks for the IFO, or with a null sender (the wizard) uses InputIFOFile.
+		/// </summary>
+		public void IDButtonBrowseRef_Click(object sender, System.EventArgs e)
+		{
+			if (sender != null)
+			{
+				OpenFileDialog dialog = new OpenFileDialog();
+				dialog.Filter = "InFOrmation files (*.ifo)|*.ifo";
+				dialog.RestoreDirectory = true;
+				dialog.CheckFileExists = true;
+				dialog.Title = "Open a IFO file to load the DVD's color palette";
+				dialog.FileName = mySettings.InputIFOFile;
+				if (dialog.ShowDialog() != DialogResult.OK) return;
+				mySettings.InputIFOFile = dialog.FileName;
+			}
+			myDVDInfo.ReadIFO(mySettings.InputIFOFile);
+			mySettings.SetColorPaletteMovie();
+			SetIFOColours();
+			CreateBitmapFromFile(g, mySettings.backgndFile);
+			SetPAL_NTSC();
+		}
+
+		private void IDButtonStart_Click(object sender, System.EventArgs e)
+		{
+			if (mySettings.WarnForErrorsInSubtitlesBeforeConversion)
+				foreach (ListViewItem lvi in listViewEx1.Items)
+					if (lvi.BackColor != SystemColors.Window)
+					{
+						if (MessageBox.Show(this, "Some subtitles are too long or too short (marked in the list). Do you wish to convert them anyway?",
+							"Errors in the subtitles", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No) return;
+						break;
+					}
+			Cursor = Cursors.WaitCursor;
+			mySubs.ProcessSubtitles(IDProgressBar);
+			Cursor = Cursors.Default;
+			IDProgressBar.Value = IDProgressBar.Minimum;
+			// The wizard (null sender) goes on by itself, without the report.
+			if (sender != null)
+				MessageBox.Show(this, "Subtitles are converted successfully to: " + Path.GetFileName(mySettings.OutputSUPFile) + ".",
+					"Congratulations!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+		}
+
+		private void IDButtonBrowseOutput_Click(object sender, System.EventArgs e)
+		{
+			SaveFileDialog dialog = new SaveFileDialog();
+			dialog.Filter = "SUbtitle Packets files (*.sup)|*.sup";
+			dialog.RestoreDirectory = true;
+			dialog.FileName = mySettings.OutputSUPFile;
+			if (dialog.ShowDialog() == DialogResult.OK)
+			{
+				mySettings.OutputSUPFile = dialog.FileName;
+				IDButtonStart_Click(sender, e);
+			}
+		}
+
+		private void bSaveSubtitles_Click(object sender, System.EventArgs e)
+		{
+			mySubs.SaveSubtitles("");
+			SubtitleTextHasChanged = false;
+		}
+
+		private void menuItemProfile_Popup(object sender, System.EventArgs e)
+		{
+			// In the order of Profiles: menuItemProfile_Click takes the item's index.
+			menuItemProfile.MenuItems.Clear();
+			foreach (Profile p in mySettings.Profiles)
+				menuItemProfile.MenuItems.Add(p.Name, new EventHandler(menuItemProfile_Click));
+			menuItemProfile.MenuItems[mySettings.selectedProfile].Checked = true;
 		}
 	}
 }

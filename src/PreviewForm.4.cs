@@ -133,6 +133,35 @@ namespace SubtitleCreator
       }
     }
 
+    private void miShiftTime_Click(object sender, EventArgs e)
+    {
+      ShiftTimeForm myForm = new ShiftTimeForm();
+      if (myForm.ShowDialog() == DialogResult.OK)
+      {
+        this.UpdateSubtitleTimes();
+      }
+    }
+
+    private void miConvertFrameRate_Click(object sender, EventArgs e)
+    {
+      dialogSubtitleFrameRate dialog = new dialogSubtitleFrameRate();
+      dialog.Text = "Frame rate the subtitles were timed for";
+      dialog.ShowDialog();
+      float fromFps = mySettings.fps;
+      dialog = new dialogSubtitleFrameRate();
+      dialog.Text = "Frame rate wanted";
+      dialog.ShowDialog();
+      ConvertFrameRate(fromFps, mySettings.fps);
+      this.UpdateSubtitleTimes();
+    }
+
+    // Every time scales by the ratio of the rates: 25 fps subtitles shown at 23.976 fps come
+    // later by 25/23.976.
+    public static void ConvertFrameRate(float fromFps, float toFps)
+    {
+      Subtitles.Instance.AdjustTime(0, Subtitles.Instance.GetNoOfSubtitles(), fromFps / toFps, 0);
+    }
+
     private void miOutline_Popup(object sender, EventArgs e)
     {
       for (int i = 0; i < this.miOutline.MenuItems.Count; i++)
@@ -214,7 +243,7 @@ namespace SubtitleCreator
       myProcess.StartInfo.FileName = "AcroRd32";
       // The directory and the document path are concatenated, so the document path must start with
       // a backslash.
-      myProcess.StartInfo.Arguments = Path.GetDirectoryName(Application.ExecutablePath) + FileName;
+      myProcess.StartInfo.Arguments = "\"" + Path.GetDirectoryName(Application.ExecutablePath) + FileName.Replace('\\', Path.DirectorySeparatorChar) + "\"";
       try
       {
         myProcess.Start();

@@ -186,7 +186,7 @@ namespace SubtitleCreator
 				if (subd.Name.Equals((sender as MenuItem).Text))
 					url = subd.URL;
 			if (!url.Equals(""))
-				Process.Start(url);
+				Process.Start("explorer", url);
 		}
 
 		private void miCleanUpHearingImpaired_Click(object sender, System.EventArgs e)
@@ -319,7 +319,8 @@ namespace SubtitleCreator
 		{
 			mySettings.mySyncSubtitles = new SyncSubtitle(filename);
 			SyncForm syncf = new SyncForm();
-			syncf.ShowDialog();
+			if (syncf.ShowDialog() == DialogResult.OK)
+				UpdateSubtitleTimes();
 			miShowAdvSync.Enabled = true;
 		}
 
@@ -469,7 +470,7 @@ namespace SubtitleCreator
 
 		private void miGuideJapanese_Click(object sender, System.EventArgs e)
 		{
-			Process.Start("http://www.japanese-guide.example/");
+			Process.Start("explorer", "http://www.japanese-guide.example/");
 		}
 
 		private void bABrepeat_Click(object sender, System.EventArgs e)
@@ -548,7 +549,7 @@ namespace SubtitleCreator
 
 		private void miCheckForUpdates_Click(object sender, System.EventArgs e)
 		{
-			Process.Start("http://www.updates.example/");
+			Process.Start("explorer", "http://www.updates.example/");
 		}
 
 		private void miFixTooLongLines_Click(object sender, System.EventArgs e)

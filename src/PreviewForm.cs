@@ -575,6 +575,190 @@ public partial class PreviewForm : System.Windows.Forms.Form
         Application.Run(new PreviewForm());
 	}
 
+	public PreviewForm()
+	{
+		InitializeComponent();
+		mySettings = Settings.Instance;
+		mySubs = Subtitles.Instance;
+		mySettings.myPreviewForm = this;
+
+		// The DVD facts come first: the position controls' ranges and the preview use the
+		// video size, and the colour combos the movie's palette.
+		myDVDInfo = DVDinfo.Instance;
+		myDVDInfo.ReadIFO(mySettings.InputIFOFile);
+		mySettings.SetColorPaletteMovie();
+		g = CreateGraphics();
+
+		// Setting the stretch and line height controls marks the profile as overruled, so the
+		// default profile (1, when none is selected) is marked active again afterwards.
+		int profile = Math.Max(1, mySettings.selectedProfile);
+		UpdateMenuToolbar();
+		ReadProfiles(profile);
+		mySettings.selectedProfile = profile;
+		mySettings.profilesActive = true;
+		SetIFOColours();
+		menuItemProfile_Popup(null, null);
+		miShowActualOutput.Checked = mySettings.ShowActualOutput;
+		miAutoWrap.Checked = mySettings.IsWrap;
+		miEnableDVDsync.Checked = !mySettings.EnableDVDsync;
+		miEnableDVDsync_Click(null, null);
+
+		// The menu order is the order of CodePageDictionary, which miCodePage_Click relies on.
+		foreach (CodePageDef cp in mySettings.CodePageDictionary)
+			miCodePages.MenuItems.Add(cp.Name, new EventHandler(miCodePage_Click)).Checked = cp.CodePage == mySettings.CodePage;
+
+		CreateBitmapFromFile(g, mySettings.backgndFile);
+		PreviewForm_Resize(null, null);
+
+		if (mySettings.InputSRTFile != null)
+			OpenSubtitleFile(mySettings.InputSRTFile);
+	}
+
+	/// <summary>
+	/// Fills the four colour combos with the 16 palette entries, selects the chosen ones and sets
+	/// the transparency boxes.
+	/// </summary>
+	private void SetIFOColours()
+	{
+		ComboBox[] boxes = { cbBackgroundColor, cbTextColor, cbOutlineColor, cbAntialiasColor };
+		for (int n = 0; n < 4; n++)
+		{
+			boxes[n].Items.Clear();
+			for (int i = 0; i < 16; i++)
+				boxes[n].Items.Add(i);
+			boxes[n].SelectedIndex = mySettings.colorIndex[n];
+		}
+		cbBackgroundTransparency.Checked = mySettings.backgndTransparency;
+		cbTextTransparency.Checked = mySettings.foregndTransparency;
+		cbOutlineTransparency.Checked = mySettings.outlineTransparency;
+		cbAntialiasTransparency.Checked = mySettings.antialiasTransparency;
+	}
+
+	static string Time2String(DateTime t)
+	{
+		return string.Format("{0:00}:{1:00}:{2:00},{3:000}", t.Hour, t.Minute, t.Second, t.Millisecond);
+	}
+
+	/// <summary>
+	/// "hh:mm:ss,mmm" in milliseconds; any other text throws.
+	/// </summary>
+	private int string2timeMsec(string time)
+	{
+		string[] parts = time.Split(':', ',');
+		if (parts.Length != 4)
+			throw new FormatException("Expected 'hh:mm:ss,mmm': " + time);
+		return ((int.Parse(parts[0]) * 60 + int.Parse(parts[1])) * 60 + int.Parse(parts[2])) * 1000 + int.Parse(parts[3]);
+	}
+
+	/// <summary>
+	/// Shows the subtitles' times again, after a shift or a synchronization.
+	/// </summary>
+	private void UpdateSubtitleTimes()
+	{
+		foreach (ListViewItem lvi in listViewEx1.Items)
+		{
+			Subtitle sub = mySubs.GetSubtitle(int.Parse(lvi.SubItems[1].Text) - 1);
+			lvi.SubItems[2].Text = Time2String(sub.StartTime);
+			lvi.SubItems[3].Text = Time2String(sub.EndTime);
+		}
+		if (mySettings.CheckSubDuration) CheckSub(-1);
+		Invalidate();
+	}
+
+	/// <summary>
+	/// The position controls show the selected subtitle's own window while it is edited alone
+	/// (when it has one), else the window of all subtitles.
+	/// </summary>
+	private void ShowPositionControls()
+	{
+		Subtitle sub = mySubs.GetSubtitle(SelectedSub);
+		bool own = IsEdditingCurrent && sub.x + sub.y + sub.width + sub.lines != 0;
+		IsInitialized = false;
+		nupHorizontalPos.Value = own ? sub.x : mySettings.subtitleWindow.X;
+		nupVerticalPos.Value = own ? sub.y : mySettings.subtitleWindow.Y;
+		nupWidth.Value = own ? sub.width : mySettings.subtitleWindow.Width;
+		nupSetLines.Value = own ? sub.lines : mySettings.maxLinesPerSubtitle;
+		IsInitialized = true;
+	}
+
+	/// <summary>
+	/// The preview: a frame of the video size with the background picture, the selected subtitle
+	/// and the subtitle window's frame, scaled into the area left of the controls and above the
+	/// list (preview pixel / previewScale = video pixel).
+	/// </summary>
+	protected override void OnPaint(PaintEventArgs e)
+	{
+		int w = myDVDInfo.VideoSizeX, h = myDVDInfo.VideoSizeY;
+		Bitmap frame = new Bitmap(w, h, e.Graphics);
+		Graphics fg = Graphics.FromImage(frame);
+		fg.Clear(Color.Black);
+		if (mySettings.ReloadBackground)
+		{
+			CreateBitmapFromFile();
+			mySettings.ReloadBackground = false;
+		}
+		if (myBackground != null)
+		{
+			// As in SUPPreviewForm: a scaled anamorphic picture fills the width, else the
+			// picture format sets the height; the picture is centred vertically.
+			Rectangle dest = new Rectangle(0, 0, w, (int)(h * mySettings.bckgndPicScale));
+			if (myDVDInfo.IsAnamorphic && mySettings.bckgndPicScale != 1.0f)
+				dest = new Rectangle(0, 0, w, Math.Min(h, w * myBackground.Height / myBackground.Width));
+			dest.Y = (h - dest.Height) >> 1;
+			fg.DrawImage(myBackground, dest, new Rectangle(0, 0, myBackground.Width, myBackground.Height), GraphicsUnit.Pixel);
+		}
+		if (mySubs.GetNoOfSubtitles() > 0)
+		{
+			Rectangle bottomOffset = new Rectangle(), newBottomOffset = new Rectangle();
+			Bitmap sub = mySubs.GetSubtitle(SelectedSub).Render(mySettings.ShowActualOutput ? Subtitle.RenderStyle.ActualOutput : Subtitle.RenderStyle.FullAntiAlias,
+				ref bottomOffset, ref newBottomOffset);
+			if (newBottomOffset.Width > 0 && newBottomOffset.Height > 0)
+			{
+				// The colours marked transparent let the background show through.
+				Color[] colors = { mySettings.backgndColor, mySettings.foregndColor, mySettings.outlineColor, mySettings.antialiasColor };
+				bool[] transparent = { mySettings.backgndTransparency, mySettings.foregndTransparency, mySettings.outlineTransparency, mySettings.antialiasTransparency };
+				System.Collections.ArrayList map = new System.Collections.ArrayList();
+				for (int i = 0; i < 4; i++)
+					if (transparent[i])
+					{
+						ColorMap cm = new ColorMap();
+						cm.OldColor = colors[i];
+						cm.NewColor = Color.Transparent;
+						map.Add(cm);
+					}
+				ImageAttributes ia = new ImageAttributes();
+				if (map.Count > 0) ia.SetRemapTable((ColorMap[])map.ToArray(typeof(ColorMap)));
+				fg.DrawImage(sub, newBottomOffset, 1, 1, newBottomOffset.Width, newBottomOffset.Height, GraphicsUnit.Pixel, ia);
+			}
+			sub.Dispose();
+		}
+		// The frame that PreviewForm_MouseMove drags and resizes, from the position controls.
+		fg.DrawRectangle(IsEdditingCurrent ? Pens.Red : Pens.Yellow, (float)nupHorizontalPos.Value, (float)nupVerticalPos.Value, (float)nupWidth.Value,
+			((float)nupSetLines.Value * mySettings.drawFont.GetHeight() + 10) * mySettings.lineHeight);
+		if (mySettings.FrameMarkers)
+		{
+			// Title-safe area (90% of the frame) and the frame's centre lines.
+			Pen marker = new Pen(Color.White);
+			marker.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
+			fg.DrawRectangle(marker, w / 20, h / 20, w - w / 10, h - h / 10);
+			fg.DrawLine(marker, w / 2, 0, w / 2, h);
+			fg.DrawLine(marker, 0, h / 2, w, h / 2);
+			marker.Dispose();
+		}
+		fg.Dispose();
+
+		previewScale = Math.Min((float)(gbSubtitleWindow.Left - 8) / w, (float)(listViewEx1.Top - 8) / h);
+		destRectangle = new RectangleF(0, 0, w * previewScale, h * previewScale);
+		Bitmap buffer = new Bitmap(ClientSize.Width, ClientSize.Height, e.Graphics);
+		Graphics bg = Graphics.FromImage(buffer);
+		bg.Clear(SystemColors.Control);
+		bg.DrawImage(frame, destRectangle);
+		e.Graphics.DrawImage(buffer, 0, 0);
+		bg.Dispose();
+		buffer.Dispose();
+		frame.Dispose();
+	}
+
 	private void UpdateMenuToolbar()
 	{
         // NumericUpDown.Value throws when assigned a value outside the control's Minimum..Maximum.

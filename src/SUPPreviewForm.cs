@@ -1392,7 +1392,7 @@ namespace SubtitleCreator
 				// for the other format. A background the user chose is kept.
 				if (Path.GetFileName(mySettings.backgndFile).EndsWith("NTSC720x480.JPG"))
 				{
-					mySettings.backgndFile = Path.GetDirectoryName(Application.ExecutablePath)+"\\Data\\Pal720x576.JPG";
+					mySettings.backgndFile = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Data", "Pal720x576.JPG");
 					mySettings.ReloadBackground = true;
 				}
 			}
@@ -1401,7 +1401,7 @@ namespace SubtitleCreator
 				mydvd.SetNTSC();
 				if (Path.GetFileName(mySettings.backgndFile).EndsWith("Pal720x576.JPG"))
 				{
-					mySettings.backgndFile = Path.GetDirectoryName(Application.ExecutablePath)+"\\Data\\NTSC720x480.JPG";
+					mySettings.backgndFile = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Data", "NTSC720x480.JPG");
 					mySettings.ReloadBackground = true;
 				}
 			}

@@ -26,6 +26,27 @@ namespace SubtitleCreator
                 return instance;
             }
         }
+
+        // Reads the settings and profiles: first the files beside the program (the defaults for
+        // first-time users), then the user's own copies in the application-data folder.
+        private Settings()
+        {
+            string programFolder = Path.GetDirectoryName(Application.ExecutablePath);
+            string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SubtitleCreator");
+            Directory.CreateDirectory(dataFolder);
+            altSettingsFile = Path.Combine(programFolder, "Settings.xml");
+            altProfilesFile = Path.Combine(programFolder, "Profiles.xml");
+            settingsFile = Path.Combine(dataFolder, "Settings.xml");
+            profilesFile = Path.Combine(dataFolder, "Profiles.xml");
+            CodePageDictionary = new ArrayList();
+            SubtitleDownloads = new ArrayList();
+            StartNewSubtitleFile = new ArrayList();
+            drawFont = new Font(FontFamily.GenericSansSerif, 22, FontStyle.Bold);
+            lineHeight = 1.0F;
+            VersionNumber = "2.2";
+            ReadSettings();
+            ReadProfiles();
+        }
         public string backgndFile = string.Empty;
         public string settingsFile = string.Empty;
         public string altSettingsFile = string.Empty;  // second choice location of settings.xml file
@@ -486,7 +507,9 @@ namespace SubtitleCreator
 
             settingsWriter.WriteComment("Sometimes, I want to see the output as bitmap too, so it's easier to " + Environment.NewLine
                 + "debug, especially for others. Can be either True or False.");
-            settingsWriter.WriteElementString("DebugMode", DebugMode.ToString());
+            settingsWriter.WriteStartElement("Debug");
+            settingsWriter.WriteAttributeString("DebugMode", DebugMode.ToString());
+            settingsWriter.WriteEndElement();
 
             settingsWriter.WriteComment("If your input file is badly formatted, you can set the following" + Environment.NewLine
                 + "to true. It will replace double spaces for one, remove spaces " + Environment.NewLine

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Text;
 
@@ -490,6 +491,133 @@ namespace SubtitleCreator
 			return outputPath;
 		}
 
+
+		// Draws the subtitle in its window (its own x, y, width and lines when set, else the
+		// settings' window) with outline, antialias and text as ProcessSubtitles does. bottomOffset
+		// gets that window on the video frame. The returned picture holds its content from (1,1),
+		// and newBottomOffset is where that content stands on the video frame (empty when nothing
+		// is drawn): the whole window with an opaque background, else the drawn pixels only.
+		// ActualOutput is what goes into the SUP: softened against interlace flicker, then every
+		// pixel set to the nearest of the four subtitle colours. FullAntiAlias is the smooth
+		// picture for the preview, on a transparent background when the background is transparent.
+		public unsafe Bitmap Render(RenderStyle style, ref Rectangle bottomOffset, ref Rectangle newBottomOffset)
+		{
+			Settings settings = Settings.Instance;
+			int maxLines = settings.maxLinesPerSubtitle;
+			if (x + y + lines == 0)
+				bottomOffset = settings.subtitleWindow;
+			else
+			{
+				bottomOffset = new Rectangle(x, y, width, (int)((lines * settings.drawFont.GetHeight() + 10) * settings.lineHeight));
+				maxLines = lines;
+			}
+			Color backgnd = (style == RenderStyle.FullAntiAlias && settings.backgndTransparency) ? Color.Transparent : settings.backgndColor;
+			Bitmap image = new Bitmap(bottomOffset.Width + 2, bottomOffset.Height + 2, PixelFormat.Format32bppArgb);
+			Graphics g = Graphics.FromImage(image);
+			g.Clear(backgnd);
+			if (style == RenderStyle.FullAntiAlias)
+				g.SmoothingMode = SmoothingMode.AntiAlias;
+
+			GraphicsPath path = String2Path(Text, g, new Rectangle(1, 1, bottomOffset.Width, bottomOffset.Height), maxLines);
+			Pen myPen = new Pen(settings.outlineColor, settings.outlineWidth);
+			myPen.Alignment = PenAlignment.Outset;
+			myPen.LineJoin = LineJoin.Miter;
+			myPen.MiterLimit = 2;
+			g.DrawPath(myPen, path);
+			myPen.Dispose();
+			myPen = new Pen(settings.antialiasColor, 1.5f);
+			myPen.Alignment = PenAlignment.Outset;
+			myPen.LineJoin = LineJoin.Miter;
+			myPen.MiterLimit = 2;
+			g.DrawPath(myPen, path);
+			myPen.Dispose();
+			using (SolidBrush brush = new SolidBrush(settings.foregndColor))
+				g.FillPath(brush, path);
+			g.Dispose();
+			path.Dispose();
+
+			int w = image.Width, h = image.Height;
+			BitmapData data = image.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			byte* bits = (byte*)data.Scan0;
+			int stride = data.Stride;
+			if (style == RenderStyle.ActualOutput)
+			{
+				// Each row is blended 1:2:1 with the rows above and below, so that a line one
+				// pixel high does not flicker between the two interlaced fields.
+				byte[] org = new byte[stride * h];
+				System.Runtime.InteropServices.Marshal.Copy(data.Scan0, org, 0, org.Length);
+				for (int row = 1; row < h - 1; row++)
+					for (int k = row * stride; k < row * stride + 4 * w; k++)
+						bits[k] = (byte)((org[k - stride] + 2 * org[k] + org[k + stride] + 2) >> 2);
+
+				Color[] colors = { settings.backgndColor, settings.foregndColor, settings.outlineColor, settings.antialiasColor };
+				for (int row = 0; row < h; row++)
+					for (byte* p = bits + row * stride; p < bits + row * stride + 4 * w; p += 4)
+					{
+						for (colorIndex = 0; colorIndex < 4 && !ComparePixel(p, colors[colorIndex]); colorIndex++) ;
+						if (colorIndex == 4)
+						{
+							difference = int.MaxValue;
+							for (int c = 0; c < 4; c++)
+							{
+								currentDifference = Math.Abs(p[0] - colors[c].B) + Math.Abs(p[1] - colors[c].G) + Math.Abs(p[2] - colors[c].R);
+								if (currentDifference < difference)
+								{
+									difference = currentDifference;
+									colorIndex = c;
+								}
+							}
+						}
+						SetPixel(p, colors[colorIndex]);
+					}
+			}
+
+			// With an opaque background the whole window is the content, else the pixels that
+			// differ from the background.
+			if (!settings.backgndTransparency)
+			{
+				image.UnlockBits(data);
+				newBottomOffset = bottomOffset;
+				return image;
+			}
+			int left = w, top = h, right = -1, bottom = -1;
+			for (int row = 0; row < h; row++)
+				for (int col = 0; col < w; col++)
+				{
+					byte* p = bits + row * stride + 4 * col;
+					if (backgnd.A == 0 ? p[3] != 0 : !ComparePixel(p, backgnd))
+					{
+						left = Math.Min(left, col); right = Math.Max(right, col);
+						top = Math.Min(top, row); bottom = Math.Max(bottom, row);
+					}
+				}
+			if (right < 0)
+			{
+				image.UnlockBits(data);
+				newBottomOffset = Rectangle.Empty;
+				return image;
+			}
+			Rectangle content = Rectangle.FromLTRB(left, top, right + 1, bottom + 1);
+			newBottomOffset = new Rectangle(bottomOffset.X + content.X - 1, bottomOffset.Y + content.Y - 1, content.Width, content.Height);
+
+			// Copies the content to (1,1) of a picture one pixel larger on each side.
+			Bitmap output = new Bitmap(content.Width + 2, content.Height + 2, PixelFormat.Format32bppArgb);
+			g = Graphics.FromImage(output);
+			g.Clear(backgnd);
+			g.Dispose();
+			BitmapData outData = output.LockBits(new Rectangle(0, 0, output.Width, output.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			for (int row = 0; row < content.Height; row++)
+			{
+				byte* from = bits + (content.Y + row) * stride + 4 * content.X;
+				byte* to = (byte*)outData.Scan0 + (row + 1) * outData.Stride + 4;
+				for (int k = 0; k < 4 * content.Width; k++)
+					to[k] = from[k];
+			}
+			output.UnlockBits(outData);
+			image.UnlockBits(data);
+			image.Dispose();
+			return output;
+		}
 
 		private string translateChar(string str) 
 		{
