@@ -712,7 +712,8 @@ namespace SubtitleCreator
         // By default, output goes to the DVD's own folder; step 2 adds the SC_TEMP, AUDIO_TS and
         // VIDEO_TS subfolders.
         InputPath = OutputPath = Path.GetDirectoryName(openFileDialog1.FileName);
-        string[] myIfos = Directory.GetFiles(InputPath, "*.ifo");
+        // DVD file names are upper case; the pattern must match them where names are case-sensitive.
+        string[] myIfos = Directory.GetFiles(InputPath, "*.IFO");
 
         if (myIfos.Length <= 2)
           cbKeepMenus.Visible = false;

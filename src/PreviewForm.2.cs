@@ -1146,6 +1146,7 @@ namespace SubtitleCreator
             this.listViewEx1.SelectedIndexChanged += new System.EventHandler(this.listViewEx1_SelectedIndexChanged);
             this.listViewEx1.DragEnter += new System.Windows.Forms.DragEventHandler(this.listViewEx1_DragEnter);
             this.listViewEx1.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.listViewEx1_ItemCheck);
+            this.listViewEx1.SubItemClicked += new ListViewEx.SubItemEventHandler(this.listViewEx1_SubItemClicked);
             // 
             // chChecked
             // 

@@ -55,7 +55,7 @@ namespace SubtitleCreator
           SUP mySUP = SUP.Instance;
           mySettings.SUPSyncFile = dialog.FileName;
           this.Cursor = Cursors.WaitCursor;
-          this.bAbort.Enabled = true;
+          this.bAbort.Visible = this.bAbort.Enabled = true;
           mySUP.Filename = mySettings.SUPSyncFile;
           mySUP.myProgressBar = this.IDProgressBar;
           mySUP.myCallback = new SUP.ReturnResultCallback(this.ReadSUPResult);
@@ -144,12 +144,13 @@ namespace SubtitleCreator
 
     private void miConvertFrameRate_Click(object sender, EventArgs e)
     {
+      // The dialog's first control is its question.
       dialogSubtitleFrameRate dialog = new dialogSubtitleFrameRate();
-      dialog.Text = "Frame rate the subtitles were timed for";
+      dialog.Controls[0].Text = "Frame rate the subtitles were timed for:";
       dialog.ShowDialog();
       float fromFps = mySettings.fps;
       dialog = new dialogSubtitleFrameRate();
-      dialog.Text = "Frame rate wanted";
+      dialog.Controls[0].Text = "Frame rate wanted:";
       dialog.ShowDialog();
       ConvertFrameRate(fromFps, mySettings.fps);
       this.UpdateSubtitleTimes();
@@ -462,7 +463,7 @@ namespace SubtitleCreator
           sub.Text = Text.Substring(0, loc);
           // The first '|' splits the text: the part before it stays in the original line, and the
           // rest goes to the inserted line.
-          newSub.Text = Text.Substring(loc + 1, (Text.Length - loc) - 2);
+          newSub.Text = Text.Substring(loc + 1, (Text.Length - loc) - 1);
           // Time is shared in proportion to characters. For example, with 40 characters, '|' at 15
           // and 4000 ms, the first line ends at start + 1500 ms, and the new line starts 1 ms
           // later and keeps the old end.

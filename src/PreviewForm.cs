@@ -607,6 +607,19 @@ public partial class PreviewForm : System.Windows.Forms.Form
 		foreach (CodePageDef cp in mySettings.CodePageDictionary)
 			miCodePages.MenuItems.Add(cp.Name, new EventHandler(miCodePage_Click)).Checked = cp.CodePage == mySettings.CodePage;
 
+		// Until a DVD is opened only 'Open DVD' acts; without a DVD player its label shows.
+		foreach (Control c in panelDVDbuttons.Controls)
+			if (c is Button) c.Enabled = c == bOpenDVD;
+		bABrepeat.Enabled = bJump2Subtitle.Enabled = false;
+		try
+		{
+			new DvdGraphBuilder();
+		}
+		catch
+		{
+			labelDVDbuttons.Visible = true;
+		}
+
 		CreateBitmapFromFile(g, mySettings.backgndFile);
 		PreviewForm_Resize(null, null);
 
@@ -705,7 +718,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
 			if (myDVDInfo.IsAnamorphic && mySettings.bckgndPicScale != 1.0f)
 				dest = new Rectangle(0, 0, w, Math.Min(h, w * myBackground.Height / myBackground.Width));
 			dest.Y = (h - dest.Height) >> 1;
-			fg.DrawImage(myBackground, dest, new Rectangle(0, 0, myBackground.Width, myBackground.Height), GraphicsUnit.Pixel);
+			fg.DrawImage(myBackground, dest);
 		}
 		if (mySubs.GetNoOfSubtitles() > 0)
 		{

@@ -789,7 +789,9 @@ namespace SubtitleCreator
 			// Centres the background vertically. For example, a frame 576 high with a picture 432
 			// high gives Y = (576 - 432) >> 1 = 72.
 			rectDest.Y = (DVDinfo.Instance.VideoSizeY - rectDest.Height) >> 1;
-			g.DrawImage(myBackground,rectDest,rectSrc,gu);
+			// rectSrc is the whole picture: libgdiplus does not stretch the width through the
+			// source-rectangle overload when the heights match, this one does.
+			g.DrawImage(myBackground,rectDest);
 			SUP mySup = SUP.Instance;
 			if (mySup.GetNoOfSubtitles() > 0)
 			{
@@ -995,7 +997,7 @@ namespace SubtitleCreator
 				Rectangle r = mySUP.GetBitmapPosition(i);
 				// Each image is named after its index and position. For example, "SUP" with the
 				// third entry at 100,450 sized 520x60 gives "SUP0003-x100y450w520h060.png".
-				string bmfile = Path.GetDirectoryName(myFileDialog.FileName) + "\\"
+				string bmfile = Path.GetDirectoryName(myFileDialog.FileName) + Path.DirectorySeparatorChar
 					+ Path.GetFileNameWithoutExtension(myFileDialog.FileName)
 					+ (i+1).ToString("0000")
 					+ "-x"+r.X.ToString("000")

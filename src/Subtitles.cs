@@ -465,7 +465,7 @@ namespace SubtitleCreator
 							if (Options.DebugMode)
 							{
 								string FileString=Path.GetDirectoryName(Options.OutputSUPFile);
-								FileString+=@"\subtitle"+(i+1).ToString("000")+".png";
+								FileString+=Path.DirectorySeparatorChar+"subtitle"+(i+1).ToString("000")+".png";
 								Image.Save(FileString, System.Drawing.Imaging.ImageFormat.Png);
 							}
 							StartTime=Subs.GetStartTime(i);
@@ -579,7 +579,7 @@ namespace SubtitleCreator
 							if (Options.DebugMode)
 							{
 								string FileString=Path.GetDirectoryName(Options.OutputSUPFile);
-								FileString+="\\subtitle"+(i+1).ToString("000")+".png";
+								FileString+=Path.DirectorySeparatorChar+"subtitle"+(i+1).ToString("000")+".png";
 								image.Save(FileString, System.Drawing.Imaging.ImageFormat.Png);
 							}
 							StartTime=GetStartTime(i);

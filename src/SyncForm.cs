@@ -38,6 +38,7 @@ namespace SubtitleCreator
 			pbSUP.Bounds = new Rectangle(8, 396, 330, 156);
 			pbSUP.SizeMode = PictureBoxSizeMode.Zoom;
 			pbSUP.BorderStyle = BorderStyle.FixedSingle;
+			pbSUP.Visible = !Settings.Instance.TextBasedSynchronization;
 			lbPairs.Bounds = new Rectangle(346, 428, 426, 92);
 			Button bPair = AddButton("Pair selected", new Rectangle(346, 396, 120, 26));
 			bPair.Click += new EventHandler(bPair_Click);
@@ -153,7 +154,9 @@ namespace SubtitleCreator
 				float s1 = mySubs.GetStartTime(subIndex[k]), s2 = mySubs.GetStartTime(subIndex[k+1]);
 				float t1 = SyncTime(syncIndex[k]), t2 = SyncTime(syncIndex[k+1]);
 				speed[k] = (t2 - t1) / (s2 - s1);
-				offset[k] = t1 - s1 * speed[k];
+				// AdjustTime cuts the new time to whole ticks: half a millisecond more makes a
+				// float result such as 49999.998 land on 50000.
+				offset[k] = t1 - s1 * speed[k] + 0.5F;
 			}
 			for (int k = 0; k < n-1; k++)
 				mySubs.AdjustTime(k == 0 ? 0 : subIndex[k], k == n-2 ? mySubs.GetNoOfSubtitles() : subIndex[k+1], speed[k], offset[k]);

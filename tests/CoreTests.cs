@@ -140,7 +140,7 @@ public class CoreTests : IDisposable
 
 		settings.DebugMode = settings.CleanUp = false; settings.MaxCharPerSecond = 0; settings.ShowEverySUP = 0;
 		settings.PgcDemux = settings.MuxMan = settings.BatchUpdateIFO = null;
-		// Only the first file is read when it exists beside the program, so the saved ones stand there.
+		// The user's files are read only after the ones beside the program: the saved files stand first.
 		settings.altSettingsFile = settings.settingsFile; settings.settingsFile = Path.Combine(dir, "none.xml");
 		settings.altProfilesFile = settings.profilesFile; settings.profilesFile = settings.settingsFile;
 		settings.ReadSettings();

@@ -31,12 +31,12 @@ public class SyncTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	// Writes an SRT with one subtitle at each start (seconds), one second long, and returns its path.
+	// Writes an SRT with one subtitle at each start (seconds), half a second long, and returns its path.
 	string Srt(string name, params int[] starts)
 	{
 		string text = "";
 		for (int i = 0; i < starts.Length; i++)
-			text += (i + 1) + "\n" + Stamp(starts[i] * 1000) + " --> " + Stamp(starts[i] * 1000 + 1000) + "\nLine " + (i + 1) + "\n\n";
+			text += (i + 1) + "\n" + Stamp(starts[i] * 1000) + " --> " + Stamp(starts[i] * 1000 + 500) + "\nLine " + (i + 1) + "\n\n";
 		string path = Path.Combine(dir, name);
 		File.WriteAllText(path, text);
 		return path;
@@ -96,7 +96,7 @@ public class SyncTests : IDisposable
 		Load(Srt("movie.srt", 10, 20, 30, 40));
 		SyncForm.Synchronize(new[] { 0, 2 }, new[] { 0, 2 });
 		Starts(5000, 25000, 45000, 65000);
-		Assert.InRange(Subtitles.Instance.GetEndTime(0), 6999, 7001);
+		Assert.InRange(Subtitles.Instance.GetEndTime(0), 5999, 6001);
 	}
 
 	[Fact]

@@ -1,0 +1,149 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using SubtitleCreator;
+using Xunit;
+
+// The DVD authoring wizard's steps, run through its own code with the stand-ins in stubs/ (built
+// beside the tests) on a small DVD folder made here: the example IFO and a dummy VOB.
+public class WizardTests : IDisposable
+{
+	static readonly string bin = Path.GetDirectoryName(typeof(WizardTests).Assembly.Location);
+	readonly string dvd = Path.Combine(Path.GetTempPath(), "wizardtests-" + Guid.NewGuid().ToString("N"));
+	readonly Settings settings = Settings.Instance;
+	readonly string ifo = Settings.Instance.InputIFOFile, pgcDemux = Settings.Instance.PgcDemux,
+		muxMan = Settings.Instance.MuxMan, batchUpdateIFO = Settings.Instance.BatchUpdateIFO;
+	readonly DvdWizardForm wizard;
+
+	public WizardTests()
+	{
+		// Without the stand-in the demux would show its error box, which hangs under Xvfb.
+		Assert.True(File.Exists(Path.Combine(bin, "PgcDemux.exe")), "stubs/PgcDemux not built beside the tests");
+		Directory.CreateDirectory(dvd);
+		File.Copy(Path.Combine(bin, "Examples", "VTS_01_0.IFO"), Path.Combine(dvd, "VTS_01_0.IFO"));
+		File.Copy(Path.Combine(bin, "Examples", "VTS_01_0.IFO"), Path.Combine(dvd, "VTS_01_0.BUP"));
+		File.WriteAllBytes(Path.Combine(dvd, "VTS_01_1.VOB"), new byte[100000]);
+		settings.PgcDemux = Path.Combine(bin, "PgcDemux.exe");
+		settings.MuxMan = Path.Combine(bin, "MuxMan.exe");
+		settings.BatchUpdateIFO = Path.Combine(bin, "batchupdateifo.exe");
+		wizard = new DvdWizardForm();
+		// What Step 1 (bBrowseDVD_Click) sets once the user has picked the DVD.
+		Set("InputPath", dvd);
+		Set("OutputPath", dvd);
+		Set("IfoFileName", dvd + "\\VTS_01_0.IFO");
+		settings.InputIFOFile = dvd + "\\VTS_01_0.IFO";
+		DVDinfo.Instance.ReadIFO(settings.InputIFOFile);
+	}
+
+	public void Dispose()
+	{
+		wizard.Dispose();
+		settings.DvdWizardForm = null;
+		settings.PgcDemux = pgcDemux;
+		settings.MuxMan = muxMan;
+		settings.BatchUpdateIFO = batchUpdateIFO;
+		settings.InputIFOFile = ifo;
+		DVDinfo.Instance.ReadIFO(ifo);
+		Directory.Delete(dvd, true);
+	}
+
+	static FieldInfo Field(string name)
+	{
+		return typeof(DvdWizardForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+	}
+	object Get(string name) { return Field(name).GetValue(wizard); }
+	void Set(string name, object value) { Field(name).SetValue(wizard, value); }
+	void Call(string name, params object[] args)
+	{
+		typeof(DvdWizardForm).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wizard, args);
+	}
+	void Run(string method, string process, params object[] args)
+	{
+		Call(method, args);
+		Process p = (Process)Get(process);
+		p.WaitForExit();
+		Assert.Equal(0, p.ExitCode);
+	}
+
+	// Step 2 demuxes the original subtitles; Start takes the progress baseline, demuxes video and
+	// audio, and writes the project.
+	string DemuxAndWriteProject()
+	{
+		Call("bNext_Click", null, EventArgs.Empty);
+		((Process)Get("pPgc")).WaitForExit();
+		Call("AuthoringProgress");
+		Run("DemuxDVD", "pPgc", true, true);
+		string temp = (string)Get("TempPath");
+		wizard.WriteProjectFile(temp + "MuxManProject.mxp");
+		return temp;
+	}
+
+	[Fact]
+	public void DemuxWritesWhatTheProjectFileIsMadeOf()
+	{
+		string temp = DemuxAndWriteProject();
+		string mxp = File.ReadAllText(temp + "MuxManProject.mxp");
+		string sc = Path.Combine(dvd, "SC_TEMP");
+		Assert.Contains("Destination Folder=" + dvd + "\\VIDEO_TS\\", mxp);
+		Assert.Contains("Size=100000", mxp); // VideoFile.m2v
+		Assert.Contains("File=" + temp + "AudioFile_80.ac3", mxp);
+		Assert.Contains("Delay=0", mxp); // LogFile.txt's [Audio Delays]
+		Assert.Contains("File=" + temp + "Subpictures_20.sup", mxp);
+		Assert.True(File.Exists(Path.Combine(sc, "Subpictures_20.sup")));
+		// Celltimes.txt: six cells, the last (90 minutes at 25 fps) 5 seconds short, as MuxMan needs.
+		Assert.Contains("Name=Segment_1_scn7", mxp);
+		Assert.Contains("Scene Time=01:29:55:00", mxp);
+	}
+
+	[Fact]
+	public void AuthoringMuxesTheNewDvdAndUpdatesTheOriginalIfo()
+	{
+		// Step 3: a German subtitle as the second stream, converted into the temp folder.
+		SubtitleDescription sub = new SubtitleDescription();
+		sub.ShortLanguageCode = "de";
+		sub.Filename = "movie.sup";
+		sub.IsPresent = sub.TurnOnByDefault = true;
+		DVDinfo.Instance.SubtitleDescriptions.Add(sub);
+		Directory.CreateDirectory(Path.Combine(dvd, "SC_TEMP"));
+		File.WriteAllBytes(Path.Combine(dvd, "SC_TEMP", "movie.sup"), new byte[500]);
+		string temp = DemuxAndWriteProject();
+		Assert.Contains("SetSTN subpicture=2:ON", File.ReadAllText(temp + "MuxManProject.mxp"));
+
+		Run("MuxDVD", "pMux");
+		string video = Path.Combine(dvd, "VIDEO_TS");
+		Assert.Equal(100500, new FileInfo(Path.Combine(video, "VTS_01_1.VOB")).Length);
+		Assert.True(File.Exists(Path.Combine(video, "VTS_01_0.IFO")));
+		Assert.True(File.Exists(temp + "muxmanlog"));
+		Call("AuthoringProgress");
+		Assert.EndsWith("% of authoring done...", wizard.Text);
+
+		Run("BatchUpdateIFO", "pUpdateIFO");
+		DVDinfo.Instance.ReadIFO(settings.InputIFOFile);
+		Assert.Equal(2, DVDinfo.Instance.SubtitleDescriptions.Count);
+		Assert.Equal("de", ((SubtitleDescription)DVDinfo.Instance.SubtitleDescriptions[1]).ShortLanguageCode);
+	}
+
+	[Fact]
+	public void MissingFilesOrToolsStartNothingAndAskNothing()
+	{
+		// Load finds both required tools; BatchUpdateIFO "-1" means: don't ask for it again.
+		settings.BatchUpdateIFO = "-1";
+		Call("DvdWizardForm_Load", null, EventArgs.Empty);
+		Assert.False(wizard.IsDisposed);
+		// No IFO: no demux; no project file: no mux.
+		Set("pPgc", null);
+		Set("IfoFileName", dvd + "\\none.IFO");
+		Call("DemuxDVD", true, true);
+		Assert.Null(Get("pPgc"));
+		Set("pMux", null);
+		Set("TempPath", dvd + "\\");
+		Call("MuxDVD");
+		Assert.Null(Get("pMux"));
+		// A tool that is not there does not start, and the wizard shows no error for it.
+		settings.BatchUpdateIFO = Path.Combine(dvd, "batchupdateifo.exe");
+		Call("BatchUpdateIFO");
+		Assert.Throws<InvalidOperationException>(() => ((Process)Get("pUpdateIFO")).HasExited);
+	}
+}
