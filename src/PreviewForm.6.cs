@@ -214,18 +214,14 @@ namespace SubtitleCreator
 		{
 			if (dvdInfo == null) return;
 			DvdVideoAttr va;
-			DvdPlayLocation loc;
-			DvdDomain domain;
 			dvdInfo.GetCurrentVideoAttributes(out va);
-			dvdInfo.GetCurrentLocation(out loc);
-			dvdInfo.GetCurrentDomain(out domain);
 			MessageBox.Show(this, string.Format(
 				"Source resolution: {0}x{1}\nFrame height: {2} lines, {3} frames/s\nAspect ratio: {4}:{5}\n" +
 				"Source letterboxed: {6}\nFilm mode: {7}\nPan-scan permitted: {8}\nLetterbox permitted: {9}\n\n" +
 				"Now at: title {10}, chapter {11}, {12:00}:{13:00}:{14:00} ({15})",
 				va.sourceResolutionX, va.sourceResolutionY, va.frameHeight, va.frameRate, va.aspectX, va.aspectY,
 				va.isSourceLetterboxed, va.isFilmMode, va.panScanPermitted, va.letterboxPermitted,
-				loc.TitleNum, loc.ChapterNum, loc.timeCode.bHours, loc.timeCode.bMinutes, loc.timeCode.bSeconds, domain),
+				currnTitle, currnChapter, currnTime.bHours, currnTime.bMinutes, currnTime.bSeconds, currnDomain),
 				"DVD video attributes", MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 

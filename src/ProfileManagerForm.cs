@@ -19,17 +19,17 @@ namespace SubtitleCreator
 			Text = "Manage profiles";
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = MinimizeBox = false;
-			ClientSize = new Size(300, 200);
+			ClientSize = new Size(320, 200);
 			lbProfiles.SetBounds(8, 8, 200, 186);
 			bDelete.Text = "Delete";
-			bDelete.SetBounds(216, 8, 76, 24);
+			bDelete.SetBounds(216, 8, 96, 24);
 			bDelete.Click += delegate { if (lbProfiles.SelectedIndex >= 0 && !DeleteProfile(lbProfiles.SelectedIndex + 1))
 				MessageBox.Show(this, "The last profile cannot be deleted.", "Delete profile", MessageBoxButtons.OK, MessageBoxIcon.Warning); };
 			bDefault.Text = "Make default";
-			bDefault.SetBounds(216, 38, 76, 24);
+			bDefault.SetBounds(216, 38, 96, 24);
 			bDefault.Click += delegate { if (lbProfiles.SelectedIndex >= 0) MakeDefault(lbProfiles.SelectedIndex + 1); };
 			bClose.Text = "Close";
-			bClose.SetBounds(216, 170, 76, 24);
+			bClose.SetBounds(216, 170, 96, 24);
 			bClose.Click += delegate { Close(); };
 			Controls.AddRange(new Control[] { lbProfiles, bDelete, bDefault, bClose });
 			CancelButton = bClose;

@@ -2,8 +2,9 @@
 // navigator, decoder and video renderer, which these machines lack: only the types and members
 // that SubtitleCreator calls, written from its calls. DvdGraphBuilder plays a DVD folder on a
 // clock and draws no video: the title is the longest program chain of the folder's VTS_xx_0.IFO
-// files, its chapters are that chain's programs, and its events are posted to the window given
-// to SetNotifyWindow, on that window's UI thread.
+// files, its chapters are that chain's programs. The location (title, chapter, time) and domain
+// go out as events, posted to the window given to SetNotifyWindow on that window's UI thread;
+// IDvdInfo2 gives the title's length and the video attributes.
 using System;
 using System.Collections;
 using System.Drawing;
@@ -31,12 +32,6 @@ namespace DShowNET.Dvd
 		public object dvdCmd;
 	}
 
-	public struct DvdPlayLocation
-	{
-		public int TitleNum, ChapterNum;
-		public DvdTimeCode timeCode;
-	}
-
 	public struct DvdVideoAttr
 	{
 		public bool panScanPermitted, letterboxPermitted, isSourceLetterboxed, isFilmMode;
@@ -62,8 +57,6 @@ namespace DShowNET.Dvd
 
 	public interface IDvdInfo2
 	{
-		int GetCurrentDomain(out DvdDomain pDomain);
-		int GetCurrentLocation(out DvdPlayLocation pLocation);
 		int GetTotalTitleTime(out DvdTimeCode pTotalTime, out int ulTimeCodeFlags);
 		int GetCurrentVideoAttributes(out DvdVideoAttr pATR);
 	}
@@ -378,23 +371,6 @@ namespace DShowNET.Dvd
 		}
 
 		// IDvdInfo2
-
-		public int GetCurrentDomain(out DvdDomain pDomain)
-		{
-			pDomain = domain;
-			return 0;
-		}
-
-		public int GetCurrentLocation(out DvdPlayLocation pLocation)
-		{
-			lock (this)
-			{
-				pLocation.TitleNum = 1;
-				pLocation.ChapterNum = ChapterAt(Now());
-				pLocation.timeCode = TimeCode(Now());
-			}
-			return 0;
-		}
 
 		public int GetTotalTitleTime(out DvdTimeCode pTotalTime, out int ulTimeCodeFlags)
 		{
