@@ -185,6 +185,8 @@ public class MainWindowTests : IDisposable
 		string saved = File.ReadAllText(file);
 		Assert.Contains("One", saved);
 		Assert.DoesNotContain("Two", saved);
+		form.OpenSubtitleFile(file);
+		Assert.Equal("One", Cell(0, 5));
 	}
 
 	[Fact]
@@ -247,7 +249,7 @@ public class MainWindowTests : IDisposable
 		string file = Path.Combine(dir, "bad.srt");
 		File.WriteAllText(file, "not a subtitle\n");
 		form.OpenSubtitleFile(file);
-		Assert.Equal(1, List.Items.Count);
+		Assert.Single(List.Items);
 		Assert.StartsWith("Error reading subtitle number", Cell(0, 5));
 		Assert.False(List.Items[0].Checked);
 	}
