@@ -484,6 +484,7 @@ namespace SubtitleCreator
 
 		private void cbColor_DrawItem(object sender, DrawItemEventArgs e)
 		{
+			if (e.Index < 0) return;	// as in SUPPreviewForm: an emptied combo draws no swatch
 			// create the colour-swatch for the combobox
 			Graphics g    = e.Graphics;
 			Bitmap bitmap = new Bitmap(14, 14, this.CreateGraphics());

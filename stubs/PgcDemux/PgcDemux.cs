@@ -2,8 +2,8 @@
 // It takes the wizard's arguments (-pgc N, -m2v, -noaud, -nosub, the IFO, the output folder) and writes
 // what the wizard reads next, from the IFO and the title's VOBs: Celltimes.txt (each cell's end frame),
 // LogFile.txt with its [Audio Delays], and, as asked, VideoFile.m2v (the title's VOBs copied as they
-// are), one AudioFile_8N.ac3 per audio stream and one Subpictures_2N.sup per subpicture stream (empty).
-// It does not demultiplex anything.
+// are), one AudioFile_8N.ac3 per audio stream and one Subpictures_2N.sup per sub-picture stream of the
+// PGC (both empty). It does not demultiplex anything.
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -63,8 +63,14 @@ class PgcDemux
 		}
 		for (int a = 0; aud && a < audio; a++)
 			File.Create(Path.Combine(dir, "AudioFile_" + (0x80 + a).ToString("X") + ".ac3")).Close();
+		// A sub-picture stream of the PGC (status words from 0x1C, 4 bytes each) has the id 0x20 plus
+		// the first non-zero of its status word's three low bytes.
 		for (int s = 0; sub && s < subs; s++)
-			File.Create(Path.Combine(dir, "Subpictures_" + (0x20 + s).ToString("X") + ".sup")).Close();
+		{
+			int at = p + 0x1C + 4 * s, id = ifo[at + 1] != 0 ? ifo[at + 1] : ifo[at + 2] != 0 ? ifo[at + 2] : ifo[at + 3];
+			if (BE(ifo, at, 4) != 0)
+				File.Create(Path.Combine(dir, "Subpictures_" + (0x20 + id).ToString("X") + ".sup")).Close();
+		}
 		return 0;
 	}
 
