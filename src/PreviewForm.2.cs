@@ -1290,6 +1290,7 @@ namespace SubtitleCreator
             // 
             this.menuItem30.Index = 14;
             this.menuItem30.Text = "Unselect lines with http or @";
+            this.menuItem30.Click += new System.EventHandler(this.miDeselectLines_Click);
             // 
             // menuItem32
             // 

@@ -227,7 +227,7 @@ namespace SubtitleCreator
 				// Rows with the default background carry no error mark and are removed. After
 				// this, row indexes no longer match subtitle indexes until DisplaySubtitles
 				// rebuilds the list.
-				foreach (ListViewItem lvi in listViewEx1.Items)
+				foreach (ListViewItem lvi in new System.Collections.ArrayList(listViewEx1.Items))
 					if (lvi.BackColor == SystemColors.Window)
 						lvi.Remove();
 				listViewEx1.EndUpdate();
@@ -276,7 +276,7 @@ namespace SubtitleCreator
 		{
 			// change the AddSubtitles to whatever we had previously unless
 			// they've chosen to append when dropping the files
-			string[] filenames = (string[]) e.Data.GetData("FileName");
+			string[] filenames = (string[]) e.Data.GetData(DataFormats.FileDrop);	// Mono puts one string under "FileName"
 			string ext = Path.GetExtension(filenames[0]).ToLower();
 			if (ext.Equals(".srt") || ext.Equals(".sub"))
 			{
@@ -298,7 +298,7 @@ namespace SubtitleCreator
 			// Only accept files, not texts
 			if (e.Data.GetDataPresent("FileName"))
 			{
-				string[] filenames = (string[]) e.Data.GetData("FileName");
+				string[] filenames = (string[]) e.Data.GetData(DataFormats.FileDrop);
 				string ext = Path.GetExtension(filenames[0]).ToLower();
 				if (ext.Equals(".srt") || ext.Equals(".sub"))
 				{
@@ -306,8 +306,8 @@ namespace SubtitleCreator
 					// append and Link for replace.
 					if ((mySettings.AddSubtitles || (e.KeyState & 0x8) == 0x8) && (e.KeyState & 0x4) != 0x4)
 						e.Effect = DragDropEffects.Copy;
-					else
-						e.Effect = DragDropEffects.Link;
+					else	// Link where the source allows it (Mono's drops allow Copy only)
+						e.Effect = (e.AllowedEffect & DragDropEffects.Link) != 0 ? DragDropEffects.Link : DragDropEffects.Copy;
 				}
 				else
 					e.Effect = DragDropEffects.None;
@@ -423,6 +423,7 @@ namespace SubtitleCreator
 			// the CodePageDictionary keys.
 			mySettings.CodePage = ((CodePageDef) mySettings.CodePageDictionary[cp.Index]).CodePage;
 			// The current file is read again so the new code page takes effect.
+			if (mySettings.InputSRTFile == null) return;	// none open yet: it applies to the next one
 			OpenSubtitleFile(mySettings.InputSRTFile);
 		}
 

@@ -64,7 +64,6 @@ namespace SubtitleCreator
 			labelDVDbuttons.Visible = false;
 			foreach (Control c in panelDVDbuttons.Controls) c.Enabled = true;
 			bABrepeat.Enabled = bJump2Subtitle.Enabled = true;
-			menuItem1.Visible = true;
 			playState = PlayState.Stopped;
 			menuPbackPlay_Click(null, null);
 			UpdateTrackBar();

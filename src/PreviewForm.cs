@@ -356,7 +356,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
                 string systemDir = Environment.GetFolderPath(Environment.SpecialFolder.System);
                 // Embedded quotes are removed so the package path stays one quoted argument to
                 // msiexec.
-                ProcessStartInfo installInfo = new ProcessStartInfo(systemDir + "\\msiexec.exe", "/i \"" + package.Replace("\"", "") + "\"");
+                ProcessStartInfo installInfo = new ProcessStartInfo(Path.Combine(systemDir, "msiexec.exe"), "/i \"" + package.Replace("\"", "") + "\"");
                 Process.Start(installInfo);
                 return;
             }
@@ -784,6 +784,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
 		if (mySettings.SpecialKeys.Count >0)
 		{
 			cbInsertSymbol.BeginUpdate();
+			cbInsertSymbol.Items.Clear();	// restoring the default settings fills it again
 			cbInsertSymbol.Items.Add("Insert auto-text");
 
 			foreach (string mySymbol in mySettings.SpecialKeys.Keys)

@@ -100,7 +100,7 @@ namespace SubtitleCreator
             {
                 // Wraps round to the start; StartIndex is scanned again, so a match there is found
                 // on either pass.
-                for (int i = 0; i <= StartIndex; i++)
+                for (int i = 0; i <= StartIndex && i < subs.GetNoOfSubtitles(); i++)
                 {
                     string searchInText;
                     if (SearchCaseSentitive)

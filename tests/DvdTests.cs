@@ -13,6 +13,7 @@ public class DvdTests : IDisposable
 	readonly string dir = Path.Combine(Path.GetTempPath(), "dvdtests-" + Guid.NewGuid().ToString("N"));
 	readonly Settings settings = Settings.Instance;
 	readonly string dvdFile = Settings.Instance.myDVDfile, srt = Settings.Instance.InputSRTFile, sup = Settings.Instance.OutputSUPFile;
+	readonly bool dvdSync = Settings.Instance.EnableDVDsync;
 	PreviewForm form;
 
 	public DvdTests() { Directory.CreateDirectory(dir); }
@@ -23,6 +24,7 @@ public class DvdTests : IDisposable
 		settings.myDVDfile = dvdFile;
 		settings.InputSRTFile = srt;
 		settings.OutputSUPFile = sup;
+		settings.EnableDVDsync = dvdSync;
 		Subtitles.Instance.ReadSubtitles(new StreamReader(new MemoryStream()), false, 0);
 		Directory.Delete(dir, true);
 	}
@@ -35,7 +37,7 @@ public class DvdTests : IDisposable
 		for (int i = 1; i <= 4; i++) text += i + "\n00:00:" + i + "0,000 --> 00:00:" + i + "5,000\nLine " + i + "\n\n";
 		File.WriteAllText(Path.Combine(dir, "movie.srt"), text);
 		File.Copy(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Examples", "VTS_01_0.IFO"), Path.Combine(dir, "VTS_01_0.IFO"));
-		settings.myDVDfile = dir;
+		settings.myDVDfile = dir + "\\VTS_01_0.IFO";	// as the wizard sets it
 		form = new PreviewForm();
 		form.Show();
 		form.OpenSubtitleFile(Path.Combine(dir, "movie.srt"));
@@ -141,6 +143,75 @@ public class DvdTests : IDisposable
 		Pump(() => Seconds() == 28);
 		Assert.Equal(28, Seconds());
 		Assert.Equal("Playing", State());
+	}
+
+	[Fact]
+	public void StepPreviousChapterSpeedsAndBackwards()
+	{
+		Open();
+		Call("menuPbackPause_Click");
+		Seek(800);
+		Call("miPlayback_Click", Field<MenuItem>("miStep"));
+		Pump(() => Field<DvdTimeCode>("currnTime").bFrames == 1);
+		Assert.Equal(1, Field<DvdTimeCode>("currnTime").bFrames);	// one PAL frame on
+		Assert.Equal(800, Seconds());
+		Assert.Equal("Paused", State());
+		Call("bPrevChapt_Click");
+		Pump(() => Field<int>("currnChapter") == 1);
+		Assert.Equal(0, Seconds());
+		Seek(100);
+		// Each speed item sets the speed; Increase and Decrease double and halve it.
+		foreach (var s in new[] { Tuple.Create("miHalf", 0.5), Tuple.Create("miIncrease", 1.0), Tuple.Create("miIncrease", 2.0),
+			Tuple.Create("miDecrease", 1.0), Tuple.Create("miNormal", 1.0), Tuple.Create("miDouble", 2.0) })
+		{
+			Call("miPlayback_Click", Field<MenuItem>(s.Item1));
+			Assert.Equal(s.Item2, Field<double>("playSpeed"));
+		}
+		Call("bPbackPlayBackwards_Click");
+		Assert.Equal("PlayingBackwards", State());
+		Pump(() => Seconds() < 100);
+		Assert.InRange(Seconds(), 90, 99);
+	}
+
+	[Fact]
+	public void TitleMenuButtonsFollowTheMouse()
+	{
+		Open();
+		Call("menuOptionTitleMenu_Click");
+		Pump(() => Field<object>("menuMode").ToString() == "Buttons");
+		Assert.Equal(DvdDomain.VideoManagerMenu, Field<DvdDomain>("currnDomain"));
+		// The player stacks one button per chapter over the video; the lowest is the sixth.
+		object player = Field<object>("dvdGraph");
+		System.Drawing.Rectangle video = (System.Drawing.Rectangle)player.GetType().GetField("video", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+		typeof(PreviewForm).GetMethod("PreviewForm_MouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+			.Invoke(form, new object[] { form, new MouseEventArgs(MouseButtons.None, 0, 10, video.Bottom - 1, 0) });
+		Assert.Equal(6, player.GetType().GetField("button", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player));
+		Call("menuPbackPlay_Click");
+		Pump(() => Field<DvdDomain>("currnDomain") == DvdDomain.Title);
+		Assert.Equal("No", Field<object>("menuMode").ToString());
+	}
+
+	[Fact]
+	public void SyncWindowShowsAndSyncPointsAreDeleted()
+	{
+		Open();
+		bool shown = Field<GroupBox>("gbDVDSync").Visible;
+		Call("miEnableDVDsync_Click");
+		Assert.Equal(!shown, Field<GroupBox>("gbDVDSync").Visible);
+		Assert.Equal(!shown, settings.EnableDVDsync);
+		Call("menuPbackPause_Click");
+		Call("bSetSubtitle_Click");
+		Call("bSetSubtitle_Click");
+		ListView points = Field<ListViewEx.ListViewEx>("listViewEx2");
+		Call("bDelSubtitle_Click");	// none selected: none deleted
+		Assert.Equal(2, points.Items.Count);
+		points.Items[0].Selected = true;
+		Call("bDelSubtitle_Click");
+		Assert.True(Field<Button>("bSynchronize").Enabled);
+		points.Items[0].Selected = true;
+		Call("bDelSubtitle_Click");
+		Assert.Equal(0, points.Items.Count);
+		Assert.False(Field<Button>("bDelSubtitle").Enabled || Field<Button>("bSynchronize").Enabled);
 	}
 
 	[Fact]

@@ -167,6 +167,19 @@ public class SyncTests : IDisposable
 	}
 
 	[Fact]
+	public void TheMenuChoosesEveryNthSupPicture()
+	{
+		PreviewForm form = new PreviewForm();
+		Call(form, "miDisplayLine", Field<MenuItem>(form, "miDisplayLine2"), EventArgs.Empty);
+		Assert.Equal(2, settings.ShowEverySUP);	// every 5th
+		settings.ShowEverySUP = 7;	// outside the menu: every 2nd
+		Call(form, "miDisplay_Popup", null, EventArgs.Empty);
+		Assert.Equal(1, settings.ShowEverySUP);
+		Assert.True(Field<MenuItem>(form, "miDisplayLine1").Checked);
+		form.Dispose();
+	}
+
+	[Fact]
 	public void ErrorPaths()
 	{
 		// A mistyped delay is refused by the parser; an aborted auto-adjust leaves the SUP alone.
