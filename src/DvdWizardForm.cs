@@ -697,7 +697,7 @@ namespace SubtitleCreator
     {
       // ask for IFO file
       OpenFileDialog openFileDialog1 = new OpenFileDialog();
-      openFileDialog1.Filter = "InFOrmation files (*.ifo)|*.ifo;*.vob";
+      openFileDialog1.Filter = "InFOrmation files (*.ifo)|*.ifo;*.vob;*.IFO;*.VOB";
       openFileDialog1.FilterIndex = 1 ;
       openFileDialog1.RestoreDirectory = true ;
       openFileDialog1.ShowReadOnly = true;

@@ -1041,7 +1041,7 @@ namespace SubtitleCreator
 			if (sender != null)
 			{
 				OpenFileDialog dialog = new OpenFileDialog();
-				dialog.Filter = "InFOrmation files (*.ifo)|*.ifo";
+				dialog.Filter = "InFOrmation files (*.ifo)|*.ifo;*.IFO";
 				dialog.RestoreDirectory = true;
 				dialog.CheckFileExists = true;
 				dialog.Title = "Open a IFO file to load the DVD's color palette";

@@ -26,7 +26,7 @@ namespace SubtitleCreator
 			if (dvdPath == null || !(File.Exists(dvdPath) || Directory.Exists(dvdPath)))
 			{
 				OpenFileDialog openFileDialog = new OpenFileDialog();
-				openFileDialog.Filter = "DVD IFO files (*.ifo)|*.ifo";
+				openFileDialog.Filter = "DVD IFO files (*.ifo)|*.ifo;*.IFO";
 				openFileDialog.Title = "Select any IFO file in the directory which holds the VOB files";
 				if (openFileDialog.ShowDialog() != DialogResult.OK) return;
 				dvdPath = openFileDialog.FileName;

@@ -1312,7 +1312,7 @@ namespace SubtitleCreator
         private void miOpenIFO_Click(object sender, System.EventArgs e)
 		{
 			OpenFileDialog openFileDialog1 = new OpenFileDialog();
-			openFileDialog1.Filter = "InFOrmation files (*.ifo)|*.ifo";
+			openFileDialog1.Filter = "InFOrmation files (*.ifo)|*.ifo;*.IFO";
 			openFileDialog1.FilterIndex = 1 ;
 			openFileDialog1.RestoreDirectory = true ;
 			openFileDialog1.ShowReadOnly = true ;
