@@ -820,7 +820,8 @@ namespace SubtitleCreator
 
 			listViewEx2.StartEditing(EditorsLV2[e.SubItem], e.Item, e.SubItem);
 		}
-			private void PreviewForm_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+
+		private void PreviewForm_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Right)
 			{

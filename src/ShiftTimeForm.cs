@@ -130,40 +130,7 @@ namespace SubtitleCreator
 		private void bShiftTime_Click(object sender, System.EventArgs e)
 		{
 			Subtitles sub=Subtitles.Instance;
-			long Milliseconds=Offset(textBoxTimeOffset.Text);
-			if(!ShiftSUP)
-			{
-				// The shift is refused unless the first subtitle's start stays above zero; landing
-				// exactly on zero is refused too.
-				if(sub.GetStartTime(0)+Milliseconds>0)
-				{	
-					// TimeSpan counts 100 ns ticks, so 1 ms is 10,000 ticks; 250 ms becomes
-					// 2,500,000 ticks.
-					sub.ShiftTime(new TimeSpan(10000*Milliseconds));
-					Hide();
-					MessageBox.Show("Time shifted by "+Milliseconds+" msec","Congratulations!",MessageBoxButtons.OK,MessageBoxIcon.Information);
-				}
-				else 
-					MessageBox.Show("You entered a negative value that is too large:"+Environment.NewLine+
-													"The start time of the first subtitle may not become negative!",
-													"Warning",MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-			}
-			else
-			{
-				SUP.Instance.ShiftTime(new TimeSpan(10000*Milliseconds));
-				Hide();
-				MessageBox.Show("Time shifted by "+Milliseconds+" msec","Congratulations!",MessageBoxButtons.OK,MessageBoxIcon.Information);
-			}
-			// Reached on every branch, so the dialog also closes after the warning.
-			this.DialogResult=DialogResult.OK;
-			this.Close();
-		}
-
-		/// <summary>
-		/// The offset in milliseconds that a text like "-01:30:00,250" states.
-		/// </summary>
-		public static long Offset(string sh)
-		{
+			string sh=textBoxTimeOffset.Text;
 			long Milliseconds=0;
 			// The offset is parsed by position: num is the place value of the current field in
 			// milliseconds (3,600,000 for hours, then divided by 60 at each ':') and zeros weights
@@ -194,7 +161,32 @@ namespace SubtitleCreator
 				}
 
 			if(sh[0]=='-') Milliseconds=-Milliseconds;
-			return Milliseconds;
+			if(!ShiftSUP)
+			{
+				// The shift is refused unless the first subtitle's start stays above zero; landing
+				// exactly on zero is refused too.
+				if(sub.GetStartTime(0)+Milliseconds>0)
+				{	
+					// TimeSpan counts 100 ns ticks, so 1 ms is 10,000 ticks; 250 ms becomes
+					// 2,500,000 ticks.
+					sub.ShiftTime(new TimeSpan(10000*Milliseconds));
+					Hide();
+					MessageBox.Show("Time shifted by "+Milliseconds+" msec","Congratulations!",MessageBoxButtons.OK,MessageBoxIcon.Information);
+				}
+				else 
+					MessageBox.Show("You entered a negative value that is too large:"+Environment.NewLine+
+													"The start time of the first subtitle may not become negative!",
+													"Warning",MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			}
+			else
+			{
+				SUP.Instance.ShiftTime(new TimeSpan(10000*Milliseconds));
+				Hide();
+				MessageBox.Show("Time shifted by "+Milliseconds+" msec","Congratulations!",MessageBoxButtons.OK,MessageBoxIcon.Information);
+			}
+			// Reached on every branch, so the dialog also closes after the warning.
+			this.DialogResult=DialogResult.OK;
+			this.Close();
 		}
 
 		

@@ -38,20 +38,6 @@ public class DialogTests : IDisposable
 	}
 
 	[Fact]
-	public void CreatesAProfileFromTheCurrentSettingsAndSelectsIt()
-	{
-		Assert.True(new CreateNewProfileForm().CreateProfile("Mine"));
-		Profile p = (Profile)s.Profiles[s.selectedProfile];
-		Assert.Equal(profiles.Count, s.selectedProfile);
-		Assert.True(s.profilesActive);
-		Assert.Equal("Mine", p.Name);
-		Assert.Equal(s.drawFont.Name, p.FontName);
-		Assert.Equal(s.subtitleWindow.Y, p.DistanceToTopBorder);
-		s.WriteProfiles();
-		Assert.Contains("Name=\"Mine\"", File.ReadAllText(tmp));
-	}
-
-	[Fact]
 	public void ManagesProfilesMakingOneTheDefaultAndDeletingOne()
 	{
 		ProfileManagerForm f = new ProfileManagerForm();

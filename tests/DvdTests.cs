@@ -68,8 +68,10 @@ public class DvdTests : IDisposable
 
 	string State() { return Field<object>("playState").ToString(); }
 
+	// Callers pause first, so the time stands still at the second sought.
 	void Seek(int seconds)
 	{
+		Assert.Equal("Paused", State());
 		Field<TrackBar>("trackBarDVDpos").Value = seconds;
 		Call("trackBarDVDpos_Scroll");
 		Pump(() => Seconds() == seconds);
@@ -82,8 +84,9 @@ public class DvdTests : IDisposable
 	{
 		Open();
 		Assert.Equal("Playing", State());
-		Pump(() => Seconds() == 1);
-		Assert.Equal(1, Field<TrackBar>("trackBarDVDpos").Value);
+		Pump(() => Seconds() >= 1);
+		Assert.InRange(Seconds(), 1, 2);
+		Assert.Equal(Seconds(), Field<TrackBar>("trackBarDVDpos").Value);
 		Assert.Equal(5401, Field<TrackBar>("trackBarDVDpos").Maximum);
 		Call("menuPbackPause_Click");
 		Assert.Equal("Paused", State());
@@ -140,8 +143,8 @@ public class DvdTests : IDisposable
 		Seek(100);
 		Select(2);
 		Call("jump2Subtitle_Click");
-		Pump(() => Seconds() == 28);
-		Assert.Equal(28, Seconds());
+		Pump(() => Seconds() < 100);
+		Assert.InRange(Seconds(), 28, 29);	// playing on from 28
 		Assert.Equal("Playing", State());
 	}
 

@@ -111,6 +111,8 @@ public class EditMenuTests : IDisposable
 		Key(start, Keys.Right);
 		Assert.Equal(9, start.SelectionStart);
 		Assert.True(Key(start, Keys.A).Handled);
+		Enter(start);
+		Assert.Equal("00:00:23,000", Cell(1, 2));
 	}
 
 	[Fact]

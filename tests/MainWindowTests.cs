@@ -15,6 +15,7 @@ public class MainWindowTests : IDisposable
 	readonly string dir = Path.Combine(Path.GetTempPath(), "mainwindowtests-" + Guid.NewGuid().ToString("N"));
 	readonly Settings settings = Settings.Instance;
 	readonly string srt = Settings.Instance.InputSRTFile, sup = Settings.Instance.OutputSUPFile;
+	readonly bool warn = Settings.Instance.WarnForErrorsInSubtitlesBeforeConversion;
 	PreviewForm form;
 
 	public MainWindowTests() { Directory.CreateDirectory(dir); }
@@ -24,6 +25,7 @@ public class MainWindowTests : IDisposable
 		if (form != null) form.Dispose();
 		settings.InputSRTFile = srt;
 		settings.OutputSUPFile = sup;
+		settings.WarnForErrorsInSubtitlesBeforeConversion = warn;
 		settings.AddSubtitles = false;
 		new SearchText().searchTerm = "";
 		Subtitles.Instance.ReadSubtitles(new StreamReader(new MemoryStream()), false, 0);
@@ -109,21 +111,6 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
-	public void EditsAStartTimeThroughTheListsEditor()
-	{
-		Start(Srt("movie.srt", "One", "Two"));
-		Call("miEditSubtitleStartTime_Click");
-		TextBox editor = Field<TextBox>("textBoxShow");
-		Assert.True(editor.Visible);
-		Assert.Equal("00:00:10,000", editor.Text);
-		editor.Text = "00:00:08,500";
-		typeof(Control).GetMethod("OnKeyPress", Any).Invoke(editor, new object[] { new KeyPressEventArgs('\r') });
-		Assert.False(editor.Visible);
-		Assert.Equal("00:00:08,500", Cell(0, 2));
-		Assert.Equal(8500, Subtitles.Instance.GetStartTime(0));
-	}
-
-	[Fact]
 	public void InsertsSplitsAndDeletesSubtitles()
 	{
 		Start(Srt("movie.srt", "One|Two", "Three"));
@@ -177,6 +164,7 @@ public class MainWindowTests : IDisposable
 	public void SavesSupAndSrtWithoutTheUncheckedLines()
 	{
 		string file = Srt("movie.srt", "One", "Two");
+		settings.WarnForErrorsInSubtitlesBeforeConversion = false;	// no warning box
 		Start(file);
 		Call("IDButtonStart_Click");
 		Assert.True(new FileInfo(Path.Combine(dir, "movie.sup")).Length > 0);
@@ -203,8 +191,12 @@ public class MainWindowTests : IDisposable
 			Assert.Equal(p.DistanceToTopBorder, settings.subtitleWindow.Y);
 			Assert.Equal(p.Width, (int)Field<NumericUpDown>("nupWidth").Value);
 
-			// 'Save current profile' names the new one in CreateNewProfileForm.
+			// 'Save current profile' names the new one in CreateNewProfileForm; it holds the current settings.
+			settings.profilesActive = false;	// as when a setting was overruled by hand
 			Assert.True(new CreateNewProfileForm().CreateProfile("Mine"));
+			Assert.True(settings.profilesActive);
+			Assert.Equal(settings.drawFont.Name, ((Profile)settings.Profiles[3]).FontName);
+			Assert.Equal(settings.subtitleWindow.Y, ((Profile)settings.Profiles[3]).DistanceToTopBorder);
 			Call("menuItemProfile_Popup");
 			Assert.Equal("Mine", profiles.MenuItems[3].Text);
 			Assert.True(profiles.MenuItems[3].Checked);

@@ -11,7 +11,7 @@ public class SupTests : IDisposable
 {
 	readonly Settings s = Settings.Instance;
 	readonly SUP sup = SUP.Instance;
-	readonly string dir = Path.Combine(Path.GetTempPath(), "SupTests");
+	readonly string dir = Path.Combine(Path.GetTempPath(), "suptests-" + Guid.NewGuid().ToString("N"));
 	readonly bool org, transparent;
 	readonly int every;
 	static readonly DateTime Anchor = new DateTime(1970, 2, 28);
@@ -30,6 +30,7 @@ public class SupTests : IDisposable
 	{
 		s.OrgRendering = org; s.backgndTransparency = transparent; s.ShowEverySUP = every;
 		sup.myCallback = null; sup.myProgressBar = null; sup.ClearSUP();
+		Directory.Delete(dir, true);
 	}
 
 	// Three subtitles, the second with its own window; converted into a.sup.

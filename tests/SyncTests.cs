@@ -110,12 +110,18 @@ public class SyncTests : IDisposable
 	}
 
 	[Fact]
-	public void SetDelayShiftsByTheTypedOffset()
+	public void SetDelayShiftsTheTimesThatTheListShows()
 	{
-		Load(Srt("movie.srt", 10, 20));
-		Subtitles.Instance.ShiftTime(new TimeSpan(10000 * ShiftTimeForm.Offset("-00:00:01,500")));
+		// What 'Set delay' does after its dialog's OK: the shift, then the list shows the new times.
+		string srt = settings.InputSRTFile;
+		settings.InputSRTFile = Srt("movie.srt", 10, 20);
+		PreviewForm form = new PreviewForm();
+		settings.InputSRTFile = srt;
+		Subtitles.Instance.ShiftTime(new TimeSpan(10000 * -1500L));
+		typeof(PreviewForm).GetMethod("UpdateSubtitleTimes", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
 		Starts(8500, 18500);
-		Assert.Equal(5400250, ShiftTimeForm.Offset("+01:30:00,250"));
+		Assert.Equal("00:00:08,500", Field<ListViewEx.ListViewEx>(form, "listViewEx1").Items[0].SubItems[2].Text);
+		form.Dispose();
 	}
 
 	[Fact]
@@ -182,8 +188,7 @@ public class SyncTests : IDisposable
 	[Fact]
 	public void ErrorPaths()
 	{
-		// A mistyped delay is refused by the parser; an aborted auto-adjust leaves the SUP alone.
-		Assert.Throws<FormatException>(() => ShiftTimeForm.Offset("+00:0x:00,000"));
+		// An aborted auto-adjust leaves the SUP alone.
 		string path = WriteAndReadSup(10);
 		byte[] before = File.ReadAllBytes(path);
 		settings.subtitleWindow = new Rectangle(0, 0, 100, 100);

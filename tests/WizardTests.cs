@@ -63,7 +63,7 @@ public class WizardTests : IDisposable
 	{
 		Call(method, args);
 		Process p = (Process)Get(process);
-		p.WaitForExit();
+		Assert.True(p.WaitForExit(60000));
 		Assert.Equal(0, p.ExitCode);
 	}
 
@@ -72,7 +72,7 @@ public class WizardTests : IDisposable
 	string DemuxAndWriteProject()
 	{
 		Call("bNext_Click", null, EventArgs.Empty);
-		((Process)Get("pPgc")).WaitForExit();
+		Assert.True(((Process)Get("pPgc")).WaitForExit(60000));
 		Call("AuthoringProgress");
 		Run("DemuxDVD", "pPgc", true, true);
 		string temp = (string)Get("TempPath");

@@ -22,7 +22,7 @@ namespace DShowNET.Dvd
 	public enum DvdDomain { FirstPlay = 1, VideoManagerMenu, VideoTitleSetMenu, Title, Stop }
 
 	[Flags]
-	public enum DvdCmdFlags { None = 0, Flush = 1, SendEvt = 2, Block = 4 }
+	public enum DvdCmdFlags { None = 0, Flush = 1, SendEvt = 2 }
 
 	public enum DvdMenuID { Title = 2, Root = 3 }
 
