@@ -280,23 +280,13 @@ namespace SubtitleCreator
 			// The list is sorted by time; each point moves its subtitle's start to its time.
 			int points = listViewEx2.Items.Count;
 			int[] sub = new int[points];
-			float[] at = new float[points];
-			float[] was = new float[points];
+			int[] at = new int[points];
 			for (int i = 0; i < points; i++)
 			{
-				at[i] = (float) string2timeMsec(listViewEx2.Items[i].SubItems[0].Text);
+				at[i] = string2timeMsec(listViewEx2.Items[i].SubItems[0].Text);
 				sub[i] = int.Parse(listViewEx2.Items[i].SubItems[1].Text) - 1;
-				was[i] = mySubs.GetStartTime(sub[i]);
 			}
-			// One point shifts all subtitles. With more, the subtitles from one point up to the
-			// next are scaled so both points land on their times; the first stretch also takes
-			// the subtitles before it and the last one those after it.
-			for (int i = 0; i < Math.Max(points - 1, 1); i++)
-			{
-				float speed = (points == 1) ? 1.0f : (at[i + 1] - at[i]) / (was[i + 1] - was[i]);
-				mySubs.AdjustTime(i == 0 ? 0 : sub[i], i >= points - 2 ? mySubs.GetNoOfSubtitles() : sub[i + 1],
-					speed, at[i] - was[i] * speed);
-			}
+			SyncForm.MoveOnto(sub, at);
 			UpdateSubtitleTimes();
 		}
 	}

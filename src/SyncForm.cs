@@ -134,17 +134,30 @@ namespace SubtitleCreator
 
 		/// <summary>
 		/// Gives loaded subtitle subIndex[k] the start time of synchronized subtitle syncIndex[k]
-		/// (subIndex ascending). One pair shifts all subtitles. With more, each stretch between two
-		/// pairs is scaled linearly through Subtitles.AdjustTime; the stretch before the first pair
-		/// follows the first stretch and the one after the last pair follows the last stretch.
+		/// (subIndex ascending), through MoveOnto.
 		/// </summary>
 		public static void Synchronize(int[] subIndex, int[] syncIndex)
+		{
+			int[] times = new int[syncIndex.Length];
+			for (int k = 0; k < times.Length; k++)
+				times[k] = SyncTime(syncIndex[k]);
+			MoveOnto(subIndex, times);
+		}
+
+		/// <summary>
+		/// Gives loaded subtitle subIndex[k] the start time times[k] in milliseconds (subIndex
+		/// ascending); the DVD sync points use it too. One pair shifts all subtitles. With more,
+		/// each stretch between two pairs is scaled linearly through Subtitles.AdjustTime; the
+		/// stretch before the first pair follows the first stretch and the one after the last pair
+		/// follows the last stretch.
+		/// </summary>
+		public static void MoveOnto(int[] subIndex, int[] times)
 		{
 			Subtitles mySubs = Subtitles.Instance;
 			int n = subIndex.Length;
 			if (n == 1)
 			{
-				mySubs.ShiftTime(new TimeSpan(10000L * (SyncTime(syncIndex[0]) - mySubs.GetStartTime(subIndex[0]))));
+				mySubs.ShiftTime(new TimeSpan(10000L * (times[0] - mySubs.GetStartTime(subIndex[0]))));
 				return;
 			}
 			// Every stretch is worked out from the times before any of them is moved.
@@ -152,7 +165,7 @@ namespace SubtitleCreator
 			for (int k = 0; k < n-1; k++)
 			{
 				float s1 = mySubs.GetStartTime(subIndex[k]), s2 = mySubs.GetStartTime(subIndex[k+1]);
-				float t1 = SyncTime(syncIndex[k]), t2 = SyncTime(syncIndex[k+1]);
+				float t1 = times[k], t2 = times[k+1];
 				speed[k] = (t2 - t1) / (s2 - s1);
 				// AdjustTime cuts the new time to whole ticks: half a millisecond more makes a
 				// float result such as 49999.998 land on 50000.
