@@ -1305,7 +1305,7 @@ namespace SubtitleCreator
                 sw.WriteLine("\t\t\tDisplay Mode=" + mySubsDisplayMode);
                 // A filename with a folder in it is a SUP chosen directly by the user; a bare name
                 // is a SUP converted from text and stored in the temp folder.
-                if (mySub.Filename.IndexOf("\\", 0, mySub.Filename.Length) > 0) // contains folder as part of name
+                if (mySub.Filename.IndexOfAny(new char[] {'\\', '/'}) >= 0) // contains folder as part of name
                   sw.WriteLine("\t\t\tFile=" + mySub.Filename);
                 else
                   sw.WriteLine("\t\t\tFile=" + TempPath + mySub.Filename);

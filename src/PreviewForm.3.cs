@@ -360,7 +360,7 @@ namespace SubtitleCreator
 		{
 			SubtitleTextHasChanged = true;
 			Button clickedButton = ((Button)sender);	
-			Subtitle sub = Subtitles.Instance.GetSubtitle(Selected);
+			Subtitle sub = Subtitles.Instance.GetSubtitle(SelectedSub);
 			// The text is taken from the list cell, column 5, so edits shown there are included.
 			sub.Text = listViewEx1.Items[Selected].SubItems[5].Text;
 			// Existing left and right tags, with one or two spaces, are removed first so repeated
@@ -400,7 +400,7 @@ namespace SubtitleCreator
 		{
 			SubtitleTextHasChanged = true;
 			Button clickedButton = ((Button)sender);	
-			Subtitle sub = Subtitles.Instance.GetSubtitle(Selected);
+			Subtitle sub = Subtitles.Instance.GetSubtitle(SelectedSub);
 			sub.Text = listViewEx1.Items[Selected].SubItems[5].Text;
 			#region bBold - type tags && italic - type tags
 			// Each style toggles: if its opening tag appears anywhere, all its tags are removed,

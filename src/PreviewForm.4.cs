@@ -408,6 +408,14 @@ namespace SubtitleCreator
     private void UpdateLineNumbers()
     {
       int i = 0;
+      // With only the errors shown, rows 1..n would not name their subtitles: the full list comes
+      // back (as in miDeselectLines_Click), with the selected subtitle's row selected.
+      if (this.miOnlyShowErrorSubs.Checked)
+      {
+        int row = Math.Min(this.SelectedSub, mySubs.GetNoOfSubtitles() - 1);
+        this.DisplaySubtitles();
+        this.Selected = row;
+      }
       this.listViewEx1.BeginUpdate();
       foreach (ListViewItem item in this.listViewEx1.Items)
       {
@@ -439,9 +447,10 @@ namespace SubtitleCreator
           {
             this.Selected--;
           }
-          mySubs.DeleteSubtitle(Idx);
+          mySubs.DeleteSubtitle(this.SelectedSub);
           this.listViewEx1.Items.RemoveAt(Idx);
           this.UpdateLineNumbers();
+          this.SubtitleTextHasChanged = true;
         }
       }
     }

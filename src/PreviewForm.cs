@@ -928,6 +928,8 @@ public partial class PreviewForm : System.Windows.Forms.Form
 	private void CreateBitmapFromFile (Graphics g, string FILE_NAME)
 	{
 		if (myBackground != null) myBackground.Dispose();
+		// A file that is no picture leaves no background, not the disposed one.
+		myBackground = null;
 
 		try 
 		{
@@ -959,6 +961,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
 	private void CreateBitmapFromFile ()
 	{
 		if (myBackground != null) myBackground.Dispose();
+		myBackground = null;
 
 		// Without a background file the method returns after disposing the old bitmap, and no new
 		// one is loaded.

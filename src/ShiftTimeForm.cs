@@ -209,7 +209,7 @@ namespace SubtitleCreator
 				)
 			)
 			{
-				tb1.Undo();
+				// At KeyDown the text has not changed yet: a refused key is only swallowed.
 				e.Handled = true;
 				return;
 			}
@@ -224,14 +224,13 @@ namespace SubtitleCreator
 			try
 			{
 				// The DateTime only carries the value for arithmetic; a field that is missing or
-				// out of range (hour over 23, millisecond over 999) throws and the edit is
-				// reverted.
+				// out of range (hour over 23, millisecond over 999) throws and the key is
+				// refused.
 				tm = new DateTime(1970, 2, 28, int.Parse(achterVPlusEnD[0], CultureInfo.InvariantCulture.NumberFormat), int.Parse(achterVPlusEnD[1], CultureInfo.InvariantCulture.NumberFormat), 
 					int.Parse(achterVPlusEnD[2], CultureInfo.InvariantCulture.NumberFormat), int.Parse(achterVPlusEnD[3], CultureInfo.InvariantCulture.NumberFormat));
 			}
 			catch 
 			{
-				tb1.Undo();
 				e.Handled = true;
 				return;
 			}

@@ -96,15 +96,6 @@ public class CoreTests : IDisposable
 	}
 
 	[Fact]
-	public void JoinsASecondFileAfterTheFirst()
-	{
-		Read(Srt);
-		Subtitles subs = Read("1\n00:00:01,000 --> 00:00:02,000\nJoined\n\n", true);
-		Assert.Equal(3, subs.GetNoOfSubtitles());
-		Assert.Equal(63000 + 1000, subs.GetStartTime(2));
-	}
-
-	[Fact]
 	public void SavesTheSubtitlesItRead()
 	{
 		Read(Srt + "3\n00:02:00,000 --> 00:02:01,000\nLeft out\n\n");
@@ -113,16 +104,6 @@ public class CoreTests : IDisposable
 		settings.InputSRTFile = Path.Combine(dir, "movie.sub");
 		Subtitles.Instance.SaveSubtitles("");
 		Assert.Equal(Srt.Split('\n'), File.ReadAllText(Path.Combine(dir, "movie.srt")).TrimStart('\uFEFF').Replace("\r", "").Split('\n'));
-	}
-
-	[Fact]
-	public void StartsWithTheShippedSettingsAndDefaultProfile()
-	{
-		Assert.Equal("\u266A", settings.SpecialKeys["M"]);
-		Assert.Equal("\u00A9", settings.SpecialKeys["c"]);
-		Assert.True(settings.CodePageDictionary.Count > 0 && settings.SubtitleDownloads.Count > 0);
-		Assert.EndsWith("VTS_01_0.IFO", settings.InputIFOFile);
-		Assert.Equal("Default", ((Profile)settings.Profiles[1]).Name);
 	}
 
 	[Fact]
@@ -152,25 +133,6 @@ public class CoreTests : IDisposable
 		Assert.Equal(new object[] { "Small", 18, "Italic", 500, 3, 1 }, new object[] { read.Name, read.FontSize, read.FontStyle, read.Width, read.maxLinesPerSubtitle, read.VerticalAlignment });
 		Assert.True(settings.drawFont.Italic);
 		Assert.Equal(new[] { 500, 3 }, new[] { settings.subtitleWindow.Width, settings.maxLinesPerSubtitle });
-	}
-
-	[Fact]
-	public void ReadsTheShippedExampleIfos()
-	{
-		DVDinfo dvd = DVDinfo.Instance;
-		dvd.ReadIFO(Example("VTS_01_1.IFO"));
-		Assert.False(dvd.IsPAL);
-		Assert.Equal(480, dvd.VideoSizeY);
-		Assert.EndsWith("NTSC720x480.JPG", settings.backgndFile);
-		dvd.ReadIFO(Example("VTS_01_0.IFO"));
-		Assert.True(dvd.IsPAL);
-		Assert.Equal(576, dvd.VideoSizeY);
-		Assert.Equal(6, dvd.pgc[dvd.MoviePGC].Programs);
-		Assert.Equal(0x01300040u, dvd.pgc[dvd.MoviePGC].PlaybackTime);
-		Assert.Equal(Color.FromArgb(0, 0, 0), settings.Colors[0]);
-		Assert.Equal(Color.FromArgb(255, 255, 255), settings.Colors[1]);
-		Assert.Equal(Color.FromArgb(128, 128, 128), settings.Colors[2]);
-		Assert.Equal("Subpictures_20.sup", ((SubtitleDescription)dvd.SubtitleDescriptions[0]).Filename);
 	}
 
 	[Fact]

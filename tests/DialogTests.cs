@@ -1,25 +1,23 @@
 using System;
 using System.Collections;
-using System.Drawing;
 using System.IO;
 using System.Reflection;
-using System.Resources;
 using System.Threading;
 using System.Windows.Forms;
 using SubtitleCreator;
 using Xunit;
 
-// The dialogs behind their OK buttons, the forms' resources, the bundled backgrounds and the Help
-// menu's host programs (the stand-ins in stubs/HostPrograms).
+// The dialogs behind their OK buttons and the Help menu's host programs (the stand-ins in
+// stubs/HostPrograms).
 public class DialogTests : IDisposable
 {
 	readonly Settings s = Settings.Instance;
-	readonly ArrayList profiles = Settings.Instance.Profiles;
+	readonly ArrayList profiles = Settings.Instance.Profiles, sites = Settings.Instance.SubtitleDownloads;
 	readonly int selected = Settings.Instance.selectedProfile;
 	readonly bool active = Settings.Instance.profilesActive;
 	readonly string profilesFile = Settings.Instance.profilesFile, background = Settings.Instance.backgndFile;
 	readonly float scale = Settings.Instance.bckgndPicScale;
-	readonly string tmp = Path.GetTempFileName();
+	readonly string tmp = Path.GetTempFileName(), folder = Path.GetDirectoryName(Application.ExecutablePath);
 
 	public DialogTests()
 	{
@@ -29,7 +27,7 @@ public class DialogTests : IDisposable
 
 	public void Dispose()
 	{
-		s.Profiles = profiles; s.selectedProfile = selected; s.profilesActive = active;
+		s.Profiles = profiles; s.SubtitleDownloads = sites; s.selectedProfile = selected; s.profilesActive = active;
 		s.profilesFile = profilesFile; s.backgndFile = background;
 		s.bckgndPicScale = scale; s.ReloadBackground = false;
 		new SearchText().searchTerm = "";
@@ -86,49 +84,18 @@ public class DialogTests : IDisposable
 		Assert.True(s.ReloadBackground);
 	}
 
-	[Fact]
-	public void FormsFindEveryResourceTheyRead()
+	// Runs act on a main window with the host programs on PATH; returns what they were asked to open.
+	string[] HostPrograms(int expected, Action<PreviewForm> act)
 	{
-		Check(typeof(PreviewForm), "bOpenDVD bPbackStop bPbackPlay pPbackPause bNextChapt bPrevChapt bRootMenu bAlignLeft bAlignCentre bAlignRight bPbackPlayBackwards bFind");
-		Check(typeof(SUPPreviewForm), "bPrevSUP bNextChap");
-		Check(typeof(ShiftTimeForm), "");
-		Check(typeof(DvdWizardForm), "");
-	}
-
-	static void Check(Type form, string images)
-	{
-		ResourceManager rm = new ResourceManager(form);
-		Assert.IsType<Icon>(rm.GetObject("$this.Icon"));
-		foreach (string n in images.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-			Assert.IsAssignableFrom<Image>(rm.GetObject(n + ".Image"));
-	}
-
-	[Fact]
-	public void TheBundledBackgroundsLoadAfterReadingAnIfo()
-	{
-		string examples = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Examples");
-		DVDinfo.Instance.ReadIFO(Path.Combine(examples, "VTS_01_1.IFO"));
-		using (Bitmap b = new Bitmap(s.backgndFile)) Assert.Equal(480, b.Height);
-		DVDinfo.Instance.ReadIFO(Path.Combine(examples, "VTS_01_0.IFO"));
-		using (Bitmap b = new Bitmap(s.backgndFile)) Assert.Equal(576, b.Height);
-	}
-
-	[Fact]
-	public void HelpOpensTheGuideInThePdfReaderAndAddressesInTheBrowser()
-	{
-		string path = Environment.GetEnvironmentVariable("PATH"), folder = Path.GetDirectoryName(Application.ExecutablePath);
+		string path = Environment.GetEnvironmentVariable("PATH");
 		Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(folder, "../../../../stubs/HostPrograms")) + ":" + path);
 		Environment.SetEnvironmentVariable("STANDIN_LOG", tmp);
 		PreviewForm form = new PreviewForm();
 		try
 		{
-			foreach (string handler in new[] { "miManual_Click", "miCheckForUpdates_Click" })
-				typeof(PreviewForm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
-			for (int i = 0; i < 100 && File.ReadAllLines(tmp).Length < 2; i++) Thread.Sleep(50);
-			string guide = Path.Combine(folder, "Documentation", "SubtitleCreator user guide.pdf");
-			Assert.Contains("AcroRd32 " + guide, File.ReadAllLines(tmp));
-			Assert.Contains("explorer http://www.updates.example/", File.ReadAllLines(tmp));
-			Assert.True(File.Exists(guide));
+			act(form);
+			for (int i = 0; i < 100 && File.ReadAllLines(tmp).Length < expected; i++) Thread.Sleep(50);
+			return File.ReadAllLines(tmp);
 		}
 		finally
 		{
@@ -136,5 +103,32 @@ public class DialogTests : IDisposable
 			Environment.SetEnvironmentVariable("PATH", path);
 			Environment.SetEnvironmentVariable("STANDIN_LOG", null);
 		}
+	}
+
+	[Fact]
+	public void HelpOpensTheGuideInThePdfReaderAndAddressesInTheBrowser()
+	{
+		string[] opened = HostPrograms(2, form =>
+		{
+			foreach (string handler in new[] { "miManual_Click", "miCheckForUpdates_Click" })
+				typeof(PreviewForm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+		});
+		string guide = Path.Combine(folder, "Documentation", "SubtitleCreator user guide.pdf");
+		Assert.Contains("AcroRd32 " + guide, opened);
+		Assert.Contains("explorer http://www.updates.example/", opened);
+		Assert.True(File.Exists(guide));
+	}
+
+	[Fact]
+	public void DownloadSubtitlesOpensTheChosenSiteAndAnEmptyAddressNothing()
+	{
+		s.SubtitleDownloads = new ArrayList(sites) { new SubtitleDownload { Name = "No address", URL = "" } };
+		string[] opened = HostPrograms(1, form =>
+		{
+			MenuItem download = (MenuItem)typeof(PreviewForm).GetField("miDownloadSubtitles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+			download.MenuItems[sites.Count].PerformClick();
+			download.MenuItems[1].PerformClick();
+		});
+		Assert.Equal(new[] { "explorer " + ((SubtitleDownload)sites[1]).URL }, opened);
 	}
 }

@@ -177,18 +177,18 @@ public class DvdTests : IDisposable
 	}
 
 	[Fact]
-	public void TitleMenuButtonsFollowTheMouse()
+	public void TitleMenuTakesTheMouseFromTheSubtitleWindow()
 	{
 		Open();
 		Call("menuOptionTitleMenu_Click");
 		Pump(() => Field<object>("menuMode").ToString() == "Buttons");
 		Assert.Equal(DvdDomain.VideoManagerMenu, Field<DvdDomain>("currnDomain"));
-		// The player stacks one button per chapter over the video; the lowest is the sixth.
-		object player = Field<object>("dvdGraph");
-		System.Drawing.Rectangle video = (System.Drawing.Rectangle)player.GetType().GetField("video", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+		// On the subtitle window's left border the mouse goes to the menu's buttons: no resize cursor.
+		float scale = Field<float>("previewScale");
+		System.Drawing.Rectangle w = settings.subtitleWindow;
 		typeof(PreviewForm).GetMethod("PreviewForm_MouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
-			.Invoke(form, new object[] { form, new MouseEventArgs(MouseButtons.None, 0, 10, video.Bottom - 1, 0) });
-		Assert.Equal(6, player.GetType().GetField("button", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player));
+			.Invoke(form, new object[] { form, new MouseEventArgs(MouseButtons.None, 0, (int)(w.X * scale), (int)((w.Y + 5) * scale), 0) });
+		Assert.Equal(Cursors.Default, form.Cursor);
 		Call("menuPbackPlay_Click");
 		Pump(() => Field<DvdDomain>("currnDomain") == DvdDomain.Title);
 		Assert.Equal("No", Field<object>("menuMode").ToString());

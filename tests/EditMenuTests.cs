@@ -116,18 +116,20 @@ public class EditMenuTests : IDisposable
 	}
 
 	[Fact]
-	public void AlignsRightAndTogglesItalicAndUnderline()
+	public void AlignsEachLineAndTogglesBoldItalicAndUnderline()
 	{
 		Start("One|Two");
 		Call("miAlignLeft_Click");
+		Assert.Equal("<a left/>One|<a left/>Two", Cell(0, 5));
 		Call("miAlignRight_Click");
 		Assert.Equal("<a right/>One|<a right/>Two", Cell(0, 5));
 		Call("miAlignCentre_Click");
+		Call("miBold_Click");
 		Call("miItalic_Click");
 		Call("miUnderline_Click");
-		Assert.Equal("<u><i>One|Two</i></u>", Subtitles.Instance.GetSubtitleText(0));
+		Assert.Equal("<u><i><b>One|Two</b></i></u>", Subtitles.Instance.GetSubtitleText(0));
 		Call("miItalic_Click");
-		Assert.Equal("<u>One|Two</u>", Cell(0, 5));
+		Assert.Equal("<u><b>One|Two</b></u>", Cell(0, 5));
 	}
 
 	[Fact]
@@ -142,7 +144,7 @@ public class EditMenuTests : IDisposable
 	}
 
 	[Fact]
-	public void GoesToTooLongSubtitlesAndShowsOnlyThem()
+	public void GoesToTooLongSubtitlesAndShowsAndEditsOnlyThem()
 	{
 		settings.CheckSubDuration = false;
 		settings.CheckSubtitleLength = true;
@@ -159,6 +161,21 @@ public class EditMenuTests : IDisposable
 		Assert.Equal("4", Cell(1, 1));
 		Call("miOnlyShowErrorSubs_Click");
 		Assert.Equal(4, List.Items.Count);
+		Call("miOnlyShowErrorSubs_Click");
+		// Edits hit row "4"'s subtitle; an insert or a delete shows all rows again, numbered 1..n.
+		List.Items[1].Selected = true;
+		Call("miAlignLeft_Click");
+		Call("miBold_Click");
+		Assert.StartsWith("<b><a left/>Long two", Subtitles.Instance.GetSubtitleText(3));
+		Assert.Equal(new[] { 40000, 20000 }, new[] { Subtitles.Instance.GetStartTime(3), Subtitles.Instance.GetStartTime(1) });
+		Call("miInsertSub_Click", Field<MenuItem>("miInsertSub"));
+		Assert.Equal(new[] { "5", settings.NewSubtitleText }, new[] { Cell(4, 1), Cell(4, 5) });
+		Assert.Equal(4, Field<int>("Selected"));
+		Call("miOnlyShowErrorSubs_Click");
+		List.Items[1].Selected = true;
+		Call("miDeleteSub_Click");
+		Assert.Equal(new[] { "Ok", "Ok", settings.NewSubtitleText }, new[] { Subtitles.Instance.GetSubtitleText(1), Subtitles.Instance.GetSubtitleText(2), Subtitles.Instance.GetSubtitleText(3) });
+		Assert.Equal(new[] { "1", "2", "3", "4" }, new[] { Cell(0, 1), Cell(1, 1), Cell(2, 1), Cell(3, 1) });
 	}
 
 	[Fact]
@@ -193,15 +210,5 @@ public class EditMenuTests : IDisposable
 		Assert.Equal("<s " + key + "/>Two", Cell(1, 5));
 		Assert.Equal("<s " + key + "/>Two", Subtitles.Instance.GetSubtitleText(1));
 		Assert.Equal(0, symbols.SelectedIndex);
-	}
-
-	[Fact]
-	public void FindingATextThatIsNowhereFromTheLastRowKeepsTheSelection()
-	{
-		Start("One", "Two");
-		List.Items[1].Selected = true;
-		new SearchText().searchTerm = "missing";
-		Call("miFind_Click");
-		Assert.Equal(1, Field<int>("Selected"));
 	}
 }

@@ -133,7 +133,7 @@ public class FileMenuTests : IDisposable
 	}
 
 	[Fact]
-	public void ExitsWithoutAskingWhenNothingChangedOrTheCheckIsOff()
+	public void ExitAsksToSaveOnlyWhenTheSubtitlesChangedAndTheCheckIsOn()
 	{
 		string text = "1\n00:00:01,000 --> 00:00:02,000\nOne\n\n", file = Write("movie.srt", text);
 		settings.CheckForChanges = true;
@@ -149,5 +149,13 @@ public class FileMenuTests : IDisposable
 		Field<MenuItem>("miExit").PerformClick();
 		Assert.True(form.IsDisposed);
 		Assert.Equal(text, File.ReadAllText(file));
+
+		// A deleted subtitle is a change: Yes saves the file without it.
+		settings.CheckForChanges = true;
+		Start(Write("two.srt", text + "2\n00:00:03,000 --> 00:00:04,000\nTwo\n\n"));
+		Call("miDeleteSub_Click");
+		Assert.Equal(new[] { "Save changes?" }, MessageBoxes.Answer(DialogResult.Yes, () => Field<MenuItem>("miExit").PerformClick()));
+		Assert.True(form.IsDisposed);
+		Assert.DoesNotContain("One", File.ReadAllText(settings.InputSRTFile));
 	}
 }

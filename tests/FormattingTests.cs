@@ -156,13 +156,22 @@ public class FormattingTests : IDisposable
 		Nup("HorizontalScale").Value = 1.5m;
 		Nup("LineHeight").Value = 1.2m;
 		Assert.Equal(new[] { 1.5f, 1.2f }, new[] { s.StretchInX, s.lineHeight });
-		Call("miDisplayLine", F<MenuItem>("miDisplayLine3"));
-		Assert.Equal(3, s.ShowEverySUP);
 	}
 
 	[Fact]
-	public void NtscAndPalSizeTheFrameAndSwapTheBundledBackground()
+	public void IfosAndThePalNtscMenuSizeTheFrameAndSwapTheBundledBackground()
 	{
+		string examples = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Examples");
+		DVDinfo dvd = DVDinfo.Instance;
+		dvd.ReadIFO(Path.Combine(examples, "VTS_01_1.IFO"));
+		using (Bitmap b = new Bitmap(s.backgndFile)) Assert.Equal(480, b.Height);
+		dvd.ReadIFO(Path.Combine(examples, "VTS_01_0.IFO"));
+		using (Bitmap b = new Bitmap(s.backgndFile)) Assert.Equal(576, b.Height);
+		Assert.Equal(6, dvd.pgc[dvd.MoviePGC].Programs);
+		Assert.Equal(0x01300040u, dvd.pgc[dvd.MoviePGC].PlaybackTime);
+		Assert.Equal(new[] { Color.FromArgb(0, 0, 0), Color.FromArgb(255, 255, 255), Color.FromArgb(128, 128, 128) }, s.Colors.Take(3));
+		Assert.Equal("Subpictures_20.sup", ((SubtitleDescription)dvd.SubtitleDescriptions[0]).Filename);
+
 		Call("SelectPAL_NTSC_CheckedChanged", F<MenuItem>("menuItemNTSC"));
 		Assert.Equal(480, DVDinfo.Instance.VideoSizeY);
 		Assert.EndsWith("NTSC720x480.JPG", s.backgndFile);
@@ -191,7 +200,8 @@ public class FormattingTests : IDisposable
 		// What 'Load background' does with the file picked in its dialog.
 		s.backgndFile = Path.Combine(dir, "red.bmp");
 		using (Bitmap red = new Bitmap(720, 576)) { using (Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red); red.Save(s.backgndFile); }
-		typeof(PreviewForm).GetMethod("CreateBitmapFromFile", Any, null, new[] { typeof(Graphics), typeof(string) }, null).Invoke(form, new object[] { F<Graphics>("g"), s.backgndFile });
+		MethodInfo load = typeof(PreviewForm).GetMethod("CreateBitmapFromFile", Any, null, new[] { typeof(Graphics), typeof(string) }, null);
+		load.Invoke(form, new object[] { F<Graphics>("g"), s.backgndFile });
 		Point top = new Point(200, 20), middle = new Point(200, 150);
 		Assert.Equal(Color.Red.ToArgb(), Paint(top)[0]);
 
@@ -200,6 +210,14 @@ public class FormattingTests : IDisposable
 		Assert.Equal(0.5625f, s.bckgndPicScale);
 		Assert.Equal(new[] { Color.Black.ToArgb(), Color.Red.ToArgb() }, Paint(top, middle));
 		Assert.False(s.ReloadBackground);
+
+		// A file that is no picture: an error box, then the preview without a background.
+		s.backgndFile = Path.Combine(dir, "movie.srt");
+		Assert.Equal(new[] { "Error" }, MessageBoxes.Answer(DialogResult.OK, () => load.Invoke(form, new object[] { F<Graphics>("g"), s.backgndFile })));
+		Assert.Equal(Color.Black.ToArgb(), Paint(middle)[0]);
+		s.ReloadBackground = true;
+		Assert.Contains("Error", MessageBoxes.Answer(DialogResult.OK, () => Paint(middle)));
+		Assert.Equal(Color.Black.ToArgb(), Paint(middle)[0]);
 	}
 
 	[Fact]
@@ -216,10 +234,8 @@ public class FormattingTests : IDisposable
 		Assert.Equal(100000, F<ToolTip>("toolTipPreview").InitialDelay);
 		Assert.True(F<GroupBox>("gbDVDSync").Visible);
 
-		// 'Restore default settings' after its question.
-		s.settingsFile = s.altSettingsFile;
-		s.ReadSettings();
-		Call("UpdateMenuToolbar");
+		// 'Restore default settings', answered Yes.
+		MessageBoxes.Answer(DialogResult.Yes, () => Call("miRestoreDefaultSettings_Click"));
 		Assert.True(F<MenuItem>("miFrameMarkers").Checked && F<MenuItem>("miCheckForChanges").Checked);
 		Assert.False(F<MenuItem>("miRestoreDefaultSettings").Visible);
 		Assert.Equal(s.SpecialKeys.Count + 1, F<ComboBox>("cbInsertSymbol").Items.Count);

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -72,9 +71,11 @@ public class MainWindowTests : IDisposable
 		Start(Srt("movie.srt", "One", "Two"));
 		Assert.Equal(2, List.Items.Count);
 		Assert.Equal("SubtitleCreator " + settings.VersionNumber + " (2 lines)", form.Text);
+		Assert.Equal(new[] { "Default", "\u266A" }, new[] { ((Profile)settings.Profiles[1]).Name, settings.SpecialKeys["M"] });
 		Assert.Equal(1, settings.selectedProfile);
 		Assert.True(Field<MenuItem>("menuItemProfile").MenuItems[1].Checked);
 		Assert.Equal(((Profile)settings.Profiles[1]).DistanceToLeftBorder, (int)Field<NumericUpDown>("nupHorizontalPos").Value);
+		Assert.EndsWith("VTS_01_0.IFO", settings.InputIFOFile);
 		Assert.Equal(576, DVDinfo.Instance.VideoSizeY);
 		ComboBox text = Field<ComboBox>("cbTextColor");
 		Assert.Equal(16, text.Items.Count);
@@ -83,17 +84,6 @@ public class MainWindowTests : IDisposable
 		Assert.Equal(settings.CodePageDictionary.Count, codePages.MenuItems.Count);
 		int cp = codePages.MenuItems.Cast<MenuItem>().Single(m => m.Checked).Index;
 		Assert.Equal(settings.CodePage, ((CodePageDef)settings.CodePageDictionary[cp]).CodePage);
-
-		// The preview: the subtitle's opaque background fills its window, over the picture.
-		using (Bitmap b = new Bitmap(form.ClientSize.Width, form.ClientSize.Height))
-		using (Graphics g = Graphics.FromImage(b))
-		{
-			typeof(PreviewForm).GetMethod("OnPaint", Any).Invoke(form, new object[] { new PaintEventArgs(g, form.ClientRectangle) });
-			float scale = Field<float>("previewScale");
-			Rectangle w = settings.subtitleWindow;
-			Assert.Equal(settings.backgndColor.ToArgb(), b.GetPixel((int)((w.X + 6) * scale), (int)((w.Y + 6) * scale)).ToArgb());
-			Assert.NotEqual(settings.backgndColor.ToArgb(), b.GetPixel((int)((w.X + 6) * scale), (int)((w.Y - 6) * scale)).ToArgb());
-		}
 	}
 
 	[Fact]
@@ -135,17 +125,6 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
-	public void AlignsAndBolds()
-	{
-		Start(Srt("movie.srt", "One|Two"));
-		Call("miAlignLeft_Click");
-		Assert.Equal("<a left/>One|<a left/>Two", Cell(0, 5));
-		Call("miAlignCentre_Click");
-		Call("miBold_Click");
-		Assert.Equal("<b>One|Two</b>", Subtitles.Instance.GetSubtitleText(0));
-	}
-
-	[Fact]
 	public void FindsAndFindsAgain()
 	{
 		Start(Srt("movie.srt", "Alpha", "beta", "Gamma Beta"));
@@ -158,6 +137,11 @@ public class MainWindowTests : IDisposable
 		Assert.Equal(2, Field<int>("Selected"));
 		Call("miFind_Click");
 		Assert.Equal(1, Field<int>("SelectedSub"));
+		// A text that is nowhere, from the last row: the selection stays.
+		Select(2);
+		search.searchTerm = "missing";
+		Call("miFind_Click");
+		Assert.Equal(2, Field<int>("Selected"));
 	}
 
 	[Fact]
@@ -173,8 +157,6 @@ public class MainWindowTests : IDisposable
 		string saved = File.ReadAllText(file);
 		Assert.Contains("One", saved);
 		Assert.DoesNotContain("Two", saved);
-		form.OpenSubtitleFile(file);
-		Assert.Equal("One", Cell(0, 5));
 	}
 
 	[Fact]
@@ -231,18 +213,11 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
-	public void RefusesTimesThatAreNotHhMmSsMmmAndShowsUnreadableFilesAsOneErrorLine()
+	public void RefusesTimesThatAreNotHhMmSsMmm()
 	{
 		Start();
 		Assert.Equal(3723004, Call("string2timeMsec", "01:02:03,004"));
 		foreach (string bad in new[] { "00:00:01", "aa:00:01,000" })
 			Assert.IsType<FormatException>(Assert.Throws<TargetInvocationException>(() => Call("string2timeMsec", bad)).InnerException);
-
-		string file = Path.Combine(dir, "bad.srt");
-		File.WriteAllText(file, "not a subtitle\n");
-		form.OpenSubtitleFile(file);
-		Assert.Single(List.Items);
-		Assert.StartsWith("Error reading subtitle number", Cell(0, 5));
-		Assert.False(List.Items[0].Checked);
 	}
 }

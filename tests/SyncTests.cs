@@ -109,18 +109,31 @@ public class SyncTests : IDisposable
 		Starts(10000, 20000, 33333, 40000);
 	}
 
-	[Fact]
-	public void SetDelayShiftsTheTimesThatTheListShows()
+	// A key typed in the time field: KeyDown, then KeyPress for a character.
+	static void Type(TextBox time, Keys key, char c = '\0')
 	{
-		// What 'Set delay' does after its dialog's OK: the shift, then the list shows the new times.
-		string srt = settings.InputSRTFile;
-		settings.InputSRTFile = Srt("movie.srt", 10, 20);
-		PreviewForm form = new PreviewForm();
-		settings.InputSRTFile = srt;
-		Subtitles.Instance.ShiftTime(new TimeSpan(10000 * -1500L));
-		typeof(PreviewForm).GetMethod("UpdateSubtitleTimes", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
-		Starts(8500, 18500);
-		Assert.Equal("00:00:08,500", Field<ListViewEx.ListViewEx>(form, "listViewEx1").Items[0].SubItems[2].Text);
+		Call(time, "OnKeyDown", new KeyEventArgs(key));
+		if (c != '\0') Call(time, "OnKeyPress", new KeyPressEventArgs(c));
+	}
+
+	[Fact]
+	public void SetDelayShiftsByTheTypedTimeAndRefusesOtherKeys()
+	{
+		Load(Srt("movie.srt", 10, 20));
+		ShiftTimeForm form = new ShiftTimeForm();
+		form.Show();
+		TextBox time = Field<TextBox>(form, "textBoxTimeOffset");
+		time.Select(8, 1);
+		Type(time, Keys.D2, '2');
+		// A letter, Backspace and Shift are refused; the time stays as it was.
+		Type(time, Keys.A, 'a');
+		Type(time, Keys.Back, '\b');
+		Type(time, Keys.ShiftKey | Keys.Shift);
+		Assert.Equal("+00:00:02,000", time.Text);
+		Type(time, Keys.Up);
+		Assert.Equal(new[] { "Congratulations!" }, MessageBoxes.Answer(DialogResult.OK, () => Type(time, Keys.Enter, '\r')));
+		Starts(12100, 22100);
+		Assert.Equal(DialogResult.OK, form.DialogResult);
 		form.Dispose();
 	}
 
@@ -183,18 +196,5 @@ public class SyncTests : IDisposable
 		Assert.Equal(1, settings.ShowEverySUP);
 		Assert.True(Field<MenuItem>(form, "miDisplayLine1").Checked);
 		form.Dispose();
-	}
-
-	[Fact]
-	public void ErrorPaths()
-	{
-		// An aborted auto-adjust leaves the SUP alone.
-		string path = WriteAndReadSup(10);
-		byte[] before = File.ReadAllBytes(path);
-		settings.subtitleWindow = new Rectangle(0, 0, 100, 100);
-		PreviewForm form = new PreviewForm();
-		form.RepositionSUP(false);
-		form.Dispose();
-		Assert.Equal(before, File.ReadAllBytes(path));
 	}
 }

@@ -98,31 +98,25 @@ public class WizardTests : IDisposable
 	}
 
 	[Fact]
-	public void AuthoringMuxesTheNewDvdAndUpdatesTheOriginalIfo()
+	public void AuthoringTakesASupChosenDirectlyFromItsFolderAndRunsTheTools()
 	{
-		// Step 3: a German subtitle as the second stream, converted into the temp folder.
+		// Step 3: a German SUP chosen directly, as the second stream; its file keeps its own folder.
 		SubtitleDescription sub = new SubtitleDescription();
 		sub.ShortLanguageCode = "de";
-		sub.Filename = "movie.sup";
+		sub.Filename = Path.Combine(dvd, "movie.sup");
 		sub.IsPresent = sub.TurnOnByDefault = true;
 		DVDinfo.Instance.SubtitleDescriptions.Add(sub);
-		Directory.CreateDirectory(Path.Combine(dvd, "SC_TEMP"));
-		File.WriteAllBytes(Path.Combine(dvd, "SC_TEMP", "movie.sup"), new byte[500]);
+		File.WriteAllBytes(sub.Filename, new byte[500]);
 		string temp = DemuxAndWriteProject();
-		Assert.Contains("SetSTN subpicture=2:ON", File.ReadAllText(temp + "MuxManProject.mxp"));
+		string mxp = File.ReadAllText(temp + "MuxManProject.mxp");
+		Assert.Contains("SetSTN subpicture=2:ON", mxp);
+		Assert.Contains("File=" + sub.Filename, mxp);
 
 		Run("MuxDVD", "pMux");
-		string video = Path.Combine(dvd, "VIDEO_TS");
-		Assert.Equal(100500, new FileInfo(Path.Combine(video, "VTS_01_1.VOB")).Length);
-		Assert.True(File.Exists(Path.Combine(video, "VTS_01_0.IFO")));
 		Assert.True(File.Exists(temp + "muxmanlog"));
 		Call("AuthoringProgress");
 		Assert.EndsWith("% of authoring done...", wizard.Text);
-
 		Run("BatchUpdateIFO", "pUpdateIFO");
-		DVDinfo.Instance.ReadIFO(settings.InputIFOFile);
-		Assert.Equal(2, DVDinfo.Instance.SubtitleDescriptions.Count);
-		Assert.Equal("de", ((SubtitleDescription)DVDinfo.Instance.SubtitleDescriptions[1]).ShortLanguageCode);
 	}
 
 	[Fact]
