@@ -362,9 +362,10 @@ namespace SubtitleCreator
 
 			SubtitleDescriptions.Clear();
 
+			FileStream fs = null;
 			try
 			{
-				FileStream fs = new FileStream(Filename, FileMode.Open, FileAccess.Read);
+				fs = new FileStream(Filename, FileMode.Open, FileAccess.Read);
 
 				BinaryReader br = new BinaryReader(fs);
 				Stream sReader = br.BaseStream;
@@ -372,8 +373,8 @@ namespace SubtitleCreator
 				sReader.Seek(515, SeekOrigin.Begin);
 				nbAudioStreams = br.ReadByte();
 				// The audio count is capped at 8 and the subtitle count below at 32, which sizes
-				// the arrays and loops. Each audio entry is 2 language bytes plus a skip of 8, so
-				// 10 bytes in the loop.
+				// the arrays and loops. Each audio entry is 8 bytes: 2 language bytes plus a skip
+				// of 6 in the loop.
 				if (nbAudioStreams>8)
 				{
 					nbAudioStreams=8;
@@ -386,7 +387,7 @@ namespace SubtitleCreator
 					br.Read(bytes, 0, 2);
 					ShortLanguageCode = string.Format("{0}{1}",(char)bytes[0],(char)bytes[1]);
 					audioDesc[i]= ShortLanguageCode + " - " + Short2FullLanguageName(ShortLanguageCode);
-					sReader.Seek(8, SeekOrigin.Current);
+					sReader.Seek(6, SeekOrigin.Current);
 				}
 
 				sReader.Seek(597, SeekOrigin.Begin);
@@ -521,9 +522,10 @@ namespace SubtitleCreator
 								// name uses hex.
 								byte SubtitleStream = 32;
 								// The status word is checked byte by byte from bits 16-23 down to
-								// bits 0-7, and the first non-zero byte picks the stream number.
-								// If all three are zero, the name stays at stream 0x20. The
-								// nbAudioStreams variable is only reused here as scratch.
+								// bits 0-7, then bits 24-28 (the 4:3 stream), and the first
+								// non-zero field picks the stream number. If all are zero, the
+								// name stays at stream 0x20. The nbAudioStreams variable is only
+								// reused here as scratch.
 								nbAudioStreams = (byte)((pgc[i].SubpictureStreamStatus[j] & 0xFF0000) >> 16);
 								if (nbAudioStreams > 0)
 								{
@@ -539,6 +541,10 @@ namespace SubtitleCreator
 									else
 									{
 										nbAudioStreams = (byte)(pgc[i].SubpictureStreamStatus[j] & 0xFF);
+										if (nbAudioStreams == 0)
+										{
+											nbAudioStreams = (byte)((pgc[i].SubpictureStreamStatus[j] & 0x1F000000) >> 24);
+										}
 										if (nbAudioStreams > 0)
 										{
 											SubtitleStream += (byte)nbAudioStreams;
@@ -628,7 +634,7 @@ namespace SubtitleCreator
 				}
 				
 				// The next byte (513) gives the letterbox flag in bit 2, anamorphic in bit 1
-				// (clear means true) and width in bits 2-3. Width code 3 halves the height, for
+				// (clear means true) and width in bits 3-4. Width code 3 halves the height, for
 				// example 576 to 288.
 				nbAudioStreams = br.ReadByte();
 				Letterboxed = true;
@@ -644,7 +650,7 @@ namespace SubtitleCreator
 				{
 					IsAnamorphic = false;
 				}
-				switch((nbAudioStreams & 0xC) >> 2)
+				switch((nbAudioStreams & 0x18) >> 3)
 				{
 					case 0:this.VideoSizeX = 720;
 						break;
@@ -658,8 +664,9 @@ namespace SubtitleCreator
 				}
 				
 				// SetNTSC and SetPAL overwrite VideoSizeX and VideoSizeY with full frame sizes, so
-				// the width and halved height found above never survive this method.
-				if (this.VideoSizeY==480)
+				// the width and halved height found above never survive this method; a halved
+				// NTSC height (240) is still NTSC.
+				if (this.VideoSizeY==480 || this.VideoSizeY==240)
 				{
 					SetNTSC();
 					mySettings.backgndFile = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Data", "NTSC720x480.JPG");
@@ -678,6 +685,12 @@ namespace SubtitleCreator
 				// Any read or format error ends here. Fields already set stay as they were, and
 				// the caller gets no exception.
 				MessageBox.Show("Error reading IFO file: " + Filename, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			finally
+			{
+				// The file is closed whether or not it could be read, so it is not left locked.
+				if (fs != null)
+					fs.Close();
 			}
 
 		}

@@ -66,10 +66,11 @@ namespace SubtitleCreator
       // Required for Windows Form Designer support
       //
       InitializeComponent();
-      // These totals are static, so they are reset for every new wizard; zero marks them as not
-      // yet measured.
+      // These totals and the demux flag are static, so they are reset for every new wizard; zero
+      // marks the totals as not yet measured.
       TotalDVDSize = 0;
       InitialDemuxSize = 0;
+      IsSUPdemuxed = false;
       mySettings = Settings.Instance;
       myDVDInfo = DVDinfo.Instance;
       mySettings.DvdWizardForm = this;
@@ -649,10 +650,11 @@ namespace SubtitleCreator
     }
     #endregion
 
-    private void DemuxDVD(bool video, bool subtitles)
+    // Returns false when PgcDemux was not started.
+    private bool DemuxDVD(bool video, bool subtitles)
     {
       if (!File.Exists(IfoFileName))
-        return;
+        return false;
 
       pPgc = new Process();
       pPgc.StartInfo.FileName = Settings.Instance.PgcDemux;
@@ -672,8 +674,7 @@ namespace SubtitleCreator
       {
         if (subtitles)
         {
-          // This flag is static and not reset in the constructor, so it stays set for later wizard
-          // instances in the same process.
+          // This flag is static; the constructor clears it for each new wizard.
           IsSUPdemuxed = true;
           pPgc.StartInfo.Arguments += "-noaud ";
         }
@@ -691,7 +692,9 @@ namespace SubtitleCreator
       catch(System.Exception ex)
       {
         MessageBox.Show("Error demuxing DVD: " + pPgc.StartInfo.Arguments + "(" + ex.Message + ")", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        return false;
       }
+      return true;
     }
     private void bBrowseDVD_Click(object sender, System.EventArgs e)
     {
@@ -757,7 +760,8 @@ namespace SubtitleCreator
         {
           // select/enable SUP files
           int i;
-          // After the loop, i is the number of leading tracks already present on the DVD.
+          // After the loop, i is the number of leading tracks already present on the DVD, which is
+          // also the index of the first free track.
           for (i=0;i<mySubs;i++)
             if (!((SubtitleDescription)myDVDInfo.SubtitleDescriptions[i]).IsPresent)
               break;
@@ -765,7 +769,7 @@ namespace SubtitleCreator
           cbExtractSUPs.Checked = true; // enable SUP-demux check box
           cbExtractSUPs.Enabled = true;
           cbRepositionOriginalSUP.Enabled = true;
-          cbSubtitleIndex.SelectedIndex = (i < 32) ? (i-1) : 1;
+          cbSubtitleIndex.SelectedIndex = (i < 32) ? i : 1;
           cbSubtitleIndex.SelectionLength = 0;          
         }
       }
@@ -783,8 +787,10 @@ namespace SubtitleCreator
         // OutputPath directly.
         TempPath = myFolderBrowser.SelectedPath + "\\SC_TEMP\\";
         myFolderBrowser.Description = "Select the output location for the NEW DVD:\nIn this folder, two new folders, AUDIO_TS and VIDEO_TS, will be created.";
-        if (myFolderBrowser.ShowDialog() == DialogResult.OK)
-          OutputPath = myFolderBrowser.SelectedPath + "\\VIDEO_TS\\";
+        // Cancelled, SelectedPath keeps the first folder, so the new DVD goes beside SC_TEMP and
+        // never into the original DVD's folder.
+        myFolderBrowser.ShowDialog();
+        OutputPath = myFolderBrowser.SelectedPath + "\\VIDEO_TS\\";
 
         tbOutputPath.Text = TempPath + " - " + OutputPath;
 
@@ -802,8 +808,10 @@ namespace SubtitleCreator
           System.IO.Directory.CreateDirectory(myFolderBrowser.SelectedPath + "\\AUDIO_TS\\");
           System.IO.Directory.CreateDirectory(OutputPath);
         }
-        catch
-        {}
+        catch(System.Exception ex)
+        {
+          MessageBox.Show("Error creating folders (" + ex.Message + ")", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
       }
       else
         OutputPath = InputPath;
@@ -826,8 +834,10 @@ namespace SubtitleCreator
           System.IO.Directory.CreateDirectory(OutputPath2);
           System.IO.Directory.CreateDirectory(OutputPath);
         }
-        catch
-        {}
+        catch(System.Exception ex)
+        {
+          MessageBox.Show("Error creating folders (" + ex.Message + ")", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
       }
 
       if (cbExtractSUPs.Checked == true)
@@ -1058,11 +1068,12 @@ namespace SubtitleCreator
         {
           mySettings.SUPSyncFile = mySupFile;
           mySettings.ShowEverySUP = 0;
-          mySUP.myCallback = null;
+          // The read runs synchronously and hands its result to RepositionSUP, so a file that
+          // could not be read is not written back.
+          mySUP.myCallback = new SUP.ReturnResultCallback(mySettings.myPreviewForm.RepositionSUP);
           mySUP.Filename = mySettings.SUPSyncFile;
           mySUP.myProgressBar = mySettings.myPreviewForm.IDProgressBar;
           mySUP.ReadSUP();
-          mySettings.myPreviewForm.RepositionSUP(true);
           sbpInformation.Text = "Repositioning all subtitles";
           AuthoringProgress();
         }
@@ -1070,8 +1081,13 @@ namespace SubtitleCreator
       if (!SkipDemux)
       {
         // Demuxing must finish before the project is written, because WriteProjectFile reads
-        // Celltimes.txt and LogFile.txt and lists the .ac3/.dts files that PgcDemux produces.
-        DemuxDVD(true, true);
+        // Celltimes.txt and LogFile.txt and lists the .ac3/.dts files that PgcDemux produces. A tool
+        // that did not start has shown its error, and authoring stops there.
+        if (!DemuxDVD(true, true))
+        {
+          mySettings.myPreviewForm.Show();
+          return;
+        }
         // Polling with DoEvents keeps the form repainting and the status bar updating while the
         // external tool runs; each pass waits 500 ms.
         while(!pPgc.HasExited)
@@ -1090,7 +1106,11 @@ namespace SubtitleCreator
 
       if (cbMuxAutomatically.Checked)
       {
-        MuxDVD();
+        if (!MuxDVD())
+        {
+          mySettings.myPreviewForm.Show();
+          return;
+        }
         while(!pMux.HasExited)
         {
           sbpInformation.Text = "MuxMan is multiplexing the new DVD";
@@ -1106,7 +1126,11 @@ namespace SubtitleCreator
       // has exited; the menu option can only be checked while automatic muxing is on.
       if (cbKeepMenus.Checked)
       {
-        BatchUpdateIFO();
+        if (!BatchUpdateIFO())
+        {
+          mySettings.myPreviewForm.Show();
+          return;
+        }
         while(!pUpdateIFO.HasExited)
         {
           sbpInformation.Text = "BatchUpdateIFO is updating the original DVD";
@@ -1443,14 +1467,19 @@ namespace SubtitleCreator
             sw.WriteLine("\t\t\t\tPalette=DefaultPalette");
             sw.WriteLine("\t\t\t\tItem=Pre Commands");
             sw.WriteLine("\t\t\t\t{");
-            // Only turn on one subtitle stream by default
+            // Only turn on one subtitle stream by default, by the stream number written above
+            j=0;
             for (int ip=0;ip<myDVDInfo.SubtitleDescriptions.Count;ip++)
             {
               SubtitleDescription mySub = (SubtitleDescription)myDVDInfo.SubtitleDescriptions[ip];
-              if (mySub.TurnOnByDefault)
+              if (mySub.IsPresent && mySub.Filename.Length > 1)
               {
-                sw.WriteLine("\t\t\t\t\tSetSTN subpicture=" + (ip+1) + ":ON");
-                break;
+                j++;
+                if (mySub.TurnOnByDefault)
+                {
+                  sw.WriteLine("\t\t\t\t\tSetSTN subpicture=" + j + ":ON");
+                  break;
+                }
               }
             }
 
@@ -1496,10 +1525,11 @@ namespace SubtitleCreator
         }
     }
 
-    private void MuxDVD()
+    // Returns false when MuxMan was not started.
+    private bool MuxDVD()
     {
       if (!File.Exists(TempPath + "MuxManProject.mxp"))
-        return;
+        return false;
 
       pMux = new System.Diagnostics.Process();
       pMux.StartInfo.FileName = mySettings.MuxMan;
@@ -1508,10 +1538,16 @@ namespace SubtitleCreator
       {
         pMux.Start();
       }
-      catch {}
+      catch(System.Exception ex)
+      {
+        MessageBox.Show("Error muxing DVD: " + pMux.StartInfo.Arguments + "(" + ex.Message + ")", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        return false;
+      }
+      return true;
     }
 
-    private void BatchUpdateIFO()
+    // Returns false when BatchUpdateIFO was not started.
+    private bool BatchUpdateIFO()
     {
       pUpdateIFO = new System.Diagnostics.Process();
       pUpdateIFO.StartInfo.FileName = mySettings.BatchUpdateIFO;
@@ -1522,7 +1558,12 @@ namespace SubtitleCreator
       {
         pUpdateIFO.Start();
       }
-      catch {}
+      catch(System.Exception ex)
+      {
+        MessageBox.Show("Error updating the IFO: " + pUpdateIFO.StartInfo.Arguments + "(" + ex.Message + ")", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        return false;
+      }
+      return true;
     }
 
     private void cbSubtitleLanguage_SelectedIndexChanged(object sender, System.EventArgs e)

@@ -26,7 +26,8 @@ namespace SubtitleCreator
 			if (playState == PlayState.Paused)
 			{
 				DateTime dt = mySubs.GetSubtitle(SelectedSub).StartTime;
-				dt = dt.AddSeconds(-2);
+				// A subtitle in the first two seconds plays from the title's start.
+				dt = dt.AddSeconds(-Math.Min(2, dt.TimeOfDay.TotalSeconds));
 				DvdTimeCode dtc;
 				dtc.bHours   = (byte)dt.Hour;
 				dtc.bMinutes = (byte)dt.Minute;
@@ -292,13 +293,13 @@ namespace SubtitleCreator
 			if (mySettings.IsVerticalFont)
 			{
 				mySettings.CheckSubDuration = mySettings.CheckSubtitleLength = false;
-				miCheckSubDuration.Checked = miCheckSubDuration.Checked = false;
-				miCheckSubDuration.Visible = miCheckSubDuration.Visible = false;
+				miCheckSubLength.Checked = miCheckSubDuration.Checked = false;
+				miCheckSubLength.Visible = miCheckSubDuration.Visible = false;
 				miWritingTopDown.Checked = true;
 			}
 			else
 			{
-				miCheckSubDuration.Visible = miCheckSubDuration.Visible = true;
+				miCheckSubLength.Visible = miCheckSubDuration.Visible = true;
 				miWritingTopDown.Checked = false;
 			}
 			// While false, the ValueChanged handlers ignore the assignments below, so loading a
@@ -460,12 +461,14 @@ namespace SubtitleCreator
 					// indexes mySettings.Colors.
 					mySettings.colorIndex[0] =  cbBackgroundColor.SelectedIndex;
 					mySettings.backgndColor =  mySettings.Colors[mySettings.colorIndex[0]];
+					if (mySettings.backgndBrush != null) mySettings.backgndBrush.Dispose();
 					mySettings.backgndBrush =  new SolidBrush(mySettings.backgndColor);
 					break;
 				
 				case "cbTextColor":
 					mySettings.colorIndex[1] =  cbTextColor.SelectedIndex;
 					mySettings.foregndColor =  mySettings.Colors[mySettings.colorIndex[1]];
+					if (mySettings.foregndBrush != null) mySettings.foregndBrush.Dispose();
 					mySettings.foregndBrush =  new SolidBrush(mySettings.foregndColor);
 					break;
 				
@@ -487,7 +490,8 @@ namespace SubtitleCreator
 			if (e.Index < 0) return;	// as in SUPPreviewForm: an emptied combo draws no swatch
 			// create the colour-swatch for the combobox
 			Graphics g    = e.Graphics;
-			Bitmap bitmap = new Bitmap(14, 14, this.CreateGraphics());
+			Graphics screen = this.CreateGraphics();
+			Bitmap bitmap = new Bitmap(14, 14, screen);
 			Graphics tmp  = Graphics.FromImage(bitmap);
 			tmp.Clear(mySettings.Colors[ e.Index]);
 			Rectangle source = new Rectangle(0, 0, 14, 14);
@@ -527,7 +531,10 @@ namespace SubtitleCreator
 			// The brush colour was set to the text colour above, so the label is drawn in
 			// highlight text when selected.
 			g.DrawString(e.Index.ToString("00"), e.Font, fillBrush, textBounds);
-
+			fillBrush.Dispose();
+			tmp.Dispose();
+			bitmap.Dispose();
+			screen.Dispose();
 		}
 		
 		private void checkBox_CheckedChanged(object sender, System.EventArgs e)

@@ -42,15 +42,20 @@ namespace SubtitleCreator
             string myCellTimesFile = Path.GetDirectoryName(dialog.FileName) + @"\Celltimes.txt";
             if (!File.Exists(myCellTimesFile))
             {
-              MessageBox.Show((IWin32Window) this, "Waiting for PgcDemux to finish extracting the original SUP files", "Extracting SUP...", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+              MessageBox.Show((IWin32Window) this, "Waiting for PgcDemux to finish extracting the original SUP files (Abort stops waiting)", "Extracting SUP...", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             // Keeps the UI responsive by pumping messages while polling every 500 ms until
-            // Celltimes.txt appears beside the chosen file.
-            while (File.Exists(myCellTimesFile) == false)
+            // Celltimes.txt appears beside the chosen file, or the Abort button is pressed.
+            SUP.Instance.Abort = false;
+            this.bAbort.Visible = this.bAbort.Enabled = true;
+            while (File.Exists(myCellTimesFile) == false && !SUP.Instance.Abort)
             {
               Application.DoEvents();
               Thread.Sleep(500);
             }
+            this.bAbort.Visible = this.bAbort.Enabled = false;
+            if (SUP.Instance.Abort)
+              return;
           }
           SUP mySUP = SUP.Instance;
           mySettings.SUPSyncFile = dialog.FileName;
@@ -74,6 +79,9 @@ namespace SubtitleCreator
       this.Cursor = Cursors.Default;
       this.bAbort.Enabled = false;
       this.IDProgressBar.Value = this.IDProgressBar.Minimum;
+      // A read that failed or was aborted gives nothing to synchronize with.
+      if (!myResult)
+        return;
       SyncForm myForm = new SyncForm();
       if (myForm.ShowDialog() == DialogResult.OK)
       {
@@ -619,7 +627,7 @@ namespace SubtitleCreator
         dialog.RestoreDirectory = true;
         dialog.CheckFileExists = true;
         dialog.CheckPathExists = true;
-        dialog.Multiselect = false;
+        dialog.Multiselect = true;
         dialog.Title = "Select all SUP files you wish to reposition";
         if (dialog.ShowDialog() == DialogResult.OK)
         {
@@ -629,15 +637,14 @@ namespace SubtitleCreator
             mySettings.SUPSyncFile = name;
             this.Cursor = Cursors.WaitCursor;
             this.bAbort.Visible = this.bAbort.Enabled = true;
-            // No callback is set: the read runs synchronously here, and RepositionSUP is called
-            // directly afterwards.
-            mySUP.myCallback = null;
+            // The read runs synchronously here and hands its result to RepositionSUP, so a file
+            // that could not be read is not written back.
+            mySUP.myCallback = new SUP.ReturnResultCallback(this.RepositionSUP);
             mySUP.Filename = mySettings.SUPSyncFile;
             mySUP.myProgressBar = this.IDProgressBar;
             // 0 is the "every line" setting, so every line is read before repositioning.
             mySettings.ShowEverySUP = 0;
             mySUP.ReadSUP();
-            this.RepositionSUP(true);
           }
         }
       }
@@ -668,10 +675,10 @@ namespace SubtitleCreator
         }
         // The shifted result is written back over the file it was read from.
         mySUP.SaveSubtitles(mySUP.Filename);
-        this.Cursor = Cursors.Default;
-        this.bAbort.Visible = this.bAbort.Enabled = false;
-        this.IDProgressBar.Value = this.IDProgressBar.Minimum;
       }
+      this.Cursor = Cursors.Default;
+      this.bAbort.Visible = this.bAbort.Enabled = false;
+      this.IDProgressBar.Value = this.IDProgressBar.Minimum;
     }
 
     private void textBoxSubtitle_TextChanged(object sender, EventArgs e)

@@ -389,10 +389,10 @@ namespace SubtitleCreator
 					if (e.Shift)
 						return;
 					cursor = textBoxSubtitle.SelectionStart;
-					// This searches back from just before the cursor for a space and lands after
-					// it. For example, "one two" with the cursor at 6 moves it to 4. With no space
-					// found, it moves to 0.
-					pos = textBoxSubtitle.Text.LastIndexOf(" ",Math.Max(0, cursor - 1),cursor);
+					// This searches back from two before the cursor for a space and lands after
+					// it. For example, "one two" with the cursor at 6 moves it to 4, and at 4 to
+					// 0. With no space found, it moves to 0.
+					pos = textBoxSubtitle.Text.LastIndexOf(" ",Math.Max(0, cursor - 2),Math.Max(0, cursor - 1));
 					pos = Math.Max(0, pos + 1);
 					textBoxSubtitle.SelectionStart = pos;
 					e.Handled = true;
@@ -402,7 +402,8 @@ namespace SubtitleCreator
 						return;
 					cursor = textBoxSubtitle.SelectionStart;
 					pos = textBoxSubtitle.Text.IndexOf(" ",cursor,textBoxSubtitle.Text.Length - cursor);
-					pos = Math.Min(textBoxSubtitle.Text.Length-1, pos + 1);
+					// With no space after the cursor, it moves to the end of the text.
+					pos = (pos < 0) ? textBoxSubtitle.Text.Length : Math.Min(textBoxSubtitle.Text.Length-1, pos + 1);
 					textBoxSubtitle.SelectionStart = pos;
 					e.Handled = true;
 					break;
@@ -446,20 +447,23 @@ namespace SubtitleCreator
 			if (miWritingTopDown.Checked)
 			{
 				mySettings.CheckSubDuration = mySettings.CheckSubtitleLength = false;
-				miCheckSubDuration.Checked = miCheckSubDuration.Checked = false;
-				miCheckSubDuration.Visible = miCheckSubDuration.Visible = false;
+				miCheckSubLength.Checked = miCheckSubDuration.Checked = false;
+				miCheckSubLength.Visible = miCheckSubDuration.Visible = false;
 			}
 			else
-				miCheckSubDuration.Visible = miCheckSubDuration.Visible = true;
+				miCheckSubLength.Visible = miCheckSubDuration.Visible = true;
 		}
 
 		private void miTooltips_Click(object sender, System.EventArgs e)
 		{
 			miTooltips.Checked = ! miTooltips.Checked;
 			mySettings.Tooltips = miTooltips.Checked;
-			// A delay of 100000 ms keeps tooltips from appearing in normal use.
+			// A delay of 100000 ms keeps tooltips from appearing in normal use; turned on again,
+			// they take the ToolTip's default delay of 500 ms.
 			if (! mySettings.Tooltips)
 				toolTipPreview.InitialDelay = 100000;
+			else
+				toolTipPreview.InitialDelay = 500;
 		}
 
 		private void miFrameMarkers_Click(object sender, System.EventArgs e)

@@ -712,11 +712,13 @@ public partial class PreviewForm : System.Windows.Forms.Form
 		}
 		if (myBackground != null)
 		{
-			// As in SUPPreviewForm: a scaled anamorphic picture fills the width, else the
-			// picture format sets the height; the picture is centred vertically.
+			// As in SUPPreviewForm: a scaled anamorphic picture fills the width (or, if that is
+			// too tall, the height) at its own aspect ratio, else the picture format sets the
+			// height; the picture is centred vertically.
 			Rectangle dest = new Rectangle(0, 0, w, (int)(h * mySettings.bckgndPicScale));
 			if (myDVDInfo.IsAnamorphic && mySettings.bckgndPicScale != 1.0f)
-				dest = new Rectangle(0, 0, w, Math.Min(h, w * myBackground.Height / myBackground.Width));
+				dest = w * myBackground.Height / myBackground.Width > h ? new Rectangle(0, 0, h * myBackground.Width / myBackground.Height, h)
+					: new Rectangle(0, 0, w, w * myBackground.Height / myBackground.Width);
 			dest.Y = (h - dest.Height) >> 1;
 			fg.DrawImage(myBackground, dest);
 		}
@@ -940,9 +942,13 @@ public partial class PreviewForm : System.Windows.Forms.Form
                 // bckgndPicScale. Example: height 576 with a scale of 0.8 gives 720.
                 Rectangle destDim = new Rectangle(0, 0, (int)Math.Round(orgImage.Height / mySettings.bckgndPicScale), orgImage.Height);
 				// This Bitmap constructor takes its resolution from the preview form's Graphics.
-				myBackground = new Bitmap (destDim.Width, destDim.Height, Graphics.FromHwnd (mySettings.myPreviewForm.Handle));
+				Graphics screen = Graphics.FromHwnd (mySettings.myPreviewForm.Handle);
+				myBackground = new Bitmap (destDim.Width, destDim.Height, screen);
 				Graphics m_g = Graphics.FromImage (myBackground);
 				m_g.DrawImage (orgImage, destDim);
+				m_g.Dispose ();
+				screen.Dispose ();
+				orgImage.Dispose ();
 			}
 			else
 			{
@@ -976,6 +982,8 @@ public partial class PreviewForm : System.Windows.Forms.Form
 				myBackground = new Bitmap (destDim.Width, destDim.Height);
 				Graphics m_g = Graphics.FromImage (myBackground);
 				m_g.DrawImage (orgImage, destDim);
+				m_g.Dispose ();
+				orgImage.Dispose ();
 			}
 			else
 			{

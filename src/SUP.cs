@@ -415,7 +415,8 @@ namespace SubtitleCreator
 
 		// Reads Filename into the held list, keeping every 1st, 2nd, 5th or 10th subtitle as
 		// Settings.ShowEverySUP (0 to 3) says. Stops early when Abort is set; a callback is called
-		// when done on the progress bar's thread, with false when the file could not be read.
+		// when done on the progress bar's thread, with false when the file could not be read or
+		// the reading was aborted.
 		public void ReadSUP()
 		{
 			ArrayList NewList=new ArrayList();
@@ -445,6 +446,7 @@ namespace SubtitleCreator
 					if ((int)((long)Pos*100/d.Length)!=Percent)
 						ShowProgress(Percent=(int)Math.Min(100,(long)Pos*100/d.Length));
 				}
+				Result=!Abort;
 			}
 			catch (Exception)
 			{

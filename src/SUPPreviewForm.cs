@@ -82,7 +82,7 @@ namespace SubtitleCreator
 
         /// <summary>
         /// Registers itself in Settings and loads the background before the first paint, which
-        /// needs myBackground.
+        /// draws it.
         /// </summary>
         public SUPPreviewForm()
 		{
@@ -114,7 +114,8 @@ namespace SubtitleCreator
             if (e.Index < 0) return;
 
             Graphics g = e.Graphics;
-            Bitmap colorBox = new Bitmap(colorBoxWidth,colorBoxHeight,CreateGraphics());
+            Graphics screen = CreateGraphics();
+            Bitmap colorBox = new Bitmap(colorBoxWidth,colorBoxHeight,screen);
             Graphics cbg = Graphics.FromImage(colorBox);
             cbg.Clear(mySettings.Colors[e.Index]);
             Rectangle rectSrc = new Rectangle(0,0,colorBoxWidth,colorBoxHeight);
@@ -143,6 +144,10 @@ namespace SubtitleCreator
             }
             
             g.DrawString(e.Index.ToString("00"), e.Font, br, rectNum);
+            br.Dispose();
+            cbg.Dispose();
+            colorBox.Dispose();
+            screen.Dispose();
         }
 
         protected override void Dispose( bool disposing )
@@ -767,31 +772,35 @@ namespace SubtitleCreator
 				CreateBitmapFromFile();
 				mySettings.ReloadBackground = false;
 			}
-			Rectangle rectDest;
-			// For anamorphic video with a non-unit scale, the background fills the full width and
-			// takes its height from its own aspect ratio. If that is taller than the frame, it is
-			// clamped to the frame height.
-			if (DVDinfo.Instance.IsAnamorphic && mySettings.bckgndPicScale != 1.0f)
+			// Without a background picture (none set, or unreadable) the frame stays plain.
+			if (myBackground != null)
 			{
-				rectDest = new Rectangle(0,0,DVDinfo.Instance.VideoSizeX,
-					DVDinfo.Instance.VideoSizeX * myBackground.Height / myBackground.Width);
-				if (rectDest.Height > DVDinfo.Instance.VideoSizeY)
-					rectDest = new Rectangle(0, 0, DVDinfo.Instance.VideoSizeX * myBackground.Height / myBackground.Height,
-						DVDinfo.Instance.VideoSizeY);
-			}
-			else
-			{
-				rectDest = new Rectangle(0, 0, DVDinfo.Instance.VideoSizeX,
-					(int)(DVDinfo.Instance.VideoSizeY * mySettings.bckgndPicScale));
-			}
+				Rectangle rectDest;
+				// For anamorphic video with a non-unit scale, the background fills the full width and
+				// takes its height from its own aspect ratio. If that is taller than the frame, it is
+				// clamped to the frame height and takes its width from its aspect ratio.
+				if (DVDinfo.Instance.IsAnamorphic && mySettings.bckgndPicScale != 1.0f)
+				{
+					rectDest = new Rectangle(0,0,DVDinfo.Instance.VideoSizeX,
+						DVDinfo.Instance.VideoSizeX * myBackground.Height / myBackground.Width);
+					if (rectDest.Height > DVDinfo.Instance.VideoSizeY)
+						rectDest = new Rectangle(0, 0, DVDinfo.Instance.VideoSizeY * myBackground.Width / myBackground.Height,
+							DVDinfo.Instance.VideoSizeY);
+				}
+				else
+				{
+					rectDest = new Rectangle(0, 0, DVDinfo.Instance.VideoSizeX,
+						(int)(DVDinfo.Instance.VideoSizeY * mySettings.bckgndPicScale));
+				}
 
-			Rectangle rectSrc = new Rectangle(0,0,myBackground.Width,myBackground.Height);
-			// Centres the background vertically. For example, a frame 576 high with a picture 432
-			// high gives Y = (576 - 432) >> 1 = 72.
-			rectDest.Y = (DVDinfo.Instance.VideoSizeY - rectDest.Height) >> 1;
-			// rectSrc is the whole picture: libgdiplus does not stretch the width through the
-			// source-rectangle overload when the heights match, this one does.
-			g.DrawImage(myBackground,rectDest);
+				Rectangle rectSrc = new Rectangle(0,0,myBackground.Width,myBackground.Height);
+				// Centres the background vertically. For example, a frame 576 high with a picture 432
+				// high gives Y = (576 - 432) >> 1 = 72.
+				rectDest.Y = (DVDinfo.Instance.VideoSizeY - rectDest.Height) >> 1;
+				// rectSrc is the whole picture: libgdiplus does not stretch the width through the
+				// source-rectangle overload when the heights match, this one does.
+				g.DrawImage(myBackground,rectDest);
+			}
 			SUP mySup = SUP.Instance;
 			if (mySup.GetNoOfSubtitles() > 0)
 			{
@@ -810,8 +819,8 @@ namespace SubtitleCreator
 			}
 			// check if the subtitle preview has to be displayed
 			if (miShowSubtitlePreview.Checked)
-				g.DrawRectangle(new Pen(Color.Yellow), mySettings.subtitleWindow);
-			g.DrawRectangle(new Pen(Color.Black), new Rectangle(0,0,DVDinfo.Instance.VideoSizeX,DVDinfo.Instance.VideoSizeY)); 
+				g.DrawRectangle(Pens.Yellow, mySettings.subtitleWindow);
+			g.DrawRectangle(Pens.Black, new Rectangle(0,0,DVDinfo.Instance.VideoSizeX,DVDinfo.Instance.VideoSizeY)); 
 
 			Bitmap finalBuffer = new Bitmap(this.Width, this.Height, e.Graphics);
 			Graphics fg = Graphics.FromImage(finalBuffer);
@@ -873,12 +882,13 @@ namespace SubtitleCreator
 		
 		/// <summary>
 		/// The previous bitmap is disposed before anything else, including before the null check on
-		/// the file name.
+		/// the file name; without a file, or with one that is no picture, there is no background.
 		/// </summary>
 		void CreateBitmapFromFile()
 		{
 			if (myBackground != null)
 				myBackground.Dispose();
+			myBackground = null;
 			if (mySettings.backgndFile == null)
 				return;
 
@@ -895,6 +905,8 @@ namespace SubtitleCreator
 					myBackground = new Bitmap(rectDest.Width,rectDest.Height);
 					Graphics g = Graphics.FromImage(myBackground);
 					g.DrawImage(origBackground,rectDest);
+					g.Dispose();
+					origBackground.Dispose();
 				}
 				else
 					myBackground = new Bitmap(mySettings.backgndFile);
@@ -1292,12 +1304,13 @@ namespace SubtitleCreator
         /// </summary>
         public void ShowSUPPreview(bool myResult)
         {
+            // Failed or aborted, the read still gives the Close button back.
+            Cursor = Cursors.Default;
+            bAbort.Visible = bAbort.Enabled = false;
+            bClose.Visible = bClose.Enabled = true;
+            IDProgressBar.Value = IDProgressBar.Minimum;
             if (myResult)
             {
-                Cursor = Cursors.Default;
-                bAbort.Visible = bAbort.Enabled = false;
-                bClose.Visible = bClose.Enabled = true;
-                IDProgressBar.Value = IDProgressBar.Minimum;
                 if (mySUPs.GetNoOfSubtitles() > 0)
                 {
                     listBoxSUP.BeginUpdate();
@@ -1382,9 +1395,8 @@ namespace SubtitleCreator
 		private void miPAL_Click(object sender, System.EventArgs e)
 		{
 			DVDinfo mydvd = DVDinfo.Instance;
-			// Click toggles the current state, so the Popup handler must first sync the checks
-			// with DVDinfo.
-			miPAL.Checked = !miPAL.Checked;
+			// PAL and NTSC share this handler: the clicked item becomes the format.
+			miPAL.Checked = (sender == miPAL);
 			miNTSC.Checked = !miPAL.Checked;
 			mydvd.IsPAL = miPAL.Checked;
 			if (mydvd.IsPAL)

@@ -35,6 +35,7 @@ namespace SubtitleCreator
 		public ShiftTimeForm(bool ShiftSUP)
 		{
 			InitializeComponent();
+			if(!Settings.Instance.Tooltips) toolTip1.InitialDelay = 100000;
 			if(ShiftSUP) this.ShiftSUP=true;
 		}
 
@@ -268,9 +269,9 @@ namespace SubtitleCreator
 					else
 						inc1 = -100;
 					tm=tm.AddMilliseconds(inc1);
-					// Hour 23 is taken as a wrap below zero, e.g. 00:00:00,050 minus 100 ms; the
-					// value resets to zero with the sign flipped.
-					if (tm.Hour==23)
+					// A time on the day before is a wrap below zero, e.g. 00:00:00,050 minus 100
+					// ms; the value resets to zero with the sign flipped.
+					if (tm.Day==27)
 						tb1.Text = "+00:00:00,000";
 					else
 						tb1.Text = String.Format("{0}{1:00}:{2:00}:{3:00},{4:000}", tb1.Text[0], tm.Hour, tm.Minute, tm.Second, tm.Millisecond);                
@@ -286,7 +287,7 @@ namespace SubtitleCreator
 					else
 						inc2 = 100;
 					tm=tm.AddMilliseconds(inc2);
-					if (tm.Hour==23)
+					if (tm.Day==27)
 						tb1.Text = "-00:00:00,000";
 					else
 						tb1.Text = String.Format("{0}{1:00}:{2:00}:{3:00},{4:000}", tb1.Text[0], tm.Hour, tm.Minute, tm.Second, tm.Millisecond);                
@@ -351,7 +352,7 @@ namespace SubtitleCreator
 			// Clamps fields that a typed digit pushed out of range: hours to 23, minutes and
 			// seconds to 59, milliseconds to 999. The highlight moves to the last clamped field.
 			if(int.Parse(achterVPlusEnD[0], CultureInfo.InvariantCulture.NumberFormat) >= 24 || int.Parse(achterVPlusEnD[1], CultureInfo.InvariantCulture.NumberFormat) >= 60 || 
-				int.Parse(achterVPlusEnD[2], CultureInfo.InvariantCulture.NumberFormat) >= 60 || int.Parse(achterVPlusEnD[3], CultureInfo.InvariantCulture.NumberFormat) >= 999)
+				int.Parse(achterVPlusEnD[2], CultureInfo.InvariantCulture.NumberFormat) >= 60 || int.Parse(achterVPlusEnD[3], CultureInfo.InvariantCulture.NumberFormat) > 999)
 			{
 				iX=0;
 				if (int.Parse(achterVPlusEnD[0], CultureInfo.InvariantCulture.NumberFormat) >= 24)
@@ -367,7 +368,7 @@ namespace SubtitleCreator
 				{
 					iX = 7;
 					achterVPlusEnD[2] = "59";
-				}if (int.Parse(achterVPlusEnD[3], CultureInfo.InvariantCulture.NumberFormat) >= 999)
+				}if (int.Parse(achterVPlusEnD[3], CultureInfo.InvariantCulture.NumberFormat) > 999)
 				{
 					iX = 10;
 					achterVPlusEnD[3] = "999";

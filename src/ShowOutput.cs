@@ -30,6 +30,9 @@ namespace SubtitleCreator
 				{
 					components.Dispose();
 				}
+				// The Graphics made at load goes with the form.
+				if (g != null)
+					g.Dispose();
 			}
 			base.Dispose( disposing );
 		}

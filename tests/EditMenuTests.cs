@@ -83,6 +83,8 @@ public class EditMenuTests : IDisposable
 		text.SelectionStart = 1;
 		Key(text, Keys.Control | Keys.Right);
 		Assert.Equal(4, text.SelectionStart);
+		Key(text, Keys.Control | Keys.Right);
+		Assert.Equal(9, text.SelectionStart);	// in the last word: to the end
 		text.SelectionStart = 7;
 		Key(text, Keys.Control | Keys.Left);
 		Assert.Equal(4, text.SelectionStart);

@@ -179,6 +179,19 @@ public class FormattingTests : IDisposable
 		Call("SelectPAL_NTSC_CheckedChanged", F<MenuItem>("menuItemPAL"));
 		Assert.Equal(576, DVDinfo.Instance.VideoSizeY);
 		Assert.EndsWith("Pal720x576.JPG", s.backgndFile);
+		// A second audio stream (de), the movie's subtitle on stream 2 of a 4:3 disc (bits 24-28),
+		// and an NTSC disc of 352x240 (width code 3 in bits 3-4).
+		byte[] ifo = File.ReadAllBytes(Path.Combine(examples, "VTS_01_0.IFO"));
+		ifo[0x203] = 2;
+		ifo[0x20E] = (byte)'d'; ifo[0x20F] = (byte)'e';
+		ifo[2072 + 0x1C] = ifo[2482 + 0x1C] = 0x82;	// in both PGCs
+		ifo[0x200] = 0x4D; ifo[0x201] = 0x18;
+		File.WriteAllBytes(Path.Combine(dir, "VTS_01_0.IFO"), ifo);
+		dvd.ReadIFO(Path.Combine(dir, "VTS_01_0.IFO"));
+		Assert.Equal(new[] { "en - English", "de - German" }, dvd.audioDesc);
+		Assert.Equal("Subpictures_22.sup", ((SubtitleDescription)dvd.SubtitleDescriptions[0]).Filename);
+		Assert.False(dvd.IsPAL);
+		Assert.EndsWith("NTSC720x480.JPG", s.backgndFile);
 	}
 
 	[Fact]

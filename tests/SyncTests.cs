@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -13,7 +14,7 @@ public class SyncTests : IDisposable
 	readonly Settings settings = Settings.Instance;
 	readonly bool textSync = Settings.Instance.TextBasedSynchronization;
 	readonly int showEvery = Settings.Instance.ShowEverySUP;
-	readonly string output = Settings.Instance.OutputSUPFile, background = Settings.Instance.backgndFile;
+	readonly string output = Settings.Instance.OutputSUPFile, background = Settings.Instance.backgndFile, supSync = Settings.Instance.SUPSyncFile;
 	readonly Rectangle window = Settings.Instance.subtitleWindow;
 
 	public SyncTests() { Directory.CreateDirectory(dir); }
@@ -24,6 +25,7 @@ public class SyncTests : IDisposable
 		settings.ShowEverySUP = showEvery;
 		settings.OutputSUPFile = output;
 		settings.backgndFile = background;
+		settings.SUPSyncFile = supSync;
 		settings.subtitleWindow = window;
 		settings.mySyncSubtitles = null;
 		SUP.Instance.ClearSUP();
@@ -82,6 +84,18 @@ public class SyncTests : IDisposable
 	static T Field<T>(object form, string name)
 	{
 		return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+	}
+
+	// A file that is no SUP, chosen in the handler's file dialog; message boxes are answered OK.
+	void ChooseBadSup(Form form, string handler, Func<bool> done)
+	{
+		string bad = Path.Combine(dir, "bad.sup");
+		File.WriteAllText(bad, "no SUP");
+		MessageBoxes.Answer(DialogResult.OK, delegate
+		{
+			Call(form, handler, null, EventArgs.Empty);
+			for (int i = 0; i < 100 && !done(); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+		}, bad);
 	}
 
 	[Fact]
@@ -152,6 +166,9 @@ public class SyncTests : IDisposable
 		WriteAndReadSup(10, 20);
 		Rectangle before = SUP.Instance.GetBitmapPosition(0);
 		SUPPreviewForm form = new SUPPreviewForm();
+		using (Bitmap b = new Bitmap(800, 600))
+		using (Graphics g = Graphics.FromImage(b))
+			Call(form, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 800, 600)));	// no background picture: a plain frame
 		form.ShowSUPPreview(true);
 		Field<TrackBar>(form, "tbSUPposition").Value = -(before.Bottom - 30);
 		Call(form, "tbSUPposition_Scroll", null, EventArgs.Empty);
@@ -170,6 +187,13 @@ public class SyncTests : IDisposable
 		Assert.Equal(7, SUP.Instance.GetColors(0)[1]);
 		Assert.Equal(clear ? 0 : 0x0f, SUP.Instance.GetTransparency(0)[0]);
 		Assert.Equal(before.Y, SUP.Instance.GetBitmapPosition(1).Y);
+
+		// Opening a file that is no SUP fails: Close comes back in Abort's place.
+		form = new SUPPreviewForm();
+		form.Show();
+		ChooseBadSup(form, "bOpenSUPFile_Click", () => Field<Button>(form, "bClose").Visible);
+		Assert.True(Field<Button>(form, "bClose").Visible && !Field<Button>(form, "bAbort").Visible);
+		form.Dispose();
 	}
 
 	[Fact]
@@ -180,9 +204,13 @@ public class SyncTests : IDisposable
 		ReadSup(path);
 		PreviewForm form = new PreviewForm();
 		form.RepositionSUP(true);
-		form.Dispose();
 		ReadSup(path);
 		Assert.Equal(settings.subtitleWindow.Bottom, SUP.Instance.GetBitmapPosition(0).Bottom);
+
+		// Through the Tools menu, a file that is no SUP is not written over.
+		ChooseBadSup(form, "miAutoAdjustSUPpos_Click", () => true);
+		Assert.Equal("no SUP", File.ReadAllText(Path.Combine(dir, "bad.sup")));
+		form.Dispose();
 	}
 
 	[Fact]

@@ -54,6 +54,7 @@ public class WizardTests : IDisposable
 		return typeof(DvdWizardForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
 	}
 	object Get(string name) { return Field(name).GetValue(wizard); }
+	T Get<T>(string name) { return (T)Get(name); }
 	void Set(string name, object value) { Field(name).SetValue(wizard, value); }
 	void Call(string name, params object[] args)
 	{
@@ -98,9 +99,31 @@ public class WizardTests : IDisposable
 	}
 
 	[Fact]
+	public void StepOneOffersTheFirstFreeTrackAndStepTwoKeepsTheNewDvdOutOfTheOriginal()
+	{
+		PreviewForm preview = new PreviewForm();	// Step 1 reads the IFO through the main window
+		try
+		{
+			MessageBoxes.Answer(DialogResult.OK, () => Call("bBrowseDVD_Click", null, EventArgs.Empty), Path.Combine(dvd, "VTS_01_0.IFO"));
+			// The example DVD has one subtitle track: the new one becomes track 2.
+			Assert.Equal("2", Get<ComboBox>("cbSubtitleIndex").SelectedItem);
+			// Temporary files in out, the second folder dialog cancelled: the new DVD goes beside them.
+			string output = Path.Combine(dvd, "out");
+			Directory.CreateDirectory(output);
+			MessageBoxes.Answer(DialogResult.OK, () => Call("bBrowseOutput_Click", null, EventArgs.Empty), output, null);
+			Assert.True(((Process)Get("pPgc")).WaitForExit(60000));	// the original subtitles, demuxed
+			Assert.Equal(output + "\\VIDEO_TS\\", Get("OutputPath"));
+			Assert.True(Directory.Exists(Path.Combine(output, "VIDEO_TS")));
+		}
+		finally { preview.Dispose(); }
+	}
+
+	[Fact]
 	public void AuthoringTakesASupChosenDirectlyFromItsFolderAndRunsTheTools()
 	{
-		// Step 3: a German SUP chosen directly, as the second stream; its file keeps its own folder.
+		// Step 3: a German SUP chosen directly, as the third entry after one that is not present,
+		// so the second stream written; its file keeps its own folder.
+		DVDinfo.Instance.SubtitleDescriptions.Add(new SubtitleDescription());
 		SubtitleDescription sub = new SubtitleDescription();
 		sub.ShortLanguageCode = "de";
 		sub.Filename = Path.Combine(dvd, "movie.sup");
@@ -120,12 +143,24 @@ public class WizardTests : IDisposable
 	}
 
 	[Fact]
-	public void MissingFilesOrToolsStartNothingAndAskNothing()
+	public void MissingFilesOrToolsStartNothingAndAuthoringStopsAtATool()
 	{
 		// Load finds both required tools; BatchUpdateIFO "-1" means: don't ask for it again.
 		settings.BatchUpdateIFO = "-1";
 		Call("DvdWizardForm_Load", null, EventArgs.Empty);
 		Assert.False(wizard.IsDisposed);
+		// Authoring with a BatchUpdateIFO that is not there: demux and mux run, then its error
+		// shows and the wizard stays open, without the message of success.
+		settings.BatchUpdateIFO = Path.Combine(dvd, "batchupdateifo.exe");
+		PreviewForm preview = new PreviewForm();
+		Call("bNext_Click", null, EventArgs.Empty);
+		Assert.True(((Process)Get("pPgc")).WaitForExit(60000));
+		Get<ComboBox>("cbSubtitleLanguage").SelectedIndex = 0;
+		Get<CheckBox>("cbKeepMenus").Checked = true;
+		Assert.Equal(new[] { "Error" }, MessageBoxes.Answer(DialogResult.OK, () => Call("bStartAuthoring_Click", null, EventArgs.Empty)));
+		Assert.False(wizard.IsDisposed);
+		Assert.True(File.Exists(Path.Combine(dvd, "VIDEO_TS", "VTS_01_1.VOB")));	// MuxMan's
+		preview.Dispose();
 		// No IFO: no demux; no project file: no mux.
 		Set("pPgc", null);
 		Set("IfoFileName", dvd + "\\none.IFO");
@@ -135,9 +170,5 @@ public class WizardTests : IDisposable
 		Set("TempPath", dvd + "\\");
 		Call("MuxDVD");
 		Assert.Null(Get("pMux"));
-		// A tool that is not there does not start, and the wizard shows no error for it.
-		settings.BatchUpdateIFO = Path.Combine(dvd, "batchupdateifo.exe");
-		Call("BatchUpdateIFO");
-		Assert.Throws<InvalidOperationException>(() => ((Process)Get("pUpdateIFO")).HasExited);
 	}
 }
