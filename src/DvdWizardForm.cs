@@ -813,7 +813,9 @@ namespace SubtitleCreator
           MessageBox.Show("Error creating folders (" + ex.Message + ")", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
       }
-      else
+      // Cancelled before folders are chosen, the output is the DVD's folder, which Next completes
+      // with its subfolders; folders chosen before are kept.
+      else if (OutputFolderNotSet && bNext.Enabled)
         OutputPath = InputPath;
     }
 

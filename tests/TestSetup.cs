@@ -11,8 +11,7 @@ using Xunit;
 static class MessageBoxes
 {
 	// Runs act while a timer gives each message box it opens this answer; returns their captions.
-	// A file or folder dialog that opens takes the next of paths (null: Cancel); a file dialog
-	// takes several files as "a" "b".
+	// A file or folder dialog that opens takes the next of paths (null: Cancel).
 	public static List<string> Answer(DialogResult answer, Action act, params string[] paths)
 	{
 		List<string> captions = new List<string>();

@@ -113,6 +113,8 @@ public class WizardTests : IDisposable
 			MessageBoxes.Answer(DialogResult.OK, () => Call("bBrowseOutput_Click", null, EventArgs.Empty), output, null);
 			Assert.True(((Process)Get("pPgc")).WaitForExit(60000));	// the original subtitles, demuxed
 			Assert.Equal(output + "\\VIDEO_TS\\", Get("OutputPath"));
+			MessageBoxes.Answer(DialogResult.OK, () => Call("bBrowseOutput_Click", null, EventArgs.Empty), (string)null);
+			Assert.Equal(output + "\\VIDEO_TS\\", Get("OutputPath"));	// cancelled again: kept
 			Assert.True(Directory.Exists(Path.Combine(output, "VIDEO_TS")));
 		}
 		finally { preview.Dispose(); }
