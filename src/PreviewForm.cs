@@ -717,8 +717,11 @@ public partial class PreviewForm : System.Windows.Forms.Form
 			// height; the picture is centred vertically.
 			Rectangle dest = new Rectangle(0, 0, w, (int)(h * mySettings.bckgndPicScale));
 			if (myDVDInfo.IsAnamorphic && mySettings.bckgndPicScale != 1.0f)
-				dest = w * myBackground.Height / myBackground.Width > h ? new Rectangle(0, 0, h * myBackground.Width / myBackground.Height, h)
-					: new Rectangle(0, 0, w, w * myBackground.Height / myBackground.Width);
+			{
+				dest = new Rectangle(0, 0, w, w * myBackground.Height / myBackground.Width);
+				if (dest.Height > h)
+					dest = new Rectangle(0, 0, h * myBackground.Width / myBackground.Height, h);
+			}
 			dest.Y = (h - dest.Height) >> 1;
 			fg.DrawImage(myBackground, dest);
 		}

@@ -793,11 +793,10 @@ namespace SubtitleCreator
 						(int)(DVDinfo.Instance.VideoSizeY * mySettings.bckgndPicScale));
 				}
 
-				Rectangle rectSrc = new Rectangle(0,0,myBackground.Width,myBackground.Height);
 				// Centres the background vertically. For example, a frame 576 high with a picture 432
 				// high gives Y = (576 - 432) >> 1 = 72.
 				rectDest.Y = (DVDinfo.Instance.VideoSizeY - rectDest.Height) >> 1;
-				// rectSrc is the whole picture: libgdiplus does not stretch the width through the
+				// The whole picture is drawn: libgdiplus does not stretch the width through the
 				// source-rectangle overload when the heights match, this one does.
 				g.DrawImage(myBackground,rectDest);
 			}
