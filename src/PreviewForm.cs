@@ -590,8 +590,9 @@ public partial class PreviewForm : System.Windows.Forms.Form
 		g = CreateGraphics();
 
 		// Setting the stretch and line height controls marks the profile as overruled, so the
-		// default profile (1, when none is selected) is marked active again afterwards.
-		int profile = Math.Max(1, mySettings.selectedProfile);
+		// default profile (1, when none is selected; the placeholder 0 when none was read) is
+		// marked active again afterwards.
+		int profile = Math.Min(Math.Max(1, mySettings.selectedProfile), mySettings.Profiles.Count - 1);
 		UpdateMenuToolbar();
 		ReadProfiles(profile);
 		mySettings.selectedProfile = profile;

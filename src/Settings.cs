@@ -192,8 +192,9 @@ namespace SubtitleCreator
             foregndColor = Colors[colorIndex[1]];
             outlineColor = Colors[colorIndex[2]];
             antialiasColor = Colors[colorIndex[3]];
-            // New brushes are made on every call, so a later call replaces the brushes built by an
-            // earlier one.
+            // New brushes are made on every call; those of an earlier call are released.
+            if (backgndBrush != null) backgndBrush.Dispose();
+            if (foregndBrush != null) foregndBrush.Dispose();
             backgndBrush = new SolidBrush(backgndColor);
             foregndBrush = new SolidBrush(foregndColor);
             return true;
@@ -215,8 +216,7 @@ namespace SubtitleCreator
                 }
                 else
                 {
-                    // Leaves the whole loop, not just this pass.
-                    break;          // case when: no file in AltLocation and no file in Datalocation
+                    continue;       // case when: no file in this location; the next one is still read
                 }
                 // With the resolver set to null, the reader does not fetch external DTDs or
                 // entities named in the file.
@@ -723,8 +723,8 @@ namespace SubtitleCreator
             XmlTextReader reader = null;
             for (int iTryTwoLocations = 0; iTryTwoLocations < 2; iTryTwoLocations++)
             {
-                // The file order and break rule are the same as in ReadSettings: profilesFile is
-                // only read when altProfilesFile exists.
+                // The file order and the skipping of a missing file are the same as in
+                // ReadSettings.
                 if (iTryTwoLocations == 0 && File.Exists(this.altProfilesFile))
                 {
                     reader = new XmlTextReader(this.altProfilesFile);    // Avoid clash with UAC UserRights etc
@@ -735,7 +735,7 @@ namespace SubtitleCreator
                 }
                 else
                 {
-                    break;   // case when: no file in AltLocation and no file in Datalocation
+                    continue;   // case when: no file in this location; the next one is still read
                 }
                 reader.XmlResolver = null;
                 reader.WhitespaceHandling = WhitespaceHandling.None;
@@ -834,8 +834,9 @@ namespace SubtitleCreator
                     }
                 }
             }
-            // The default is the first profile read, not the placeholder at index 0.
-            tempProfile = (Profile)Profiles[1];
+            // The default is the first profile read, not the placeholder at index 0, unless no
+            // profile was read.
+            tempProfile = (Profile)Profiles[Math.Min(1, Profiles.Count - 1)];
             outlineWidth = tempProfile.Outline;
 
             // Dispose the previous font before creating the one of the profile
@@ -853,14 +854,13 @@ namespace SubtitleCreator
             subtitleWindow.X = tempProfile.DistanceToLeftBorder;
             subtitleWindow.Width = tempProfile.Width;
             subtitleWindow.Y = tempProfile.DistanceToTopBorder;
-            // Window height is the line count times the font height, plus 10, scaled by
-            // lineHeight. This uses the lineHeight held before this call, since the profile's
-            // value is only assigned below. For example, 2 lines at 20 px with lineHeight 1.0
-            // gives (40 + 10) * 1.0 = 50.
+            lineHeight = tempProfile.LineHeight;
+            // Window height is the line count times the font height, plus 10, scaled by the
+            // profile's lineHeight. For example, 2 lines at 20 px with lineHeight 1.0 gives
+            // (40 + 10) * 1.0 = 50.
             subtitleWindow.Height = (int)Math.Round((maxLinesPerSubtitle * drawFont.GetHeight() + 10) * lineHeight);
             StretchInX = tempProfile.StretchInX;
             StretchInY = tempProfile.StretchInY;
-            lineHeight = tempProfile.LineHeight;
             IsWrap = tempProfile.IsWrap;
             IsVerticalFont = tempProfile.IsVerticalFont;
         }

@@ -19,7 +19,7 @@ namespace SubtitleCreator
         public int        y;
         public int        width;
         public int        lines;
-        public string     Text;
+        public string     Text = "";
         public bool       Include;
 
         private int i;
@@ -167,10 +167,12 @@ namespace SubtitleCreator
 								else if(terminate && orgString[x] == ' ') i = x;
 							}
 							int p = i;
+							// From a tag's '<' the forward search starts inside that tag.
+							terminate = orgString[i] != '<';
 
-							// Then searches forward the same distance for a space or tag end
-							// outside a tag; the nearer of the two is used.
-							for(int x=i+1; x < k+(k-i); x++) 
+							// Then searches forward the same distance, up to the end of the text,
+							// for a space or tag end outside a tag; the nearer of the two is used.
+							for(int x=i+1; x < k+(k-i) && x < orgString.Length; x++) 
 							{
 								if(orgString[x] == '<') 
 									terminate = false;
@@ -188,8 +190,12 @@ namespace SubtitleCreator
 
 							if(k-p < i-k) i = p;         // use the back one if it was closer to the optimal.
 
-							// The chosen character is replaced by '|', so a '<' picked as break
-							// point is lost along with its tag start.
+							// With no space or tag end found (i still 0), the text is not broken
+							// here, so no character is lost.
+							if(orgString[i] != ' ' && orgString[i] != '<' && orgString[i] != '>') continue;
+
+							// The chosen character is replaced by '|'; a tag end picked as break
+							// point still closes its tag at the end of the line.
 							orgString = orgString.Remove(i, 1);
 							orgString = orgString.Insert(i, "|");
 						}
@@ -263,7 +269,7 @@ namespace SubtitleCreator
 									}
 									// A font tag is split on single quotes, so name, style and
 									// size must sit in quoted fields 1, 3 and 5; if parsing fails
-									// the previous font is already disposed and is not replaced.
+									// the previous font is kept.
 									case 'f' :
 									{ 
 										nextDrawing      = (Font)drawing.Clone(); 
@@ -285,6 +291,7 @@ namespace SubtitleCreator
 										} 
 										catch 
 										{
+											drawing = (Font)nextDrawing.Clone();
 										}
 										break;
 									}
@@ -296,6 +303,7 @@ namespace SubtitleCreator
 									{
 										nextDrawing      = (Font)drawing.Clone();
 										nextDrawingStyleI = drawingStyleI;
+										drawing.Dispose();
 										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size - 2);
 										break;
 									}
@@ -303,6 +311,7 @@ namespace SubtitleCreator
 									{
 										nextDrawing  = (Font)drawing.Clone();
 										nextDrawingStyleI = drawingStyleI;
+										drawing.Dispose();
 										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size + 2);
 										break;
 									}
@@ -310,6 +319,7 @@ namespace SubtitleCreator
 									{
 										nextDrawing  = (Font)drawing.Clone();
 										nextDrawingStyleI = drawingStyleI;
+										drawing.Dispose();
 										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size + 4);
 										break;
 									}
@@ -351,7 +361,9 @@ namespace SubtitleCreator
 												{
 													try 
 													{
+														Font closed = drawing;
 														drawing           = (Font) nextDrawing.Clone();
+														closed.Dispose();
 														drawingStyleI = nextDrawingStyleI;
 														nextDrawing.Dispose();
 													} 
@@ -653,6 +665,7 @@ namespace SubtitleCreator
 
             regions = g.MeasureCharacterRanges(text, font, rect, format);
 			rect = regions[0].GetBounds(g);
+			regions[0].Dispose();
 
             return rect.Right;
         }
@@ -716,7 +729,7 @@ namespace SubtitleCreator
 			{
 				if(line[i] == '<') 
 				{
-					while(line[++i] != '>');
+					while(++i < line.Length && line[i] != '>');
 				}
 				else 
 				{

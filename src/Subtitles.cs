@@ -165,11 +165,11 @@ namespace SubtitleCreator
 						TmpSub.Text=TmpSub.Text.Replace(". 0", ".0");
 						TmpSub.Text=TmpSub.Text.Replace(", 0", ",0");
 						TmpSub.Text=TmpSub.Text.Replace(". . .", "...");
-						// Reading Text[0] and Text[1] throws on empty or one-character text, which
-						// aborts the whole load through the catch.
-						if (TmpSub.Text[0]=='-')
+						// An empty text is left alone; a lone dash becomes "- " and then nothing,
+						// which drops the subtitle below.
+						if (TmpSub.Text.StartsWith("-"))
 						{
-							if (TmpSub.Text[1]!=' ')
+							if (TmpSub.Text.Length<2 || TmpSub.Text[1]!=' ')
 								TmpSub.Text="- "+TmpSub.Text.Substring(1,TmpSub.Text.Length-1);
 
 							TmpSub.Text=TmpSub.Text.Replace("|-", "|- ");
@@ -237,19 +237,19 @@ namespace SubtitleCreator
 			}
 			catch
 			{
-				// On any parse error the loaded list is replaced by one excluded error entry named
-				// after the count reached, and true is still returned, so callers cannot tell
-				// failure from success by the result.
+				// On a parse error the subtitles read so far (and those loaded before, when
+				// adding) stay, followed by one excluded error entry named after the count
+				// reached, and false is returned.
 				TmpSub=new Subtitle();
 				TmpSub.StartTime=StartTimeOffset;
 				TmpSub.EndTime=StartTimeOffset;
 				TmpSub.Text="Error reading subtitle number "+List.Count.ToString();
 				TmpSub.Include=false;
-				List.Clear();
 				List.Add(TmpSub);
 				myEnumerator=List.GetEnumerator();
 				myEnumerator.MoveNext();
-				return true;
+				sr.Close();
+				return false;
 			}
 		}
 
@@ -307,8 +307,9 @@ namespace SubtitleCreator
 		
 		public Subtitle GetSubtitle()
 		{
+			Subtitle Sub=(Subtitle)myEnumerator.Current;
 			myEnumerator.MoveNext();
-			return (Subtitle)myEnumerator.Current;
+			return Sub;
 		}
 		
 		public void SetSubtitle(int Index, Subtitle Sub)
@@ -526,6 +527,7 @@ namespace SubtitleCreator
 							MaxLines=Sub.lines;
 							if (image.Width<ImageSize.Width || image.Height<ImageSize.Height)
 							{
+								g.Dispose();
 								image.Dispose();
 								image=new Bitmap(ImageSize.Width,ImageSize.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 								g=System.Drawing.Graphics.FromImage(image);
@@ -558,6 +560,7 @@ namespace SubtitleCreator
 						MyPen.LineJoin=LineJoin.Miter;
 						MyPen.MiterLimit=2;
 						g.DrawPath(MyPen,path);						
+						MyPen.Dispose();
 						
 						MyPen=new Pen(Options.antialiasColor, 1.5f);
 						MyPen.Alignment=PenAlignment.Outset;
@@ -595,7 +598,7 @@ namespace SubtitleCreator
 								
 							}
 						}
-						path.Reset();
+						path.Dispose();
 
 					}
 					if (myProgressBar!=null)
@@ -604,6 +607,7 @@ namespace SubtitleCreator
 				Suptitle.Flush();
 				Suptitle.Close();
 				g.Dispose();
+				image.Dispose();
 				if (Options.ShowOutput==true)
 					frm.Close();
 				

@@ -34,10 +34,13 @@ namespace SubtitleCreator
                     }
                     if (fps == 0F)
                     {
-                        // Rewinds so the first line is read again as an entry.
+                        // Rewinds, and drops what the reader holds ahead, so the first line is read
+                        // again as an entry.
                         sr.BaseStream.Position = 0;
+                        sr.DiscardBufferedData();
                         dialogSubtitleFrameRate dlg = new dialogSubtitleFrameRate();
                         dlg.ShowDialog();
+                        dlg.Dispose();
                         // The dialog leaves the chosen rate in the shared settings.
                         fps = Settings.Instance.fps;
                     }
@@ -148,10 +151,8 @@ namespace SubtitleCreator
             }
             catch
             {
-                // On any read error the list holds one excluded placeholder; its message always
-                // reports zero since the list was just cleared.
-                List.Clear();
-
+                // On any read error the list holds one excluded placeholder, whose message gives
+                // the number of entries read before the error.
                 Subtitle item = new Subtitle();
 
                 item.StartTime = RefDate;
@@ -159,6 +160,7 @@ namespace SubtitleCreator
                 item.Text = "Error reading subtitle number " + List.Count.ToString();
                 item.Include = false;
 
+                List.Clear();
                 List.Add(item);
 
                 myEnumerator = List.GetEnumerator();

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using SubtitleCreator;
 using Xunit;
@@ -81,6 +82,16 @@ public class CoreTests : IDisposable
 		SyncSubtitle sync = new SyncSubtitle(Write("movie.sub", "{1}{1}25\n{250}{300}Hello\n"));
 		Assert.Equal(1, sync.GetNoOfSubtitles());
 		Assert.Equal(10000, sync.GetStartTime(0));
+		// Without one, the rate comes from the dialog and the first line is an entry too.
+		settings.fps = 25;
+		using (Timer t = new Timer())
+		{
+			t.Interval = 50;
+			t.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is dialogSubtitleFrameRate).ToArray()) f.DialogResult = DialogResult.OK; };
+			t.Start();
+			sync = new SyncSubtitle(Write("norate.sub", "{250}{300}Hello\n{400}{450}World\n"));
+		}
+		Assert.Equal(new[] { 2, 10000 }, new[] { sync.GetNoOfSubtitles(), sync.GetStartTime(0) });
 	}
 
 	[Fact]
@@ -114,16 +125,15 @@ public class CoreTests : IDisposable
 		settings.DebugMode = true; settings.CleanUp = true; settings.MaxCharPerSecond = 17; settings.ShowEverySUP = 3;
 		settings.PgcDemux = "pgcdemux.exe"; settings.MuxMan = "muxman.exe"; settings.BatchUpdateIFO = "-1";
 		Profile p = new Profile();
-		p.Name = "Small"; p.FontName = "Arial"; p.FontSize = 18; p.FontStyle = "Italic"; p.Outline = 2; p.Width = 500; p.maxLinesPerSubtitle = 3; p.VerticalAlignment = 1;
+		p.Name = "Small"; p.FontName = "Arial"; p.FontSize = 18; p.FontStyle = "Italic"; p.Outline = 2; p.Width = 500; p.maxLinesPerSubtitle = 3; p.VerticalAlignment = 1; p.LineHeight = 1.5f;
 		settings.Profiles.Insert(1, p);
 		settings.WriteSettings();
 		settings.WriteProfiles();
 
 		settings.DebugMode = settings.CleanUp = false; settings.MaxCharPerSecond = 0; settings.ShowEverySUP = 0;
 		settings.PgcDemux = settings.MuxMan = settings.BatchUpdateIFO = null;
-		// The user's files are read only after the ones beside the program: the saved files stand first.
-		settings.altSettingsFile = settings.settingsFile; settings.settingsFile = Path.Combine(dir, "none.xml");
-		settings.altProfilesFile = settings.profilesFile; settings.profilesFile = settings.settingsFile;
+		// No files beside the program: the user's files are still read.
+		settings.altSettingsFile = settings.altProfilesFile = Path.Combine(dir, "none.xml");
 		settings.ReadSettings();
 		settings.ReadProfiles();
 		Assert.True(settings.DebugMode && settings.CleanUp);
@@ -133,6 +143,8 @@ public class CoreTests : IDisposable
 		Assert.Equal(new object[] { "Small", 18, "Italic", 500, 3, 1 }, new object[] { read.Name, read.FontSize, read.FontStyle, read.Width, read.maxLinesPerSubtitle, read.VerticalAlignment });
 		Assert.True(settings.drawFont.Italic);
 		Assert.Equal(new[] { 500, 3 }, new[] { settings.subtitleWindow.Width, settings.maxLinesPerSubtitle });
+		// The window height takes the profile's line height.
+		Assert.Equal((int)Math.Round((3 * settings.drawFont.GetHeight() + 10) * 1.5f), settings.subtitleWindow.Height);
 	}
 
 	[Fact]
@@ -174,14 +186,41 @@ public class CoreTests : IDisposable
 	}
 
 	[Fact]
-	public void ReadErrorsLeaveOneExcludedErrorEntry()
+	public void ReadErrorsKeepWhatWasReadAndAddAnExcludedErrorEntry()
 	{
-		Subtitles subs = Read(Srt + "x\nnot a block\n");
-		Assert.Equal(1, subs.GetNoOfSubtitles());
-		Assert.Equal("Error reading subtitle number 2", subs.GetSubtitleText(0));
-		Assert.False(subs.GetSubtitle(0).Include);
-		// Clean-up reads the second character, so a one-character text is an error too.
+		Subtitles subs = Subtitles.Instance;
+		Assert.False(subs.ReadSubtitles(new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(Srt + "x\nnot a block\n"))), false, 0));
+		Assert.Equal(new[] { "First line|second line", "Positioned", "Error reading subtitle number 2" }, new[] { subs.GetSubtitleText(0), subs.GetSubtitleText(1), subs.GetSubtitleText(2) });
+		Assert.False(subs.GetSubtitle(2).Include);
+		// Clean-up drops a lone dash and an empty text, and reads on.
 		settings.CleanUp = true;
-		Assert.Equal("Error reading subtitle number 0", Read("1\n00:00:01,000 --> 00:00:02,000\n-\n\n").GetSubtitleText(0));
+		Read("1\n00:00:01,000 --> 00:00:02,000\n-\n\n2\n00:00:03,000 --> 00:00:04,000\n\n3\n00:00:05,000 --> 00:00:06,000\nGo\n\n");
+		Assert.Equal(1, subs.GetNoOfSubtitles());
+		Assert.Equal("Go", subs.GetSubtitleText(0));
+	}
+
+	[Fact]
+	public void WrapsAndReadsTagsWithoutLosingText()
+	{
+		settings.IsWrap = true;
+		Subtitle sub = new Subtitle();
+		using (Bitmap b = new Bitmap(10, 10))
+		using (Graphics g = Graphics.FromImage(b))
+		{
+			// Wrapping follows the settings' window width.
+			Func<string, int, int> points = (text, width) =>
+			{
+				settings.subtitleWindow.Width = width;
+				return sub.String2Path(text, g, new Rectangle(0, 0, 3000, 300), 3).PointCount;
+			};
+			// Three parts with no space near the second break: no letter is lost.
+			Assert.Equal(points("Oh,|Antidisestablishmentarianism", 3000), points("Oh, Antidisestablishmentarianism", 150));
+			// A break is never made at a space inside a tag, so the tag is read, not drawn.
+			string tagged = "Hello <f 'DejaVu Sans' 'Bold' '22'>everybody</f>";
+			Assert.Equal(points(tagged, 3000), points(tagged, 150));
+			// A font tag that can't be read keeps the font; a '<' with no '>' is read.
+			Assert.Equal(points("Hi there", 3000), points("<f 'x'>Hi</f> there", 3000));
+			Assert.True(points("1 < 2 and more", 150) > 0);
+		}
 	}
 }

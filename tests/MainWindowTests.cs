@@ -15,6 +15,7 @@ public class MainWindowTests : IDisposable
 	readonly Settings settings = Settings.Instance;
 	readonly string srt = Settings.Instance.InputSRTFile, sup = Settings.Instance.OutputSUPFile;
 	readonly bool warn = Settings.Instance.WarnForErrorsInSubtitlesBeforeConversion;
+	readonly string profilesFile = Settings.Instance.profilesFile, altProfilesFile = Settings.Instance.altProfilesFile;
 	PreviewForm form;
 
 	public MainWindowTests() { Directory.CreateDirectory(dir); }
@@ -25,6 +26,9 @@ public class MainWindowTests : IDisposable
 		settings.InputSRTFile = srt;
 		settings.OutputSUPFile = sup;
 		settings.WarnForErrorsInSubtitlesBeforeConversion = warn;
+		settings.profilesFile = profilesFile; settings.altProfilesFile = altProfilesFile;
+		settings.ReadProfiles();
+		settings.selectedProfile = 1;
 		settings.AddSubtitles = false;
 		new SearchText().searchTerm = "";
 		Subtitles.Instance.ReadSubtitles(new StreamReader(new MemoryStream()), false, 0);
@@ -84,6 +88,14 @@ public class MainWindowTests : IDisposable
 		Assert.Equal(settings.CodePageDictionary.Count, codePages.MenuItems.Count);
 		int cp = codePages.MenuItems.Cast<MenuItem>().Single(m => m.Checked).Index;
 		Assert.Equal(settings.CodePage, ((CodePageDef)settings.CodePageDictionary[cp]).CodePage);
+
+		// With no profiles file anywhere, the placeholder profile is used.
+		form.Dispose();
+		settings.profilesFile = settings.altProfilesFile = Path.Combine(dir, "none.xml");
+		settings.ReadProfiles();
+		Start();
+		Assert.Equal(0, settings.selectedProfile);
+		Assert.Equal(((Profile)settings.Profiles[0]).Width, settings.subtitleWindow.Width);
 	}
 
 	[Fact]
