@@ -159,7 +159,7 @@ namespace SubtitleCreator
 							int i = 0;  terminate = true;
 
 							// Searches back for the last space outside a tag; an opening '<' also
-							// counts as a break candidate so a tag starts the next line.
+							// counts as a candidate, which the forward search moves to that tag's end.
 							for(int x=0; x < k; x++) 
 							{
 								if(orgString[x] == '<') { terminate = false; i = x; }
