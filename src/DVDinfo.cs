@@ -49,8 +49,8 @@ namespace SubtitleCreator
 			// IFO fields are big-endian, so the bytes are assembled most-significant first.
 			// BinaryReader.ReadUInt32 would read them little-endian. Example: bytes 00 00 01 02
 			// give 258.
-			value = (UInt32)(((UInt32)br.ReadByte()) << 24 | ((UInt32)br.ReadByte()) << 16 | 
-				((UInt32)br.ReadByte()) << 8 | ((UInt32)br.ReadByte()));
+			value = ((UInt32)br.ReadByte()) << 24 | ((UInt32)br.ReadByte()) << 16 | 
+				((UInt32)br.ReadByte()) << 8 | ((UInt32)br.ReadByte());
 
 			return value;
 		}
@@ -391,14 +391,14 @@ namespace SubtitleCreator
 				}
 
 				sReader.Seek(597, SeekOrigin.Begin);
-				nbAudioStreams = br.ReadByte();
-				if (nbAudioStreams>32)
+				byte nbSubpictureStreams = br.ReadByte();
+				if (nbSubpictureStreams>32)
 				{
-					nbAudioStreams = 32;
+					nbSubpictureStreams = 32;
 				}
 
 				sReader.Seek(600, SeekOrigin.Begin);
-				for (int i=0;i<nbAudioStreams;i++)
+				for (int i=0;i<nbSubpictureStreams;i++)
 				{
 					SubtitleDescription mySubtitleDescription = new SubtitleDescription();
 
@@ -463,8 +463,7 @@ namespace SubtitleCreator
 				sReader.Seek(28, SeekOrigin.Begin);
 				for (int i = 0; i < SubtitleDescriptions.Count; i++)
 				{
-					int fos = br.ReadInt32();
-					if (fos!=0)
+					if (br.ReadInt32()!=0)
 					{
 						((SubtitleDescription)SubtitleDescriptions[i]).IsPresent = true;
 					}
@@ -524,30 +523,29 @@ namespace SubtitleCreator
 								// The status word is checked byte by byte from bits 16-23 down to
 								// bits 0-7, then bits 24-28 (the 4:3 stream), and the first
 								// non-zero field picks the stream number. If all are zero, the
-								// name stays at stream 0x20. The nbAudioStreams variable is only
-								// reused here as scratch.
-								nbAudioStreams = (byte)((pgc[i].SubpictureStreamStatus[j] & 0xFF0000) >> 16);
-								if (nbAudioStreams > 0)
+								// name stays at stream 0x20.
+								byte streamNumber = (byte)((pgc[i].SubpictureStreamStatus[j] & 0xFF0000) >> 16);
+								if (streamNumber > 0)
 								{
-									SubtitleStream += (byte)nbAudioStreams;
+									SubtitleStream += streamNumber;
 								}
 								else
 								{
-									nbAudioStreams = (byte)((pgc[i].SubpictureStreamStatus[j] & 0xFF00) >> 8);
-									if (nbAudioStreams > 0)
+									streamNumber = (byte)((pgc[i].SubpictureStreamStatus[j] & 0xFF00) >> 8);
+									if (streamNumber > 0)
 									{
-										SubtitleStream += (byte)nbAudioStreams;
+										SubtitleStream += streamNumber;
 									}
 									else
 									{
-										nbAudioStreams = (byte)(pgc[i].SubpictureStreamStatus[j] & 0xFF);
-										if (nbAudioStreams == 0)
+										streamNumber = (byte)(pgc[i].SubpictureStreamStatus[j] & 0xFF);
+										if (streamNumber == 0)
 										{
-											nbAudioStreams = (byte)((pgc[i].SubpictureStreamStatus[j] & 0x1F000000) >> 24);
+											streamNumber = (byte)((pgc[i].SubpictureStreamStatus[j] & 0x1F000000) >> 24);
 										}
-										if (nbAudioStreams > 0)
+										if (streamNumber > 0)
 										{
-											SubtitleStream += (byte)nbAudioStreams;
+											SubtitleStream += streamNumber;
 										}
 									}
 								}
@@ -601,11 +599,11 @@ namespace SubtitleCreator
 					mySettings.Colors[i]=pgc[MoviePGC].Colors[i];
 				}
 
-				// The same local byte now holds the video attribute byte at 512. Bits 4-5 choose
-				// the height and bits 2-3 the aspect; any non-zero value counts as 576 or 16:9.
+				// The video attribute byte at 512: bits 4-5 choose the height and bits 2-3 the
+				// aspect; any non-zero value counts as 576 or 16:9.
 				sReader.Seek(512, SeekOrigin.Begin);
-				nbAudioStreams = br.ReadByte();
-				if (((nbAudioStreams & 0x30) >> 4)==0)
+				byte videoAttributes = br.ReadByte();
+				if (((videoAttributes & 0x30) >> 4)==0)
 				{
 					VideoSizeY = 480;
 				}
@@ -613,7 +611,7 @@ namespace SubtitleCreator
 				{
 					VideoSizeY = 576;
 				}
-				if (((nbAudioStreams & 0x0C) >> 2)==0)
+				if (((videoAttributes & 0x0C) >> 2)==0)
 				{
 					this.DAR = 1.3333334f;
 				}
@@ -624,11 +622,11 @@ namespace SubtitleCreator
 
 				AutoPS = true;
 				AutoLB = true;
-				if ((nbAudioStreams & 0x1)>0)
+				if ((videoAttributes & 0x1)>0)
 				{
 					AutoPS = false;
 				}
-				if ((nbAudioStreams & 0x2)>0)
+				if ((videoAttributes & 0x2)>0)
 				{
 					AutoLB = false;
 				}
@@ -636,13 +634,13 @@ namespace SubtitleCreator
 				// The next byte (513) gives the letterbox flag in bit 2, anamorphic in bit 1
 				// (clear means true) and width in bits 3-4. Width code 3 halves the height, for
 				// example 576 to 288.
-				nbAudioStreams = br.ReadByte();
+				videoAttributes = br.ReadByte();
 				Letterboxed = true;
-				if ((nbAudioStreams & 0x4)>0)
+				if ((videoAttributes & 0x4)>0)
 				{
 					Letterboxed = false;
 				}
-				if (((nbAudioStreams & 0x2) >> 1)==0)
+				if (((videoAttributes & 0x2) >> 1)==0)
 				{
 					IsAnamorphic = true;
 				}
@@ -650,7 +648,7 @@ namespace SubtitleCreator
 				{
 					IsAnamorphic = false;
 				}
-				switch((nbAudioStreams & 0x18) >> 3)
+				switch((videoAttributes & 0x18) >> 3)
 				{
 					case 0:this.VideoSizeX = 720;
 						break;
