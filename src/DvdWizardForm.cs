@@ -58,7 +58,7 @@ namespace SubtitleCreator
     private DateTime dtStartAuthoring;
     private static long TotalDVDSize = 0;
     private static long InitialDemuxSize = 0;
-    private bool IngnoreCheckedChanged = false;
+    private bool IgnoreCheckedChanged = false;
 
 		public DvdWizardForm()
 		{
@@ -826,14 +826,14 @@ namespace SubtitleCreator
       {
         OutputFolderNotSet = false;
         TempPath = OutputPath + "\\SC_TEMP\\";
-        string OutputPath2 = OutputPath + "\\AUDIO_TS\\";
+        string AudioPath = OutputPath + "\\AUDIO_TS\\";
         OutputPath = OutputPath + "\\VIDEO_TS\\";
 
         try
         {
           // Create temp directories
           System.IO.Directory.CreateDirectory(TempPath);
-          System.IO.Directory.CreateDirectory(OutputPath2);
+          System.IO.Directory.CreateDirectory(AudioPath);
           System.IO.Directory.CreateDirectory(OutputPath);
         }
         catch(System.Exception ex)
@@ -1000,14 +1000,12 @@ namespace SubtitleCreator
       // value instead of throwing.
       if (progressBar.Minimum <= PercentageDone && PercentageDone <= progressBar.Maximum)
       {
-        int myValue = (int)Math.Round(PercentageDone);
-        progressBar.Value = myValue;
+        progressBar.Value = (int)Math.Round(PercentageDone);
         this.Text = Math.Round(PercentageDone).ToString() + "% of authoring done...";
       }
 
       // remaining time
-      DateTime myDateTimeNow = DateTime.Now;
-      TimeSpan myRunTime = myDateTimeNow.Subtract(dtStartAuthoring);
+      TimeSpan myRunTime = DateTime.Now.Subtract(dtStartAuthoring);
       // Total time is run time scaled by 100/percent; the 1e-6 keeps the division finite at 0%.
       // Example: 10 minutes run at 25% gives 40 minutes total and 30 remaining.
       TimeSpan myTotalTime = new TimeSpan( (long)Math.Round(100*myRunTime.Ticks/(1e-6+PercentageDone)) );
@@ -1183,7 +1181,7 @@ namespace SubtitleCreator
 
         // Read audio delay
         int[] delay = new int[8];
-        bool skip = false;
+        bool inAudioDelays = false;
         int idelay = 0;
         try
         {
@@ -1195,8 +1193,8 @@ namespace SubtitleCreator
               // Only "Audio_" lines after the "[Audio Delays]" header count; the first 8
               // characters, such as "Audio_1=", are cut off before parsing.
               if (line.StartsWith("[Audio Delays]"))
-                skip = true;
-              if (skip && line.StartsWith("Audio_"))
+                inAudioDelays = true;
+              if (inAudioDelays && line.StartsWith("Audio_"))
               {
                 int myNewDelay = Int32.Parse(line.Substring(8,line.Length-8));
                 // Delays are clamped to the range -300..300. Example: "Audio_1=-450" is written as
@@ -1347,14 +1345,14 @@ namespace SubtitleCreator
               float mySecond = Times[i]/fps;
               int myHour = (int)Math.Floor(mySecond/3600); mySecond -= myHour*3600;
               int myMinute = (int)Math.Floor(mySecond/60); mySecond -= myMinute*60;
-              int mySecond2 = (int)Math.Floor(mySecond);
-              int myFrame = (int)Math.Floor((Times[i] - fps*(myHour*3600+myMinute*60+mySecond2)));
+              int myWholeSecond = (int)Math.Floor(mySecond);
+              int myFrame = (int)Math.Floor((Times[i] - fps*(myHour*3600+myMinute*60+myWholeSecond)));
               sw.WriteLine("\t\t\tItem=Scene");
               sw.WriteLine("\t\t\t{");
               // Scenes, programs, cells and Part of Title entries all use the same index i+1, so
               // "Linked Scene" names must match the names written in the Scene List.
               sw.WriteLine("\t\t\t\tName=Segment_1_scn" + (i+1));
-              sw.WriteLine("\t\t\t\tScene Time=" + String.Format("{0:00}:{1:00}:{2:00}:{3:00}",myHour, myMinute, mySecond2, myFrame));
+              sw.WriteLine("\t\t\t\tScene Time=" + String.Format("{0:00}:{1:00}:{2:00}:{3:00}",myHour, myMinute, myWholeSecond, myFrame));
               sw.WriteLine("\t\t\t\tUop=00000000");
               sw.WriteLine("\t\t\t}");              
             }
@@ -1589,7 +1587,7 @@ namespace SubtitleCreator
       {
         // Blocks the CheckedChanged handler while the checkbox is set from stored data, so showing
         // a track does not clear other tracks' default flags.
-        IngnoreCheckedChanged = true;
+        IgnoreCheckedChanged = true;
         int TrackNumber = int.Parse(cbSubtitleIndex.SelectedItem.ToString())-1;
         if (TrackNumber < myDVDInfo.SubtitleDescriptions.Count)
         {
@@ -1614,12 +1612,12 @@ namespace SubtitleCreator
         tbInputSubtitle.Text = "";
         cbNewSubtitleOnByDefault.Checked = false;
       }
-      IngnoreCheckedChanged = false;
+      IgnoreCheckedChanged = false;
     }
 
     private void cbNewSubtitleOnByDefault_CheckedChanged(object sender, System.EventArgs e)
     {
-      if (IngnoreCheckedChanged)
+      if (IgnoreCheckedChanged)
         return;
 
       // A stream cannot be on by default until it has a language; the checkbox is reset instead.
