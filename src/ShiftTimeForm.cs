@@ -94,7 +94,7 @@ namespace SubtitleCreator
 			this.toolTip1.SetToolTip(this.textBoxTimeOffset, "Time format: hh:mm:ss.msec. Arrow up will increase the shift with 100ms, down with" +
 				" -100ms.");
 			this.textBoxTimeOffset.WordWrap = false;
-			this.textBoxTimeOffset.KeyDown += new KeyEventHandler(this.textBoxShow_KeyDown);
+			this.textBoxTimeOffset.KeyDown += new KeyEventHandler(this.textBoxTimeOffset_KeyDown);
 			this.textBoxTimeOffset.MouseDown += new System.Windows.Forms.MouseEventHandler(this.textBoxTimeOffset_MouseDown);
 			this.textBoxTimeOffset.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBoxTimeOffset_KeyPress);
 			this.textBoxTimeOffset.Enter += new System.EventHandler(this.textBoxTimeOffset_Enter);
@@ -133,23 +133,23 @@ namespace SubtitleCreator
 			Subtitles sub=Subtitles.Instance;
 			string sh=textBoxTimeOffset.Text;
 			long Milliseconds=0;
-			// The offset is parsed by position: num is the place value of the current field in
-			// milliseconds (3,600,000 for hours, then divided by 60 at each ':') and zeros weights
-			// its tens and units digits. Index 0 holds the sign and is skipped.
-			int num=3600*1000;
-			int zeros=10;
+			// The offset is parsed by position: placeValue is one unit of the current field in
+			// milliseconds (3,600,000 for hours, then divided by 60 at each ':') and digitWeight
+			// weights its tens and units digits. Index 0 holds the sign and is skipped.
+			int placeValue=3600*1000;
+			int digitWeight=10;
 			for(int i=1;i<sh.Length;i++)
 				if(sh[i]==':')
 				{
-					num/=60;
-					zeros=10;
+					placeValue/=60;
+					digitWeight=10;
 				}
 				else if(sh[i]==',')
 				{
 					// After ',' the three millisecond digits weigh 100, 10 and 1; a digit past a
-					// field's expected width adds nothing, because zeros has reached 0.
-					num=1;
-					zeros=100;
+					// field's expected width adds nothing, because digitWeight has reached 0.
+					placeValue=1;
+					digitWeight=100;
 				}
 				else
 				{
@@ -157,8 +157,8 @@ namespace SubtitleCreator
 					// Any character other than a digit, ':' or ',' makes int.Parse throw. Example:
 					// "-01:30:00,250" gives 3,600,000 + 1,800,000 + 250 = 5,400,250, then the sign
 					// makes it -5,400,250.
-					Milliseconds+=int.Parse(ch, CultureInfo.InvariantCulture.NumberFormat)*num*zeros;
-					zeros/=10;		
+					Milliseconds+=int.Parse(ch, CultureInfo.InvariantCulture.NumberFormat)*placeValue*digitWeight;
+					digitWeight/=10;		
 				}
 
 			if(sh[0]=='-') Milliseconds=-Milliseconds;
@@ -170,7 +170,7 @@ namespace SubtitleCreator
 				{	
 					// TimeSpan counts 100 ns ticks, so 1 ms is 10,000 ticks; 250 ms becomes
 					// 2,500,000 ticks.
-					sub.ShiftTime(new TimeSpan(10000*Milliseconds));
+					sub.ShiftTime(new TimeSpan(TimeSpan.TicksPerMillisecond*Milliseconds));
 					Hide();
 					MessageBox.Show("Time shifted by "+Milliseconds+" msec","Congratulations!",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
@@ -181,7 +181,7 @@ namespace SubtitleCreator
 			}
 			else
 			{
-				SUP.Instance.ShiftTime(new TimeSpan(10000*Milliseconds));
+				SUP.Instance.ShiftTime(new TimeSpan(TimeSpan.TicksPerMillisecond*Milliseconds));
 				Hide();
 				MessageBox.Show("Time shifted by "+Milliseconds+" msec","Congratulations!",MessageBoxButtons.OK,MessageBoxIcon.Information);
 			}
@@ -191,7 +191,7 @@ namespace SubtitleCreator
 		}
 
 		
-		private void textBoxShow_KeyDown(object sender, KeyEventArgs e)
+		private void textBoxTimeOffset_KeyDown(object sender, KeyEventArgs e)
 		{
 			// sender je altijd een textbox
 			TextBox tb1 = (TextBox) sender;
@@ -218,7 +218,7 @@ namespace SubtitleCreator
 			// Hier gaan we alles controleren op wat het zou moeten zijn
 			// eerst zetten we alle dubbelepunten en komma's op een rij
 			string tb1val = tb1.Text.Substring(1, tb1.Text.Length-1);
-			string[] achterVPlusEnD = tb1val.Split(new char[] {':',','});
+			string[] fields = tb1val.Split(new char[] {':',','});
 			System.DateTime tm; 
 
 			// Het tijdstip zetten
@@ -227,8 +227,8 @@ namespace SubtitleCreator
 				// The DateTime only carries the value for arithmetic; a field that is missing or
 				// out of range (hour over 23, millisecond over 999) throws and the key is
 				// refused.
-				tm = new DateTime(1970, 2, 28, int.Parse(achterVPlusEnD[0], CultureInfo.InvariantCulture.NumberFormat), int.Parse(achterVPlusEnD[1], CultureInfo.InvariantCulture.NumberFormat), 
-					int.Parse(achterVPlusEnD[2], CultureInfo.InvariantCulture.NumberFormat), int.Parse(achterVPlusEnD[3], CultureInfo.InvariantCulture.NumberFormat));
+				tm = new DateTime(1970, 2, 28, int.Parse(fields[0], CultureInfo.InvariantCulture.NumberFormat), int.Parse(fields[1], CultureInfo.InvariantCulture.NumberFormat), 
+					int.Parse(fields[2], CultureInfo.InvariantCulture.NumberFormat), int.Parse(fields[3], CultureInfo.InvariantCulture.NumberFormat));
 			}
 			catch 
 			{
@@ -347,33 +347,33 @@ namespace SubtitleCreator
 			// Hier gaan we kijken of we geen getallen krijgen, die in aanmerking komen voor afkappen
 			// eerst zetten we alle dubbelepunten en komma's op een rij
 			string tb1val = tb1.Text.Substring(1,tb1.Text.Length-1);
-			string []achterVPlusEnD = tb1val.Split(new char [] {':', ','});
+			string []fields = tb1val.Split(new char [] {':', ','});
 
 			// Clamps fields that a typed digit pushed out of range: hours to 23, minutes and
 			// seconds to 59, milliseconds to 999. The highlight moves to the last clamped field.
-			if(int.Parse(achterVPlusEnD[0], CultureInfo.InvariantCulture.NumberFormat) >= 24 || int.Parse(achterVPlusEnD[1], CultureInfo.InvariantCulture.NumberFormat) >= 60 || 
-				int.Parse(achterVPlusEnD[2], CultureInfo.InvariantCulture.NumberFormat) >= 60 || int.Parse(achterVPlusEnD[3], CultureInfo.InvariantCulture.NumberFormat) > 999)
+			if(int.Parse(fields[0], CultureInfo.InvariantCulture.NumberFormat) >= 24 || int.Parse(fields[1], CultureInfo.InvariantCulture.NumberFormat) >= 60 || 
+				int.Parse(fields[2], CultureInfo.InvariantCulture.NumberFormat) >= 60 || int.Parse(fields[3], CultureInfo.InvariantCulture.NumberFormat) > 999)
 			{
 				iX=0;
-				if (int.Parse(achterVPlusEnD[0], CultureInfo.InvariantCulture.NumberFormat) >= 24)
+				if (int.Parse(fields[0], CultureInfo.InvariantCulture.NumberFormat) >= 24)
 				{
 					iX = 1;
-					achterVPlusEnD[0] = "23";
+					fields[0] = "23";
 				}
-				if (int.Parse(achterVPlusEnD[1], CultureInfo.InvariantCulture.NumberFormat) >= 60)
+				if (int.Parse(fields[1], CultureInfo.InvariantCulture.NumberFormat) >= 60)
 				{
 					iX = 4;
-					achterVPlusEnD[1] = "59";
-				}if (int.Parse(achterVPlusEnD[2], CultureInfo.InvariantCulture.NumberFormat) >= 60)
+					fields[1] = "59";
+				}if (int.Parse(fields[2], CultureInfo.InvariantCulture.NumberFormat) >= 60)
 				{
 					iX = 7;
-					achterVPlusEnD[2] = "59";
-				}if (int.Parse(achterVPlusEnD[3], CultureInfo.InvariantCulture.NumberFormat) > 999)
+					fields[2] = "59";
+				}if (int.Parse(fields[3], CultureInfo.InvariantCulture.NumberFormat) > 999)
 				{
 					iX = 10;
-					achterVPlusEnD[3] = "999";
+					fields[3] = "999";
 				}
-				tb1.Text = tb1.Text[0] + achterVPlusEnD[0] + ":" + achterVPlusEnD[1] + ":" + achterVPlusEnD[2] + "," + achterVPlusEnD[3];
+				tb1.Text = tb1.Text[0] + fields[0] + ":" + fields[1] + ":" + fields[2] + "," + fields[3];
 				tb1.SelectionStart = iX;
 				tb1.SelectionLength = 1;
 				return;
