@@ -57,12 +57,12 @@ namespace SubtitleCreator
 			this.ShowInTaskbar = false;
 			this.Text = "Processing subtitles";
 			this.TopMost = true;
-			this.Load += new System.EventHandler(this.Form1_Load);
+			this.Load += new System.EventHandler(this.ShowOutput_Load);
 
 		}
 		#endregion
 
-		private void Form1_Load(object sender, System.EventArgs e)
+		private void ShowOutput_Load(object sender, System.EventArgs e)
 		{
 			// The Graphics is created once at load and reused for every repaint.
 			g=this.CreateGraphics();
@@ -70,10 +70,9 @@ namespace SubtitleCreator
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			Settings settings=Settings.Instance;
 			// Draws through the stored Graphics rather than e.Graphics, at a 1-pixel offset.
 			// Because base.OnPaint is not called, Paint event handlers never run.
-			g.DrawImage(settings.myBmp, 1, 1);
+			g.DrawImage(Settings.Instance.myBmp, 1, 1);
 		}
 
 

@@ -157,7 +157,7 @@ namespace SubtitleCreator
 			int n = subIndex.Length;
 			if (n == 1)
 			{
-				mySubs.ShiftTime(new TimeSpan(10000L * (times[0] - mySubs.GetStartTime(subIndex[0]))));
+				mySubs.ShiftTime(new TimeSpan(TimeSpan.TicksPerMillisecond * (times[0] - mySubs.GetStartTime(subIndex[0]))));
 				return;
 			}
 			// Every stretch is worked out from the times before any of them is moved.
