@@ -37,7 +37,7 @@ namespace SubtitleCreator
         private System.Windows.Forms.Button bPrevSUP;
         private System.Windows.Forms.Button bNextChap;
         private System.Windows.Forms.TrackBar tbSUPposition;
-        private float _sf;
+        private float thumbnailScale;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Label lVerticalOffset;
         private System.Windows.Forms.GroupBox groupBox1;
@@ -831,8 +831,8 @@ namespace SubtitleCreator
 			float previewverticalscale = (float)(this.Height - IDProgressBar.Height - 40) / (float)backBuffer.Height;
 			previewScale = Math.Min(previewhorizontalscale, previewverticalscale);
 			RectangleF rectPreview = new RectangleF(0,0,
-				(float)previewScale*backBuffer.Width,
-				(float)previewScale*backBuffer.Height);
+				previewScale*backBuffer.Width,
+				previewScale*backBuffer.Height);
 
 			// Keeps the position slider as tall as the scaled preview plus 30. Resizing only when
 			// the height differs avoids a new layout on every paint.
@@ -866,14 +866,14 @@ namespace SubtitleCreator
 			newTransparency[2] = cbOutlineTransparency.Checked;
 			newTransparency[3] = cbAntialiasTransparency.Checked;
 			
-			for (int ena = 0; ena < 4; ena++)
+			for (int entry = 0; entry < 4; entry++)
 			{
-				int ci = newColorIndex[ena];
-				if (newTransparency[ena])
-					pal.Entries[ena] = Color.FromArgb(TRANSPARENT, mySettings.Colors[ci].R,
+				int ci = newColorIndex[entry];
+				if (newTransparency[entry])
+					pal.Entries[entry] = Color.FromArgb(TRANSPARENT, mySettings.Colors[ci].R,
 						mySettings.Colors[ci].G, mySettings.Colors[ci].B);
 				else
-					pal.Entries[ena] = Color.FromArgb(0xff, mySettings.Colors[ci].R,
+					pal.Entries[entry] = Color.FromArgb(0xff, mySettings.Colors[ci].R,
 						mySettings.Colors[ci].G, mySettings.Colors[ci].B);
 			}
 			return pal;
@@ -999,7 +999,6 @@ namespace SubtitleCreator
 			if (myFileDialog.ShowDialog() != DialogResult.OK)
 				return;
 
-			Settings mySettings = Settings.Instance;
 			SUP mySUP = SUP.Instance;
 
 			string ext = Path.GetExtension(myFileDialog.FileName);
@@ -1081,7 +1080,7 @@ namespace SubtitleCreator
         {
             // List thumbnails are scaled relative to a 500-pixel width. A 224-wide list gives
             // 0.448. MeasureItem reads this factor, so it has to be set before items are added.
-            _sf = (float)listBoxSUP.Width / 500.0f;
+            thumbnailScale = (float)listBoxSUP.Width / 500.0f;
         }
 
         private void listBoxSUP_MeasureItem(object sender, System.Windows.Forms.MeasureItemEventArgs e)
@@ -1092,8 +1091,8 @@ namespace SubtitleCreator
             Rectangle rectSrc = mysups.GetSubtitleRectangle(e.Index);
             // The row is at least one font line high, plus 2 pixels of spacing. The width leaves
             // room for the five-digit entry number in front of the thumbnail.
-            e.ItemHeight = Math.Max((int)(rectSrc.Height * _sf), listBoxSUP.Font.Height)+2;
-            e.ItemWidth = ((int)(rectSrc.Width * _sf)) + (int)(e.Graphics.MeasureString("99999", listBoxSUP.Font).Width);
+            e.ItemHeight = Math.Max((int)(rectSrc.Height * thumbnailScale), listBoxSUP.Font.Height)+2;
+            e.ItemWidth = ((int)(rectSrc.Width * thumbnailScale)) + (int)(e.Graphics.MeasureString("99999", listBoxSUP.Font).Width);
         }
 
         /// <summary>
@@ -1113,9 +1112,9 @@ namespace SubtitleCreator
             Rectangle rectSrc = thisSup.GetSubtitleRectangle(e.Index);
             Rectangle rectDest = e.Bounds;
             rectDest.Y += 1;
-            rectDest.Height = (int)(rectSrc.Height * _sf);
+            rectDest.Height = (int)(rectSrc.Height * thumbnailScale);
             rectDest.X += 2;
-            rectDest.Width = (int)(rectSrc.Width * _sf);
+            rectDest.Width = (int)(rectSrc.Width * thumbnailScale);
             Rectangle rectNum = new Rectangle(2, rectDest.Y + (rectDest.Height - e.Font.Height) / 2, 
                                         (int)(e.Graphics.MeasureString("99999", listBoxSUP.Font).Width), e.Font.Height);
             rectDest.X += rectNum.Right;
@@ -1141,7 +1140,6 @@ namespace SubtitleCreator
 
         private void bApplyOffset_Click(object sender, System.EventArgs e)
 		{
-			Settings mySettings = Settings.Instance;
             // Applies the pending offset to every subtitle and then zeroes it, so the preview does
             // not add it twice.
             mySUPs.ShiftSubtitles(VerticalSUPOffset);
@@ -1160,10 +1158,10 @@ namespace SubtitleCreator
 			byte[] trans = new byte[4];
 			// TRANSPARENT marks a see-through colour. UpdateMenu reads any other byte back as
 			// opaque.
-			trans[0] = cbBackgroundTransparency.Checked ? (byte)TRANSPARENT : (byte)0x0f;
-			trans[1] = cbTextTransparency.Checked ? (byte)TRANSPARENT : (byte)0x0f;
-			trans[2] = cbOutlineTransparency.Checked ? (byte)TRANSPARENT : (byte)0x0f;
-			trans[3] = cbAntialiasTransparency.Checked ? (byte)TRANSPARENT : (byte)0x0f;
+			trans[0] = cbBackgroundTransparency.Checked ? TRANSPARENT : (byte)0x0f;
+			trans[1] = cbTextTransparency.Checked ? TRANSPARENT : (byte)0x0f;
+			trans[2] = cbOutlineTransparency.Checked ? TRANSPARENT : (byte)0x0f;
+			trans[3] = cbAntialiasTransparency.Checked ? TRANSPARENT : (byte)0x0f;
 
 			for (int i = 0; i < mySUPs.GetNoOfSubtitles(); i++)
 			{
@@ -1181,10 +1179,10 @@ namespace SubtitleCreator
 			ci[2] = (byte)cbOutlineColor.SelectedIndex;
 			ci[3] = (byte)cbAntialiasColor.SelectedIndex;
 			byte[] trans = new byte[4];
-			trans[0] = cbBackgroundTransparency.Checked ? (byte)TRANSPARENT : (byte)0x0f;
-			trans[1] = cbTextTransparency.Checked ? (byte)TRANSPARENT : (byte)0x0f;
-			trans[2] = cbOutlineTransparency.Checked ? (byte)TRANSPARENT : (byte)0x0f;
-			trans[3] = cbAntialiasTransparency.Checked ? (byte)TRANSPARENT : (byte)0x0f;
+			trans[0] = cbBackgroundTransparency.Checked ? TRANSPARENT : (byte)0x0f;
+			trans[1] = cbTextTransparency.Checked ? TRANSPARENT : (byte)0x0f;
+			trans[2] = cbOutlineTransparency.Checked ? TRANSPARENT : (byte)0x0f;
+			trans[3] = cbAntialiasTransparency.Checked ? TRANSPARENT : (byte)0x0f;
 
 			mySUPs.SetColors(curSUP,ci);
 			mySUPs.SetTransparency(curSUP,trans);
@@ -1193,7 +1191,6 @@ namespace SubtitleCreator
         int VerticalSUPOffset = 0;
         private void bApplyOffsetCur_Click(object sender, System.EventArgs e)
         {
-            Settings mySettings = Settings.Instance;
             Rectangle rectSUP = mySUPs.GetBitmapPosition(curSUP);
             rectSUP.Y += VerticalSUPOffset;
             // The new top edge is clamped to the range 0 to VideoSizeY. Only Y changes; the size
@@ -1337,8 +1334,7 @@ namespace SubtitleCreator
 			if (openFileDialog1.ShowDialog() == DialogResult.OK)
 			{
                 mySettings.InputIFOFile = openFileDialog1.FileName;
-				DVDinfo mydvd = DVDinfo.Instance;
-				mydvd.ReadIFO(openFileDialog1.FileName);
+				DVDinfo.Instance.ReadIFO(openFileDialog1.FileName);
 				SetIFOColours();
 			}
 		}
@@ -1386,9 +1382,8 @@ namespace SubtitleCreator
 
 		private void bAbort_Click(object sender, System.EventArgs e)
 		{
-			SUP mysup = SUP.Instance;
 			// Only raises a flag. The reading thread checks it and stops on its own.
-			mysup.Abort = true;
+			SUP.Instance.Abort = true;
 		}
 
 		private void miPAL_Click(object sender, System.EventArgs e)
@@ -1448,8 +1443,7 @@ namespace SubtitleCreator
 			if (listBoxSUP.SelectedIndex < 0)
 				return;
 			int i = listBoxSUP.SelectedIndex;
-			SUP mysup = SUP.Instance;
-			mysup.RemoveSUP(i);
+			SUP.Instance.RemoveSUP(i);
 			// Removing an entry shifts every later index, so the list is rebuilt from scratch and
 			// the selection returns to the first subtitle.
 			listBoxSUP.Items.Clear();
