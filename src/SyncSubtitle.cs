@@ -79,25 +79,25 @@ namespace SubtitleCreator
                         {
                             // Splitting "00:00:01,500 --> 00:00:03,000" gives hours, minutes,
                             // seconds and milliseconds at 0-3 and 5-8; the arrow lands at index 4.
-                            string[] number = line.Split(new char[] { ':', ',', ' ', '<', '/' });
-                            item.StartTime = item.StartTime.AddHours(Int32.Parse(number[0]) + RefDate.Hour);
-                            item.StartTime = item.StartTime.AddMinutes(Int32.Parse(number[1]) + RefDate.Minute);
-                            item.StartTime = item.StartTime.AddSeconds(Int32.Parse(number[2]) + RefDate.Second);
-                            item.StartTime = item.StartTime.AddMilliseconds(Int32.Parse(number[3]) + RefDate.Millisecond);
+                            string[] parts = line.Split(new char[] { ':', ',', ' ', '<', '/' });
+                            item.StartTime = item.StartTime.AddHours(Int32.Parse(parts[0]) + RefDate.Hour);
+                            item.StartTime = item.StartTime.AddMinutes(Int32.Parse(parts[1]) + RefDate.Minute);
+                            item.StartTime = item.StartTime.AddSeconds(Int32.Parse(parts[2]) + RefDate.Second);
+                            item.StartTime = item.StartTime.AddMilliseconds(Int32.Parse(parts[3]) + RefDate.Millisecond);
 
-                            item.EndTime = item.EndTime.AddHours(Int32.Parse(number[5]) + RefDate.Hour);
-                            item.EndTime = item.EndTime.AddMinutes(Int32.Parse(number[6]) + RefDate.Minute);
-                            item.EndTime = item.EndTime.AddSeconds(Int32.Parse(number[7]) + RefDate.Second);
-                            item.EndTime = item.EndTime.AddMilliseconds(Int32.Parse(number[8]) + RefDate.Millisecond);
+                            item.EndTime = item.EndTime.AddHours(Int32.Parse(parts[5]) + RefDate.Hour);
+                            item.EndTime = item.EndTime.AddMinutes(Int32.Parse(parts[6]) + RefDate.Minute);
+                            item.EndTime = item.EndTime.AddSeconds(Int32.Parse(parts[7]) + RefDate.Second);
+                            item.EndTime = item.EndTime.AddMilliseconds(Int32.Parse(parts[8]) + RefDate.Millisecond);
 
                             // Position data is read only when a "w" tag follows the times and at
                             // least fifteen parts exist.
-                            if ((number.Length >= 15) && (number[10].Equals("w")))
+                            if ((parts.Length >= 15) && (parts[10].Equals("w")))
                             {
-                                item.x = Int32.Parse(number[11]);
-                                item.y = Int32.Parse(number[12]);
-                                item.width = Int32.Parse(number[13]);
-                                item.lines = Int32.Parse(number[14]);
+                                item.x = Int32.Parse(parts[11]);
+                                item.y = Int32.Parse(parts[12]);
+                                item.width = Int32.Parse(parts[13]);
+                                item.lines = Int32.Parse(parts[14]);
                             }
 
                             bool FirstLine = true;
@@ -120,21 +120,21 @@ namespace SubtitleCreator
                     {
                         // Five parts at most, so the text keeps any later braces: "{25}{50}Hi"
                         // gives start frame 25, end frame 50 and text "Hi".
-                        string[] number = line.Split(new char[] { '{', '}' }, 5); //Split by '{' and '}'
+                        string[] parts = line.Split(new char[] { '{', '}' }, 5); //Split by '{' and '}'
                         item.StartTime = RefDate;
                         // Frames become seconds from the reference date: frame 50 at 25 fps is two
                         // seconds.
-                        item.StartTime = item.StartTime.AddSeconds(float.Parse(number[1]) / fps);
+                        item.StartTime = item.StartTime.AddSeconds(float.Parse(parts[1]) / fps);
                         item.EndTime = RefDate;
-                        item.EndTime = item.EndTime.AddSeconds(float.Parse(number[3]) / fps);
-                        item.Text = number[number.Length - 1];
+                        item.EndTime = item.EndTime.AddSeconds(float.Parse(parts[3]) / fps);
+                        item.Text = parts[parts.Length - 1];
                         item.Text = item.Text.Replace("{Y:i}", "<i>");
                         item.Text = item.Text.Replace("{Y:b}", "<b>");
                         item.Text = item.Text.Replace("{Y:bi}", "<b><i>");
                         // Any remaining brace codes are cut off by keeping only what follows the
                         // last brace.
-                        number = item.Text.Split(new char[] { '{', '}' });
-                        item.Text = number[number.Length - 1];
+                        parts = item.Text.Split(new char[] { '{', '}' });
+                        item.Text = parts[parts.Length - 1];
                     }
                     item.Include = true;
                     // Entries with no text are dropped, so the list count can be less than the
