@@ -343,7 +343,7 @@ namespace SubtitleCreator
 			e.Handled = true;
 
 			TextBox tb1 = (TextBox)sender;
-			int iX;
+			int highlightStart;
 			// Hier gaan we kijken of we geen getallen krijgen, die in aanmerking komen voor afkappen
 			// eerst zetten we alle dubbelepunten en komma's op een rij
 			string tb1val = tb1.Text.Substring(1,tb1.Text.Length-1);
@@ -354,27 +354,27 @@ namespace SubtitleCreator
 			if(int.Parse(fields[0], CultureInfo.InvariantCulture.NumberFormat) >= 24 || int.Parse(fields[1], CultureInfo.InvariantCulture.NumberFormat) >= 60 || 
 				int.Parse(fields[2], CultureInfo.InvariantCulture.NumberFormat) >= 60 || int.Parse(fields[3], CultureInfo.InvariantCulture.NumberFormat) > 999)
 			{
-				iX=0;
+				highlightStart=0;
 				if (int.Parse(fields[0], CultureInfo.InvariantCulture.NumberFormat) >= 24)
 				{
-					iX = 1;
+					highlightStart = 1;
 					fields[0] = "23";
 				}
 				if (int.Parse(fields[1], CultureInfo.InvariantCulture.NumberFormat) >= 60)
 				{
-					iX = 4;
+					highlightStart = 4;
 					fields[1] = "59";
 				}if (int.Parse(fields[2], CultureInfo.InvariantCulture.NumberFormat) >= 60)
 				{
-					iX = 7;
+					highlightStart = 7;
 					fields[2] = "59";
 				}if (int.Parse(fields[3], CultureInfo.InvariantCulture.NumberFormat) > 999)
 				{
-					iX = 10;
+					highlightStart = 10;
 					fields[3] = "999";
 				}
 				tb1.Text = tb1.Text[0] + fields[0] + ":" + fields[1] + ":" + fields[2] + "," + fields[3];
-				tb1.SelectionStart = iX;
+				tb1.SelectionStart = highlightStart;
 				tb1.SelectionLength = 1;
 				return;
 			}
