@@ -133,21 +133,21 @@ namespace SubtitleCreator
             // a strict '>', so an entry at exactly 765 is never chosen, and colorIndex[j] then
             // keeps its old value.
             int[] delta_min = { 255 * 3, 255 * 3, 255 * 3, 255 * 3 };
-            int r1, g1, b1;
+            int red, green, blue;
             for (i = 0; i < 16; i++)
             {
-                r1 = Colors[i].R;
-                g1 = Colors[i].G;
-                b1 = Colors[i].B;
+                red = Colors[i].R;
+                green = Colors[i].G;
+                blue = Colors[i].B;
                 for (int j = 0; j < 4; j++)
                 {
                     // Sum of the absolute channel differences. For example, palette (255,255,0)
                     // against preferred (250,250,10) gives 5 + 5 + 10 = 20. On a tie the lower
                     // palette index wins, because only a strictly smaller delta replaces the
                     // current one.
-                    delta = Math.Abs((int)r1 - preferedSubtitleColors[j].R) +
-                        Math.Abs((int)g1 - preferedSubtitleColors[j].G) +
-                        Math.Abs((int)b1 - preferedSubtitleColors[j].B);
+                    delta = Math.Abs(red - preferedSubtitleColors[j].R) +
+                        Math.Abs(green - preferedSubtitleColors[j].G) +
+                        Math.Abs(blue - preferedSubtitleColors[j].B);
                     if (delta_min[j] > delta)
                     {
                         delta_min[j] = delta;
@@ -169,20 +169,20 @@ namespace SubtitleCreator
                 }
 
             int j1;
-            int g0;
+            int laterBlue;
             // Each later palette entry whose blue equals an earlier entry's blue gets its blue
             // moved by one: up, or down when it is 255. For example, if entries 2 and 7 both have
             // blue 128, entry 7 becomes 129. The values in Colors change, so the colours assigned
             // below are taken after this step.
             for (i = 0; i < 16; i++)
             {
-                b1 = Colors[i].B; ;
+                blue = Colors[i].B;
                 for (j1 = i + 1; j1 < 16; j1++)
                 {
-                    g0 = Colors[j1].B;
-                    if (g0 == b1)
-                        if (g0 < 255) Colors[j1] = Color.FromArgb((int)(Colors[j1].R), (int)Colors[j1].G, Colors[j1].B + 1);
-                        else Colors[j1] = Color.FromArgb((int)(Colors[j1].R), (int)Colors[j1].G, Colors[j1].B - 1);
+                    laterBlue = Colors[j1].B;
+                    if (laterBlue == blue)
+                        if (laterBlue < 255) Colors[j1] = Color.FromArgb(Colors[j1].R, Colors[j1].G, Colors[j1].B + 1);
+                        else Colors[j1] = Color.FromArgb(Colors[j1].R, Colors[j1].G, Colors[j1].B - 1);
                 }
 
             }
@@ -494,15 +494,15 @@ namespace SubtitleCreator
             settingsWriter.WriteStartElement("SUPsynchronization");
             // The reverse of the mapping at the end of ReadSettings: index 0..3 becomes 1, 2, 5 or
             // 10. Any other index writes 2.
-            int temp = 2;
+            int everyXLines = 2;
             switch (ShowEverySUP)
             {
-                case 0: temp = 1; break;
-                case 1: temp = 2; break;
-                case 2: temp = 5; break;
-                case 3: temp = 10; break;
+                case 0: everyXLines = 1; break;
+                case 1: everyXLines = 2; break;
+                case 2: everyXLines = 5; break;
+                case 3: everyXLines = 10; break;
             }
-            settingsWriter.WriteAttributeString("ReadEveryXLines", temp.ToString());
+            settingsWriter.WriteAttributeString("ReadEveryXLines", everyXLines.ToString());
             settingsWriter.WriteEndElement();
 
             settingsWriter.WriteComment("Sometimes, I want to see the output as bitmap too, so it's easier to " + Environment.NewLine
@@ -610,17 +610,17 @@ namespace SubtitleCreator
 
             settingsWriter.WriteComment("Maybe you prefer to have yellow subtitles instead of my default white ones, so here is your chance" + Environment.NewLine
                 + "to define your own preferences.");
-            string[] myStrings = new String[4];
-            myStrings[0] = "PreferedBackgroundColor";
-            myStrings[1] = "PreferedForegroundColor";
-            myStrings[2] = "PreferedOutlineColor";
-            myStrings[3] = "PreferedAntialiasColor";
+            string[] colorElementNames = new String[4];
+            colorElementNames[0] = "PreferedBackgroundColor";
+            colorElementNames[1] = "PreferedForegroundColor";
+            colorElementNames[2] = "PreferedOutlineColor";
+            colorElementNames[3] = "PreferedAntialiasColor";
             settingsWriter.WriteStartElement("PreferedSubtitleColors");
             // The order of the element names matches the indexes used in ReadSettings and
             // SetColorPaletteMovie: 0 background, 1 foreground, 2 outline, 3 antialias.
             for (int i = 0; i < 4; i++)
             {
-                settingsWriter.WriteStartElement(myStrings[i]);
+                settingsWriter.WriteStartElement(colorElementNames[i]);
                 settingsWriter.WriteAttributeString("Red", preferedSubtitleColors[i].R.ToString());
                 settingsWriter.WriteAttributeString("Green", preferedSubtitleColors[i].G.ToString());
                 settingsWriter.WriteAttributeString("Blue", preferedSubtitleColors[i].B.ToString());
