@@ -93,8 +93,8 @@ namespace SubtitleCreator
 			RectangleF pBounds;
 
 			int lineSum  = 0;
-			int halign   =  0;           // 0=CENTER; 1=LEFT; 2=RIGHT;
-			int override_halign = 0;
+			int halign   =  HA_CENTER;   // 0=CENTER; 1=LEFT; 2=RIGHT;
+			int override_halign = HA_CENTER;
 
 			Font drawing = (Font)settings.drawFont.Clone(); 
 			Font nextDrawing = null;
@@ -261,10 +261,10 @@ namespace SubtitleCreator
 										// The first non-centre alignment tag sets the whole-block
 										// alignment; a second tag, or a centre tag, clears it back
 										// to centre.
-										if (halign != 0 && override_halign == 0)
+										if (halign != HA_CENTER && override_halign == HA_CENTER)
 											override_halign = halign;
 										else
-											override_halign = 0;
+											override_halign = HA_CENTER;
 										break;
 									}
 									// A font tag is split on single quotes, so name, style and
@@ -283,11 +283,11 @@ namespace SubtitleCreator
 											// Any style word other than "regular" or "italic"
 											// gives bold (1); italic is 2.
 											if (space[3].ToLower().Equals("regular"))
-												drawingStyleI = 0;
+												drawingStyleI = (int)FontStyle.Regular;
 											else if (space[3].ToLower().Equals("italic"))
-												drawingStyleI = 2;
+												drawingStyleI = (int)FontStyle.Italic;
 											else
-												drawingStyleI = 1;
+												drawingStyleI = (int)FontStyle.Bold;
 										} 
 										catch 
 										{
@@ -397,13 +397,13 @@ namespace SubtitleCreator
 
 				// Per-line alignment uses the line's width only; halign resets to centre for each
 				// line.
-				if (halign == 0) 
+				if (halign == HA_CENTER) 
 				{
 					rotation.Translate(((subWindow.Width - pBounds.Width) / 2), 0);
 					currentPath.Transform(rotation);
 				} 
 				else 
-					if (halign == 2) 
+					if (halign == HA_RIGHT) 
 				{
 					rotation.Translate( subWindow.Width-pBounds.Width, 0);
 					currentPath.Transform(rotation);
@@ -415,7 +415,7 @@ namespace SubtitleCreator
 					outputPath.AddPath(currentPath, false);
 
 				lineSum++;
-				halign = 0;
+				halign = HA_CENTER;
 
 				rotation.Reset();
 				currentPath.Reset();
@@ -435,7 +435,7 @@ namespace SubtitleCreator
 			{
 				// This adds a lower case alphabet to find the highest point for the alignment
 				// Surely the ugliest solution, but didn't find any better one
-				pathLower.AddString("ÎAHKLMþçgjpqy", drawing.FontFamily, 0, drawing.GetHeight()/(float)1.15, 
+				pathLower.AddString("ÎAHKLMþçgjpqy", drawing.FontFamily, (int)FontStyle.Regular, drawing.GetHeight()/(float)1.15, 
 					orgLowerPoint, drawingFormat);
 
 				orgLowerPoint.Y += settings.drawFont.GetHeight() * settings.lineHeight;
@@ -478,7 +478,7 @@ namespace SubtitleCreator
 
 			float dx = 0;
 
-			if (override_halign == 0)
+			if (override_halign == HA_CENTER)
 				dx = (subWindow.Width - pBounds.Width) / 2 - pBounds.X + orgPoint.X;
 			else if (override_halign == HA_LEFT)
 				dx = -pBounds.X + orgPoint.X;
