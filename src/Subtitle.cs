@@ -97,10 +97,10 @@ namespace SubtitleCreator
 			int override_halign = HA_CENTER;
 
 			Font drawing = (Font)settings.drawFont.Clone(); 
-			Font nextDrawing = null;
+			Font previousFont = null;
 
 			int drawingStyleI;
-			int nextDrawingStyleI = 0;
+			int previousStyle = 0;
 
 			StringFormat drawingFormat = StringFormat.GenericTypographic;
 
@@ -108,7 +108,7 @@ namespace SubtitleCreator
 			drawingFormat.Alignment    = StringAlignment.Near;
 			drawingFormat.FormatFlags |= StringFormatFlags.NoWrap;
 
-			Matrix rotation = new Matrix();
+			Matrix transform = new Matrix();
 
 			string[]    line2Par = orgString.Split('|');
 	
@@ -124,14 +124,14 @@ namespace SubtitleCreator
 					}
 
 					float width = 0;
-					bool terminate = true;
+					bool outsideTag = true;
 					int textLength = 0;
 					if(orgString.IndexOfAny("<".ToCharArray(), 0, orgString.Length) != -1) 
 					{ 
 						// Tags is found 
-						string orgString2 = RemoveFormatting(orgString);
-						width = MeasureDisplayStringWidth(g, orgString2, settings.drawFont, drawingFormat);
-						textLength = orgString2.Length;
+						string plainString = RemoveFormatting(orgString);
+						width = MeasureDisplayStringWidth(g, plainString, settings.drawFont, drawingFormat);
+						textLength = plainString.Length;
 					}
 					else
 					{
@@ -140,7 +140,7 @@ namespace SubtitleCreator
 					}
 					// Average character width from the unformatted text; an empty string gives 0/0
 					// here.
-					float stringWidth = (width / textLength);
+					float charWidth = (width / textLength);
 
 					if(width > settings.subtitleWindow.Width || line2Par.Length > lines)
 					{
@@ -149,39 +149,39 @@ namespace SubtitleCreator
 							parts = lines;
 						else
 							parts = (int) Math.Min(lines,
-								Math.Ceiling((textLength*stringWidth/settings.subtitleWindow.Width)));
+								Math.Ceiling((textLength*charWidth/settings.subtitleWindow.Width)));
 
 						for(int j=1; j<parts; j++) 
 						{ // walk through the string and look after the best break point.
 							// Target break at the j-th equal share of visible characters, mapped
 							// back to an index in the tagged string.
 							int k = EquivalentPositionInFormattedLine(orgString, j*textLength/parts);
-							int i = 0;  terminate = true;
+							int i = 0;  outsideTag = true;
 
 							// Searches back for the last space outside a tag; an opening '<' also
 							// counts as a candidate, which the forward search moves to that tag's end.
 							for(int x=0; x < k; x++) 
 							{
-								if(orgString[x] == '<') { terminate = false; i = x; }
-								else if(orgString[x] == '>') terminate = true;
-								else if(terminate && orgString[x] == ' ') i = x;
+								if(orgString[x] == '<') { outsideTag = false; i = x; }
+								else if(orgString[x] == '>') outsideTag = true;
+								else if(outsideTag && orgString[x] == ' ') i = x;
 							}
 							int p = i;
 							// From a tag's '<' the forward search starts inside that tag.
-							terminate = orgString[i] != '<';
+							outsideTag = orgString[i] != '<';
 
 							// Then searches forward the same distance, up to the end of the text,
 							// for a space or tag end outside a tag; the nearer of the two is used.
 							for(int x=i+1; x < k+(k-i) && x < orgString.Length; x++) 
 							{
 								if(orgString[x] == '<') 
-									terminate = false;
+									outsideTag = false;
 								else if(orgString[x] == '>') 
 								{
-									terminate = true; 
+									outsideTag = true; 
 									i = x;
 								}
-								else if(terminate && orgString[x] == ' ') 
+								else if(outsideTag && orgString[x] == ' ') 
 								{ 
 									i = x; 
 									break; 
@@ -272,26 +272,26 @@ namespace SubtitleCreator
 									// the previous font is kept.
 									case 'f' :
 									{ 
-										nextDrawing      = (Font)drawing.Clone(); 
-										nextDrawingStyleI = drawingStyleI;
+										previousFont      = (Font)drawing.Clone(); 
+										previousStyle = drawingStyleI;
 										drawing.Dispose();
 										try 
 										{
-											string[] space = s.Split(new char[] {'\''}, 7);
-											drawing = new Font(space[1], float.Parse(space[5]));
+											string[] fields = s.Split(new char[] {'\''}, 7);
+											drawing = new Font(fields[1], float.Parse(fields[5]));
 							
 											// Any style word other than "regular" or "italic"
 											// gives bold (1); italic is 2.
-											if (space[3].ToLower().Equals("regular"))
+											if (fields[3].ToLower().Equals("regular"))
 												drawingStyleI = (int)FontStyle.Regular;
-											else if (space[3].ToLower().Equals("italic"))
+											else if (fields[3].ToLower().Equals("italic"))
 												drawingStyleI = (int)FontStyle.Italic;
 											else
 												drawingStyleI = (int)FontStyle.Bold;
 										} 
 										catch 
 										{
-											drawing = (Font)nextDrawing.Clone();
+											drawing = (Font)previousFont.Clone();
 										}
 										break;
 									}
@@ -301,26 +301,26 @@ namespace SubtitleCreator
 									// just one level.
 									case 's' :
 									{
-										nextDrawing      = (Font)drawing.Clone();
-										nextDrawingStyleI = drawingStyleI;
+										previousFont      = (Font)drawing.Clone();
+										previousStyle = drawingStyleI;
 										drawing.Dispose();
-										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size - 2);
+										drawing = new Font(previousFont.FontFamily, previousFont.Size - 2);
 										break;
 									}
 									case 'l' :
 									{
-										nextDrawing  = (Font)drawing.Clone();
-										nextDrawingStyleI = drawingStyleI;
+										previousFont  = (Font)drawing.Clone();
+										previousStyle = drawingStyleI;
 										drawing.Dispose();
-										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size + 2);
+										drawing = new Font(previousFont.FontFamily, previousFont.Size + 2);
 										break;
 									}
 									case 'L' :
 									{
-										nextDrawing  = (Font)drawing.Clone();
-										nextDrawingStyleI = drawingStyleI;
+										previousFont  = (Font)drawing.Clone();
+										previousStyle = drawingStyleI;
 										drawing.Dispose();
-										drawing = new Font(nextDrawing.FontFamily, nextDrawing.Size + 4);
+										drawing = new Font(previousFont.FontFamily, previousFont.Size + 4);
 										break;
 									}
 									case 'u' :
@@ -357,15 +357,15 @@ namespace SubtitleCreator
 											case 'L' :
 											case 'f' :
 											case 's' :
-												if (nextDrawing != null) 
+												if (previousFont != null) 
 												{
 													try 
 													{
 														Font closed = drawing;
-														drawing           = (Font) nextDrawing.Clone();
+														drawing           = (Font) previousFont.Clone();
 														closed.Dispose();
-														drawingStyleI = nextDrawingStyleI;
-														nextDrawing.Dispose();
+														drawingStyleI = previousStyle;
+														previousFont.Dispose();
 													} 
 													catch{}
 												}
@@ -399,14 +399,14 @@ namespace SubtitleCreator
 				// line.
 				if (halign == HA_CENTER) 
 				{
-					rotation.Translate(((subWindow.Width - pBounds.Width) / 2), 0);
-					currentPath.Transform(rotation);
+					transform.Translate(((subWindow.Width - pBounds.Width) / 2), 0);
+					currentPath.Transform(transform);
 				} 
 				else 
 					if (halign == HA_RIGHT) 
 				{
-					rotation.Translate( subWindow.Width-pBounds.Width, 0);
-					currentPath.Transform(rotation);
+					transform.Translate( subWindow.Width-pBounds.Width, 0);
+					currentPath.Transform(transform);
 				}
 
 				// Lines without visible glyphs are left out, but they still advance the vertical
@@ -417,7 +417,7 @@ namespace SubtitleCreator
 				lineSum++;
 				halign = HA_CENTER;
 
-				rotation.Reset();
+				transform.Reset();
 				currentPath.Reset();
 
 				currentPoint.X = orgPoint.X;
@@ -443,10 +443,10 @@ namespace SubtitleCreator
 
 			if(settings.StretchInX != 1.0f || settings.StretchInY != 1.0f) 
 			{
-				rotation.Scale(settings.StretchInX, settings.StretchInY);
-				outputPath.Transform(rotation);
-				pathLower.Transform(rotation);
-				rotation.Reset();
+				transform.Scale(settings.StretchInX, settings.StretchInY);
+				outputPath.Transform(transform);
+				pathLower.Transform(transform);
+				transform.Reset();
 			}
 			
 			pBounds = outputPath.GetBounds();
@@ -456,7 +456,7 @@ namespace SubtitleCreator
 			RectangleF bBounds = pathLower.GetBounds();
 			if(pBounds.Width > subWindow.Width ||  bBounds.Height > subWindow.Height) 
 			{
-				rotation.Reset();
+				transform.Reset();
 
 				// Uniform scaling by the smaller factor keeps the aspect ratio, with 4 px and 10
 				// px margins.
@@ -464,13 +464,13 @@ namespace SubtitleCreator
 				float scaleY = subWindow.Height / (bBounds.Height + 10);
 
 				if(scaleX < scaleY) 
-					rotation.Scale(scaleX, scaleX); 
+					transform.Scale(scaleX, scaleX); 
 				else
-					rotation.Scale(scaleY, scaleY);
+					transform.Scale(scaleY, scaleY);
 
-				outputPath.Transform(rotation);
-				pathLower.Transform(rotation);
-				rotation.Reset();
+				outputPath.Transform(transform);
+				pathLower.Transform(transform);
+				transform.Reset();
 			}
 
 			pBounds = outputPath.GetBounds();
@@ -488,13 +488,13 @@ namespace SubtitleCreator
 			// VerticalAlignment 3 places the block at the bottom, 2 in the middle, anything else
 			// at the top with small fixed offsets.
 			if (settings.VerticalAlignment == 3) 
-				rotation.Translate(dx, ((subWindow.Height-bBounds.Height))-bBounds.Y + orgPoint.Y - 7);
+				transform.Translate(dx, ((subWindow.Height-bBounds.Height))-bBounds.Y + orgPoint.Y - 7);
 			else if (settings.VerticalAlignment == 2) 
-				rotation.Translate(dx, ((subWindow.Height-bBounds.Height)/2)-bBounds.Y + orgPoint.Y);
+				transform.Translate(dx, ((subWindow.Height-bBounds.Height)/2)-bBounds.Y + orgPoint.Y);
 			else
-				rotation.Translate(dx, -bBounds.Y + orgPoint.Y + 5);
+				transform.Translate(dx, -bBounds.Y + orgPoint.Y + 5);
 
-			outputPath.Transform(rotation);
+			outputPath.Transform(transform);
 
 
 			drawingFormat.Dispose();
@@ -673,23 +673,22 @@ namespace SubtitleCreator
 		/*..This function gives the position in the formatted string..*/
 		private int EquivalentPositionInFormattedLine(string line, int pos) 
 		{
-			string parsingString = line;
 			char[] separator = {'<'};
 
 			// Without tags the visible position equals the string position.
-			if(parsingString.IndexOfAny(separator) == -1) return pos;       // No formatings i the line..
+			if(line.IndexOfAny(separator) == -1) return pos;       // No formatings i the line..
 
 			int count = 0;
-			bool terminate = true;
+			bool outsideTag = true;
 
 			int i = 0;
 			for(;i<line.Length; i++) 
 			{
-				if(line[i] == '<') terminate = false;
+				if(line[i] == '<') outsideTag = false;
 				else
-					if(line[i] == '>') terminate = true;
+					if(line[i] == '>') outsideTag = true;
 				else
-					if(terminate) 
+					if(outsideTag) 
 					count++;
 
 				// Returns the index of the pos-th visible character; if it is never reached the
