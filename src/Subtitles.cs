@@ -523,7 +523,7 @@ namespace SubtitleCreator
 						{
 							// Height is the line count times the font height plus 10 px padding,
 							// scaled by lineHeight; e.g. 2 lines at 20 px with 1.0 gives 50.
-							ImageSize=new Rectangle(Sub.x,Sub.y,Sub.width,(int)(((float)Sub.lines*(float)Options.drawFont.GetHeight()+10)*Options.lineHeight));
+							ImageSize=new Rectangle(Sub.x,Sub.y,Sub.width,(int)((Sub.lines*Options.drawFont.GetHeight()+10)*Options.lineHeight));
 							MaxLines=Sub.lines;
 							if (image.Width<ImageSize.Width || image.Height<ImageSize.Height)
 							{
@@ -593,7 +593,7 @@ namespace SubtitleCreator
 								MySUP.WriteSup(Suptitle, image, StartTime, Subs.GetDuration(i),Options.subtitleWindow,BottomOffset);
 							else
 							{
-								Rectangle ReRect=new Rectangle(Sub.x,Sub.y,Sub.width,(int)(((float)Sub.lines*(float)Options.drawFont.GetHeight()+10)*Options.lineHeight));
+								Rectangle ReRect=new Rectangle(Sub.x,Sub.y,Sub.width,(int)((Sub.lines*Options.drawFont.GetHeight()+10)*Options.lineHeight));
 								MySUP.WriteSup(Suptitle, image, StartTime, Subs.GetDuration(i),ReRect,BottomOffset);
 								
 							}
