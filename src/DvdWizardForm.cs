@@ -112,7 +112,7 @@ namespace SubtitleCreator
     }
 
 
-    #region InintializeComponent
+    #region InitializeComponent
     /// <summary>
     /// Required method for Designer support - do not modify
     /// the contents of this method with the code editor.
@@ -244,7 +244,7 @@ namespace SubtitleCreator
       this.tbOutputPath.TabIndex = 1;
       this.tbOutputPath.TabStop = false;
       this.tbOutputPath.Text = "";
-      this.toolTip1.SetToolTip(this.tbOutputPath, "Location of output (folder SC_TEMP contains temporary files, VIOEO_TS new DVD)");
+      this.toolTip1.SetToolTip(this.tbOutputPath, "Location of output (folder SC_TEMP contains temporary files, VIDEO_TS new DVD)");
       // 
       // bBrowseOutput
       // 
@@ -480,7 +480,7 @@ namespace SubtitleCreator
       this.tbInputSubtitle.TabIndex = 1;
       this.tbInputSubtitle.TabStop = false;
       this.tbInputSubtitle.Text = "";
-      this.toolTip1.SetToolTip(this.tbInputSubtitle, "Open one or multiple subtitle files (SubRip\'s *.SRT, MircoDVD\'s *.SUB, or SUP forma" +
+      this.toolTip1.SetToolTip(this.tbInputSubtitle, "Open one or multiple subtitle files (SubRip\'s *.SRT, MicroDVD\'s *.SUB, or SUP forma" +
               "t)");
       // 
       // bOpenSubtitleFile
