@@ -15,7 +15,8 @@ using SubtitleCreator;
 namespace SubtitleCreator
 {
 	/// <summary>
-	/// The Form PreviewForm ...
+	/// PreviewForm's handlers of its controls (the subtitle window's position, the colours, the
+	/// mouse, the lists) and of its file and formatting menu items.
 	/// </summary>
 	public partial class PreviewForm : System.Windows.Forms.Form
 	{
@@ -50,7 +51,7 @@ namespace SubtitleCreator
 			{
 				// While the current subtitle is being edited, the chosen font is discarded and the
 				// global font stays.
-				if (IsEdditingCurrent) return;
+				if (IsEditingCurrent) return;
 
 				mySettings.drawFont.Dispose();
 				mySettings.drawFont = new Font(myFontDialog.Font.Name, (int)Math.Round(myFontDialog.Font.Size), myFontDialog.Font.Style);
@@ -82,7 +83,7 @@ namespace SubtitleCreator
 
 			// When editing one subtitle, all four controls are copied into it together, so a
 			// change to any of them stores the full geometry; the global window is left alone.
-			if (IsEdditingCurrent)
+			if (IsEditingCurrent)
 			{
 				Subtitle sub = mySubs.GetSubtitle(SelectedSub);
 				sub.x = (int)nupHorizontalPos.Value;
@@ -110,7 +111,7 @@ namespace SubtitleCreator
 		{
 			if (!IsInitialized) return;
 
-			if (IsEdditingCurrent)
+			if (IsEditingCurrent)
 			{
 				Subtitle sub = mySubs.GetSubtitle(SelectedSub);
 				sub.x = (int)nupHorizontalPos.Value;
@@ -135,7 +136,7 @@ namespace SubtitleCreator
 		{
 			if (!IsInitialized) return;
 
-			if (IsEdditingCurrent)
+			if (IsEditingCurrent)
 			{
 				Subtitle sub = mySubs.GetSubtitle(SelectedSub);
 				sub.x = (int)nupHorizontalPos.Value;
@@ -173,10 +174,10 @@ namespace SubtitleCreator
 			menuItemNTSC.Checked = false;
 			// The PAL and NTSC items share this handler and are told apart by their text, so the
 			// texts must stay "PAL" and "NTSC".
-			MenuItem clickedButton = ((MenuItem)sender);
-			clickedButton.Checked = true;
+			MenuItem clickedItem = ((MenuItem)sender);
+			clickedItem.Checked = true;
 
-			switch(clickedButton.Text)
+			switch(clickedItem.Text)
 			{
 				case "PAL":
 					myDVDInfo.IsPAL = true;
@@ -331,7 +332,7 @@ namespace SubtitleCreator
 		{
 			if (!IsInitialized) return;
 
-			if (IsEdditingCurrent)
+			if (IsEditingCurrent)
 			{
 				Subtitle sub = mySubs.GetSubtitle(SelectedSub);
 				sub.x = (int)nupHorizontalPos.Value;
@@ -727,11 +728,11 @@ namespace SubtitleCreator
 			menuItemVATop.Checked = false;
 			menuItemVACentre.Checked = false;
 			menuItemVABottom.Checked = false;
-			MenuItem clickedButton = ((MenuItem)sender);
-			clickedButton.Checked = true;
+			MenuItem clickedItem = ((MenuItem)sender);
+			clickedItem.Checked = true;
 			// Vertical alignment is stored as 1 top, 2 middle, 3 bottom; the menu texts must match
 			// these cases.
-			switch(clickedButton.Text)
+			switch(clickedItem.Text)
 			{
 				case "Top" :
 					mySettings.VerticalAlignment = 1;
@@ -883,7 +884,7 @@ namespace SubtitleCreator
 			mySubs.SetIncludeSub(int.Parse(listViewEx1.Items[e.Index].SubItems[1].Text) - 1, e.NewValue == CheckState.Checked);
 		}
 
-		private void textBoxSubtitle_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
+		private void textBoxShow_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
 			// Enter commits the start or end time, as textBoxSubtitle_KeyPress_1 does for the text.
 			if (e.KeyChar == '\r')
@@ -954,7 +955,7 @@ namespace SubtitleCreator
 		{
 			miChangeAllSubtitles.Checked = !miChangeAllSubtitles.Checked;
 			// Off: the position controls edit the selected subtitle alone.
-			IsEdditingCurrent = !miChangeAllSubtitles.Checked;
+			IsEditingCurrent = !miChangeAllSubtitles.Checked;
 			ShowPositionControls();
 			Invalidate();
 		}

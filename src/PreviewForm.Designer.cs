@@ -1350,7 +1350,7 @@ namespace SubtitleCreator
             this.textBoxShow.TextChanged += new System.EventHandler(this.textBoxShow_TextChanged);
             this.textBoxShow.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBoxShow_KeyDown);
             this.textBoxShow.MouseDown += new System.Windows.Forms.MouseEventHandler(this.textBoxShow_MouseDown);
-            this.textBoxShow.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBoxSubtitle_KeyPress);
+            this.textBoxShow.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBoxShow_KeyPress);
             // 
             // textBoxHide
             // 
@@ -1363,7 +1363,7 @@ namespace SubtitleCreator
             this.textBoxHide.TextChanged += new System.EventHandler(this.textBoxShow_TextChanged);
             this.textBoxHide.KeyDown += new System.Windows.Forms.KeyEventHandler(this.textBoxShow_KeyDown);
             this.textBoxHide.MouseDown += new System.Windows.Forms.MouseEventHandler(this.textBoxShow_MouseDown);
-            this.textBoxHide.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBoxSubtitle_KeyPress);
+            this.textBoxHide.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBoxShow_KeyPress);
             // 
             // textBoxSyncTime
             // 

@@ -476,15 +476,15 @@ namespace SubtitleCreator
         if ((loc = sub.Text.IndexOf("|", 0, sub.Text.Length)) >= 0)
         {
           Subtitle newSub = mySubs.GetSubtitle(this.SelectedSub);
-          string Text = sub.Text;
-          sub.Text = Text.Substring(0, loc);
+          string wholeText = sub.Text;
+          sub.Text = wholeText.Substring(0, loc);
           // The first '|' splits the text: the part before it stays in the original line, and the
           // rest goes to the inserted line.
-          newSub.Text = Text.Substring(loc + 1, (Text.Length - loc) - 1);
+          newSub.Text = wholeText.Substring(loc + 1, (wholeText.Length - loc) - 1);
           // Time is shared in proportion to characters. For example, with 40 characters, '|' at 15
           // and 4000 ms, the first line ends at start + 1500 ms, and the new line starts 1 ms
           // later and keeps the old end.
-          float fractionTimeDuration = ((float) sub.Text.Length) / ((float) Math.Max(1, Text.Length));
+          float fractionTimeDuration = ((float) sub.Text.Length) / ((float) Math.Max(1, wholeText.Length));
           newSub.EndTime = sub.EndTime;
           sub.EndTime = sub.StartTime.AddMilliseconds((double) (fractionTimeDuration * duration));
           newSub.StartTime = sub.EndTime.AddMilliseconds(1.0);
@@ -571,13 +571,13 @@ namespace SubtitleCreator
         // MeasureString wraps the text at the window width, so the ratio is needed height over
         // available height. For example, 120 px of text in an 80 px window gives 1.5, which is
         // flagged.
-        float f = this.g.MeasureString(s, mySettings.drawFont, mySettings.subtitleWindow.Width).Height / ((float) mySettings.subtitleWindow.Height);
-        if (f > 1f)
+        float heightRatio = this.g.MeasureString(s, mySettings.drawFont, mySettings.subtitleWindow.Width).Height / ((float) mySettings.subtitleWindow.Height);
+        if (heightRatio > 1f)
         {
           lvi.ForeColor = Color.Red;
           // Length overflow always keeps blue at 0xff. Switching the length check off relies on
           // this to clear only those rows.
-          lvi.BackColor = Color.FromArgb((int) Math.Round((double) Math.Max(0f, 255f - ((f - 1f) * 255f))), (int) Math.Round((double) Math.Max(200f, 255f - ((f - 1f) * 55f))), 0xff);
+          lvi.BackColor = Color.FromArgb((int) Math.Round((double) Math.Max(0f, 255f - ((heightRatio - 1f) * 255f))), (int) Math.Round((double) Math.Max(200f, 255f - ((heightRatio - 1f) * 55f))), 0xff);
           isOK = false;
         }
       }

@@ -258,9 +258,9 @@ namespace SubtitleCreator
 					sub.x, sub.y, sub.width, sub.lines) : "");
 				lvItem[5] = sub.Text;
 
-				ListViewItem i = new ListViewItem(lvItem);
-				i.Checked = sub.Include;
-				listViewEx1.Items.Add(i);
+				ListViewItem lvi = new ListViewItem(lvItem);
+				lvi.Checked = sub.Include;
+				listViewEx1.Items.Add(lvi);
 			}
 
 			listViewEx1.EndUpdate();
@@ -564,11 +564,11 @@ namespace SubtitleCreator
 				Subtitle s = mySubs.GetSubtitle(n);
 
 				string sText = s.RemoveFormatting(s.Text);
-				float len = g.MeasureString( sText, mySettings.drawFont, mySettings.subtitleWindow.Width).Height
+				float heightRatio = g.MeasureString( sText, mySettings.drawFont, mySettings.subtitleWindow.Width).Height
 					/ mySettings.subtitleWindow.Height;
 				// Text changes only when its measured height is more than 5% above the window
 				// height. Then every '|' in it becomes a space.
-				if ( len > 1.05f) // one line is OK with 1.05, two is not with 1.95
+				if ( heightRatio > 1.05f) // one line is OK with 1.05, two is not with 1.95
 					s.Text = s.Text.Replace("|"," ");
 			}
 			DisplaySubtitles();

@@ -316,7 +316,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
     MenuItem miEditStartTime;
     MenuItem miEditEndTime;
     Control[] EditorsLV2;
-	bool		IsEdditingCurrent;
+	bool		IsEditingCurrent;
 	bool		IsDrag;
 	bool		IsInside;
 	bool		IsVerticalBorder;
@@ -686,7 +686,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
 	private void ShowPositionControls()
 	{
 		Subtitle sub = mySubs.GetSubtitle(SelectedSub);
-		bool own = IsEdditingCurrent && sub.x + sub.y + sub.width + sub.lines != 0;
+		bool own = IsEditingCurrent && sub.x + sub.y + sub.width + sub.lines != 0;
 		IsInitialized = false;
 		nupHorizontalPos.Value = own ? sub.x : mySettings.subtitleWindow.X;
 		nupVerticalPos.Value = own ? sub.y : mySettings.subtitleWindow.Y;
@@ -752,7 +752,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
 			sub.Dispose();
 		}
 		// The frame that PreviewForm_MouseMove drags and resizes, from the position controls.
-		fg.DrawRectangle(IsEdditingCurrent ? Pens.Red : Pens.Yellow, (float)nupHorizontalPos.Value, (float)nupVerticalPos.Value, (float)nupWidth.Value,
+		fg.DrawRectangle(IsEditingCurrent ? Pens.Red : Pens.Yellow, (float)nupHorizontalPos.Value, (float)nupVerticalPos.Value, (float)nupWidth.Value,
 			((float)nupSetLines.Value * mySettings.drawFont.GetHeight() + 10) * mySettings.lineHeight);
 		if (mySettings.FrameMarkers)
 		{
