@@ -492,10 +492,10 @@ namespace SubtitleCreator
 			// create the colour-swatch for the combobox
 			Graphics g    = e.Graphics;
 			Graphics screen = this.CreateGraphics();
-			Bitmap bitmap = new Bitmap(14, 14, screen);
+			Bitmap bitmap = new Bitmap(colorBoxWidth, colorBoxHeight, screen);
 			Graphics tmp  = Graphics.FromImage(bitmap);
 			tmp.Clear(mySettings.Colors[ e.Index]);
-			Rectangle source = new Rectangle(0, 0, 14, 14);
+			Rectangle source = new Rectangle(0, 0, colorBoxWidth, colorBoxHeight);
 
 			// place the swatch infront of the color name
 			Rectangle r = e.Bounds;
@@ -584,38 +584,38 @@ namespace SubtitleCreator
 			// pixels, the unit of the position controls. Example: scale 2, e.X 300 gives 150.
 			decimal pX = (decimal)(float)(e.X / previewScale);
 			decimal pY = (decimal)(float)(e.Y / previewScale);
-			// Each border is a band 5 pixels either side of the edge. The box height is (lines *
-			// font height + 10) * lineHeight, the same formula used for subtitleWindow.Height.
+			// Each border is a band sensitivity pixels either side of the edge. The box height
+			// is (lines * font height + 10) * lineHeight, the same formula used for subtitleWindow.Height.
 			// Side borders are tested first, so a corner resizes the width.
-			if (pX <= nupHorizontalPos.Value+ 5 && pX >= nupHorizontalPos.Value- 5 && // left border
-				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + 5 && pY >= nupVerticalPos.Value - 5)
+			if (pX <= nupHorizontalPos.Value+ sensitivity && pX >= nupHorizontalPos.Value- sensitivity && // left border
+				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + sensitivity && pY >= nupVerticalPos.Value - sensitivity)
 			{
 				IsVerticalBorder = true;
 				Cursor = Cursors.SizeWE;
 			}
-			else if (pX <= nupHorizontalPos.Value + nupWidth.Value + 5 && pX >= (nupHorizontalPos.Value + nupWidth.Value) - 5 && // right border
-				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + 5 && pY >= nupVerticalPos.Value - 5)
+			else if (pX <= nupHorizontalPos.Value + nupWidth.Value + sensitivity && pX >= (nupHorizontalPos.Value + nupWidth.Value) - sensitivity && // right border
+				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + sensitivity && pY >= nupVerticalPos.Value - sensitivity)
 			{
 				IsVerticalBorder = true;
 				Cursor = Cursors.SizeWE;
 			}
-			else if (pY <= nupVerticalPos.Value + 5 && pY >= nupVerticalPos.Value - 5) // upper border
+			else if (pY <= nupVerticalPos.Value + sensitivity && pY >= nupVerticalPos.Value - sensitivity) // upper border
 			{
 				IsHorizontalBorder = true;
 				Cursor = Cursors.SizeNS;
 			}
 			else if (
-				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + 5 &&  //lower border
-				pY >= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) - 5 &&
-				pX <= mySettings.subtitleWindow.X + nupWidth.Value + 5 &&
-				pX >= mySettings.subtitleWindow.X - 5
+				pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) + sensitivity &&  //lower border
+				pY >= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) - sensitivity &&
+				pX <= mySettings.subtitleWindow.X + nupWidth.Value + sensitivity &&
+				pX >= mySettings.subtitleWindow.X - sensitivity
 				)
 			{
 				IsHorizontalBorder = true;
 				Cursor = Cursors.SizeNS;
 			}
-			else if (pX <= nupHorizontalPos.Value + (nupWidth.Value) - 5 && pX >= nupHorizontalPos.Value + 5 &&
-				     pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) - 5 && pY >= (nupVerticalPos.Value) + 5)
+			else if (pX <= nupHorizontalPos.Value + (nupWidth.Value) - sensitivity && pX >= nupHorizontalPos.Value + sensitivity &&
+				     pY <= (nupVerticalPos.Value + (nupSetLines.Value * (decimal)mySettings.drawFont.GetHeight()+10) * (decimal)mySettings.lineHeight) - sensitivity && pY >= (nupVerticalPos.Value) + sensitivity)
 			{
 				IsInside = true;
 				Cursor = Cursors.Hand;
@@ -644,7 +644,7 @@ namespace SubtitleCreator
 				}
 				else if (IsVerticalBorder)
 				{
-					if (distance2corner.X < 5) // the left border is part of the resizing
+					if (distance2corner.X < sensitivity) // the left border is part of the resizing
 					{
 						// The right edge is captured before X moves, so the width can be
 						// recomputed to keep that edge fixed.
@@ -668,7 +668,7 @@ namespace SubtitleCreator
 					int nLines = (int)nupSetLines.Value;
 					IsDrag = false; // otherwise nupSetLines will not change its value
 
-					if (distance2corner.Y < 5) // the upper border is part of the resizing
+					if (distance2corner.Y < sensitivity) // the upper border is part of the resizing
 					{
 						// Before the line count changes, actDiffY is set to the box's bottom edge,
 						// so the new top can be found by subtracting the new height, keeping the

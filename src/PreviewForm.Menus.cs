@@ -754,7 +754,7 @@ namespace SubtitleCreator
         // The date part is arbitrary; only the time fields matter. If any of the four fields fails
         // to parse, the edit is undone and the key swallowed. The check runs on the text as it was
         // before this key.
-        t = new DateTime(0x7b2, 2, 0x1c, int.Parse(timeParts[0]), int.Parse(timeParts[1]), int.Parse(timeParts[2]), int.Parse(timeParts[3]));
+        t = new DateTime(1970, 2, 28, int.Parse(timeParts[0]), int.Parse(timeParts[1]), int.Parse(timeParts[2]), int.Parse(timeParts[3]));
       }
       catch
       {
@@ -814,7 +814,7 @@ namespace SubtitleCreator
         default:
           // Top-row digit keys overwrite the selected character, then the caret steps back so the
           // same position stays selected.
-          if ((((int) e.KeyCode) >= 0x30) && (((int) e.KeyCode) <= 0x39))
+          if ((e.KeyCode >= Keys.D0) && (e.KeyCode <= Keys.D9))
           {
             textBox.SelectedText = string.Format("{0}", (char) e.KeyValue);
             textBox.SelectionStart--;

@@ -26,7 +26,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
 	const int WS_CLIPCHILDREN =0x02000000;
 	const int WS_CLIPSIBLINGS =0x04000000;
 
-	// Color conversion stuff
+	// Colour swatches in the colour combos; the mouse's reach around the subtitle window's borders
 
 	const int	colorBoxWidth	= 14;
 	const int	colorBoxHeight	= 14;
