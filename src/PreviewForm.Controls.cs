@@ -194,7 +194,7 @@ namespace SubtitleCreator
 			if (myDVDInfo.IsPAL)
 			{
 				myDVDInfo.SetPAL();
-				nupVerticalPos.Maximum = (decimal)(myDVDInfo.VideoSizeY - mySettings.subtitleWindow.Height);
+				nupVerticalPos.Maximum = myDVDInfo.VideoSizeY - mySettings.subtitleWindow.Height;
 				// Value is limited to the new maximum, because assigning a larger Value would
 				// throw.
 				nupVerticalPos.Value = Math.Min(nupVerticalPos.Maximum, mySettings.subtitleWindow.Y);
@@ -216,7 +216,7 @@ namespace SubtitleCreator
 			else
 			{
 				myDVDInfo.SetNTSC();
-				nupVerticalPos.Maximum = (decimal)myDVDInfo.VideoSizeY - (decimal)mySettings.subtitleWindow.Height;
+				nupVerticalPos.Maximum = myDVDInfo.VideoSizeY - mySettings.subtitleWindow.Height;
 				nupVerticalPos.Value = Math.Min(nupVerticalPos.Maximum, mySettings.subtitleWindow.Y);
 
 				listViewEx1.Location = new Point(listViewEx1.Location.X, myDVDInfo.VideoSizeY+8);
@@ -582,8 +582,8 @@ namespace SubtitleCreator
 			}
 			// Mouse coordinates are in preview pixels; dividing by previewScale gives video
 			// pixels, the unit of the position controls. Example: scale 2, e.X 300 gives 150.
-			decimal pX = (decimal)(float)(e.X / previewScale);
-			decimal pY = (decimal)(float)(e.Y / previewScale);
+			decimal pX = (decimal)(e.X / previewScale);
+			decimal pY = (decimal)(e.Y / previewScale);
 			// Each border is a band sensitivity pixels either side of the edge. The box height
 			// is (lines * font height + 10) * lineHeight, the same formula used for subtitleWindow.Height.
 			// Side borders are tested first, so a corner resizes the width.

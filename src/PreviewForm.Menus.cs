@@ -42,7 +42,7 @@ namespace SubtitleCreator
             string myCellTimesFile = Path.GetDirectoryName(dialog.FileName) + @"\Celltimes.txt";
             if (!File.Exists(myCellTimesFile))
             {
-              MessageBox.Show((IWin32Window) this, "Waiting for PgcDemux to finish extracting the original SUP files (Abort stops waiting)", "Extracting SUP...", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+              MessageBox.Show(this, "Waiting for PgcDemux to finish extracting the original SUP files (Abort stops waiting)", "Extracting SUP...", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             // Keeps the UI responsive by pumping messages while polling every 500 ms until
             // Celltimes.txt appears beside the chosen file, or the Abort button is pressed.
@@ -74,8 +74,6 @@ namespace SubtitleCreator
 
     public void ReadSUPResult(bool myResult)
     {
-      SUP mySUP = SUP.Instance;
-      Settings settings = Settings.Instance;
       this.Cursor = Cursors.Default;
       this.bAbort.Enabled = false;
       this.IDProgressBar.Value = this.IDProgressBar.Minimum;
@@ -224,8 +222,7 @@ namespace SubtitleCreator
 
     private void bAbort_Click(object sender, EventArgs e)
     {
-      SUP mySUP = SUP.Instance;
-      mySUP.Abort = true;
+      SUP.Instance.Abort = true;
     }
 
     private void miManipulateSUP_Click(object sender, EventArgs e)
@@ -484,14 +481,14 @@ namespace SubtitleCreator
           // Time is shared in proportion to characters. For example, with 40 characters, '|' at 15
           // and 4000 ms, the first line ends at start + 1500 ms, and the new line starts 1 ms
           // later and keeps the old end.
-          float fractionTimeDuration = ((float) sub.Text.Length) / ((float) Math.Max(1, wholeText.Length));
+          float fractionTimeDuration = ((float) sub.Text.Length) / Math.Max(1, wholeText.Length);
           newSub.EndTime = sub.EndTime;
-          sub.EndTime = sub.StartTime.AddMilliseconds((double) (fractionTimeDuration * duration));
+          sub.EndTime = sub.StartTime.AddMilliseconds(fractionTimeDuration * duration);
           newSub.StartTime = sub.EndTime.AddMilliseconds(1.0);
-          this.listViewEx1.Items[index = this.Selected - 1].SubItems[3].Text = string.Format("{0:00}:{1:00}:{2:00},{3:000}", new object[] { sub.EndTime.Hour, sub.EndTime.Minute, sub.EndTime.Second, sub.EndTime.Millisecond });
+          this.listViewEx1.Items[index = this.Selected - 1].SubItems[3].Text = Time2String(sub.EndTime);
           this.listViewEx1.Items[index].SubItems[5].Text = sub.Text;
-          this.listViewEx1.Items[this.Selected].SubItems[2].Text = string.Format("{0:00}:{1:00}:{2:00},{3:000}", new object[] { newSub.StartTime.Hour, newSub.StartTime.Minute, newSub.StartTime.Second, newSub.StartTime.Millisecond });
-          this.listViewEx1.Items[this.Selected].SubItems[3].Text = string.Format("{0:00}:{1:00}:{2:00},{3:000}", new object[] { newSub.EndTime.Hour, newSub.EndTime.Minute, newSub.EndTime.Second, newSub.EndTime.Millisecond });
+          this.listViewEx1.Items[this.Selected].SubItems[2].Text = Time2String(newSub.StartTime);
+          this.listViewEx1.Items[this.Selected].SubItems[3].Text = Time2String(newSub.EndTime);
           this.listViewEx1.Items[this.Selected].SubItems[5].Text = newSub.Text;
           if (mySettings.CheckSubtitleLength || mySettings.CheckSubDuration)
           {
@@ -555,14 +552,14 @@ namespace SubtitleCreator
         // Characters per second is length * 1000 / duration in ms; for example, 30 characters over
         // 2000 ms is 15. The row's line-number column picks the duration, so the numbers must be
         // current.
-        float charPerSecond = (((float) s.Length) * 1000f) / ((float) mySubs.GetDuration(int.Parse(lvi.SubItems[1].Text) - 1));
+        float charPerSecond = (s.Length * 1000f) / mySubs.GetDuration(int.Parse(lvi.SubItems[1].Text) - 1);
         if (charPerSecond > mySettings.MaxCharPerSecond)
         {
           lvi.ForeColor = Color.Red;
           // Highlight scales with how far the rate is over the limit: at twice the limit red is
           // 200 and blue 0, giving yellow; below about 1.16x blue stays near 255. A zero duration
           // gives an infinite rate, which is flagged and clamped to the same yellow.
-          lvi.BackColor = Color.FromArgb((int) Math.Round((double) Math.Max(200f, 255f - (((charPerSecond / mySettings.MaxCharPerSecond) - 1f) * 55f))), 255, (int) Math.Round((double) Math.Max(0f, 255f - (((charPerSecond / mySettings.MaxCharPerSecond) - 1f) * 255f))));
+          lvi.BackColor = Color.FromArgb((int) Math.Round(Math.Max(200f, 255f - (((charPerSecond / mySettings.MaxCharPerSecond) - 1f) * 55f))), 255, (int) Math.Round(Math.Max(0f, 255f - (((charPerSecond / mySettings.MaxCharPerSecond) - 1f) * 255f))));
           isOK = false;
         }
       }
@@ -571,13 +568,13 @@ namespace SubtitleCreator
         // MeasureString wraps the text at the window width, so the ratio is needed height over
         // available height. For example, 120 px of text in an 80 px window gives 1.5, which is
         // flagged.
-        float heightRatio = this.g.MeasureString(s, mySettings.drawFont, mySettings.subtitleWindow.Width).Height / ((float) mySettings.subtitleWindow.Height);
+        float heightRatio = this.g.MeasureString(s, mySettings.drawFont, mySettings.subtitleWindow.Width).Height / mySettings.subtitleWindow.Height;
         if (heightRatio > 1f)
         {
           lvi.ForeColor = Color.Red;
           // Length overflow always keeps blue at 0xff. Switching the length check off relies on
           // this to clear only those rows.
-          lvi.BackColor = Color.FromArgb((int) Math.Round((double) Math.Max(0f, 255f - ((heightRatio - 1f) * 255f))), (int) Math.Round((double) Math.Max(200f, 255f - ((heightRatio - 1f) * 55f))), 0xff);
+          lvi.BackColor = Color.FromArgb((int) Math.Round(Math.Max(0f, 255f - ((heightRatio - 1f) * 255f))), (int) Math.Round(Math.Max(200f, 255f - ((heightRatio - 1f) * 55f))), 0xff);
           isOK = false;
         }
       }
@@ -746,8 +743,7 @@ namespace SubtitleCreator
     {
       this.SubtitleTextHasChanged = true;
       TextBox textBox = (TextBox) sender;
-      string s = textBox.Text;
-      string[] timeParts = s.Split(new char[] { ':', ',' });
+      string[] timeParts = textBox.Text.Split(new char[] { ':', ',' });
       DateTime t;
       try
       {
@@ -783,7 +779,7 @@ namespace SubtitleCreator
           // Adding time can cross midnight. The date is dropped from the text, so 23:59:59,950
           // becomes 00:00:00,050, and Down wraps back the other way.
           t = t.AddMilliseconds(100.0);
-          textBox.Text = string.Format("{0:00}:{1:00}:{2:00},{3:000}", new object[] { t.Hour, t.Minute, t.Second, t.Millisecond });
+          textBox.Text = Time2String(t);
           // Position 9 is the first millisecond digit.
           textBox.SelectionStart = 9;
           textBox.SelectionLength = 1;
@@ -792,7 +788,7 @@ namespace SubtitleCreator
 
         case Keys.Down:
           t = t.AddMilliseconds(-100.0);
-          textBox.Text = string.Format("{0:00}:{1:00}:{2:00},{3:000}", new object[] { t.Hour, t.Minute, t.Second, t.Millisecond });
+          textBox.Text = Time2String(t);
           textBox.SelectionStart = 9;
           textBox.SelectionLength = 1;
           e.Handled = true;

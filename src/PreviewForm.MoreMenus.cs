@@ -50,8 +50,7 @@ namespace SubtitleCreator
 					"Save as new profile?",MessageBoxButtons.YesNo, MessageBoxIcon.Question ) == DialogResult.Yes)
 				{
 					CreateNewProfileForm newProfile = new CreateNewProfileForm();
-					DialogResult nameResult = newProfile.ShowDialog();
-					if (nameResult==DialogResult.Cancel)	
+					if (newProfile.ShowDialog()==DialogResult.Cancel)	
 						return;
 					mySettings.WriteProfiles();
 				}

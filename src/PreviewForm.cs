@@ -402,7 +402,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
 			{
 				for(int CLAnr=1; CLAnr<args.Length; CLAnr++)
 				{
-					string argument=(string)args.GetValue(CLAnr);
+					string argument=args[CLAnr];
 					string fileName;
 
 					// Only the character after the first one is examined, so the leading sign is
@@ -463,15 +463,15 @@ public partial class PreviewForm : System.Windows.Forms.Form
                 
                 if (myParams.FontStyle.Equals("Bold"))
 				{
-                    mySettings.drawFont = new Font(myParams.FontName, (float)myParams.FontSize, FontStyle.Bold);
+                    mySettings.drawFont = new Font(myParams.FontName, myParams.FontSize, FontStyle.Bold);
                 }
                 else if (myParams.FontStyle.Equals("Italic"))
                 {
-                    mySettings.drawFont = new Font(myParams.FontName, (float)myParams.FontSize, FontStyle.Italic);
+                    mySettings.drawFont = new Font(myParams.FontName, myParams.FontSize, FontStyle.Italic);
                 }
                 else
                 {
-                    mySettings.drawFont = new Font(myParams.FontName, (float)myParams.FontSize, FontStyle.Regular);
+                    mySettings.drawFont = new Font(myParams.FontName, myParams.FontSize, FontStyle.Regular);
                 }
 
                 mySettings.lineHeight=myParams.LineHeight;
@@ -781,9 +781,9 @@ public partial class PreviewForm : System.Windows.Forms.Form
 	private void UpdateMenuToolbar()
 	{
         // NumericUpDown.Value throws when assigned a value outside the control's Minimum..Maximum.
-        nupHorizontalScale.Value = (decimal)(float)mySettings.StretchInX;
-        nupVerticalScale.Value = (decimal)(float)mySettings.StretchInY;
-        nupLineHeight.Value = (decimal)(float)mySettings.lineHeight;
+        nupHorizontalScale.Value = (decimal)mySettings.StretchInX;
+        nupVerticalScale.Value = (decimal)mySettings.StretchInY;
+        nupLineHeight.Value = (decimal)mySettings.lineHeight;
 
 		// The combo box is shown only when special keys exist. Its first item is a prompt, not a
 		// symbol.
