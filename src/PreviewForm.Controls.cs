@@ -626,20 +626,20 @@ namespace SubtitleCreator
 			{
 				// Subtracting distance2corner keeps the box at the same offset from the pointer
 				// while it is moved.
-				int actDiffX = (int)pX - distance2corner.X;
-				int actDiffY = (int)pY - distance2corner.Y;
+				int newX = (int)pX - distance2corner.X;
+				int newY = (int)pY - distance2corner.Y;
 				if (IsInside)
 				{
 					// Out-of-range positions are skipped rather than clamped, because
 					// NumericUpDown.Value throws outside Minimum..Maximum; the box simply stops at
 					// the edge.
-					if (nupHorizontalPos.Minimum <= actDiffX && actDiffX <= nupHorizontalPos.Maximum)
+					if (nupHorizontalPos.Minimum <= newX && newX <= nupHorizontalPos.Maximum)
 					{
-						nupHorizontalPos.Value = actDiffX;
+						nupHorizontalPos.Value = newX;
 					}
-					if (nupVerticalPos.Minimum <= actDiffY && actDiffY <= nupVerticalPos.Maximum)
+					if (nupVerticalPos.Minimum <= newY && newY <= nupVerticalPos.Maximum)
 					{
-						nupVerticalPos.Value = actDiffY;
+						nupVerticalPos.Value = newY;
 					}
 				}
 				else if (IsVerticalBorder)
@@ -670,12 +670,12 @@ namespace SubtitleCreator
 
 					if (distance2corner.Y < sensitivity) // the upper border is part of the resizing
 					{
-						// Before the line count changes, actDiffY is set to the box's bottom edge,
+						// Before the line count changes, newY is set to the box's bottom edge,
 						// so the new top can be found by subtracting the new height, keeping the
 						// bottom in place. Example: top 400, font height 20, lineHeight 1, two
 						// lines: bottom = 400 + (2*20+10)*1 = 450; with three lines the height is
 						// 70 and the top becomes 380.
-						actDiffY = (int)((float)nupVerticalPos.Value + ((float)nupSetLines.Value * mySettings.drawFont.GetHeight()+10) * mySettings.lineHeight);
+						newY = (int)((float)nupVerticalPos.Value + ((float)nupSetLines.Value * mySettings.drawFont.GetHeight()+10) * mySettings.lineHeight);
 
 						// On the upper border, moving above the press point adds a line and moving
 						// below removes one.
@@ -689,12 +689,12 @@ namespace SubtitleCreator
 							nLines--;
 							if (nLines >= nupSetLines.Minimum) nupSetLines.Value = nLines;
 						}
-						actDiffY -= (int)(((float)nupSetLines.Value * mySettings.drawFont.GetHeight()+10) * mySettings.lineHeight);
+						newY -= (int)(((float)nupSetLines.Value * mySettings.drawFont.GetHeight()+10) * mySettings.lineHeight);
 						// The new top is applied only inside the control's range; otherwise the
 						// line count changes but the top stays where it was.
-						if (nupVerticalPos.Minimum <= actDiffY && actDiffY <= nupVerticalPos.Maximum)
+						if (nupVerticalPos.Minimum <= newY && newY <= nupVerticalPos.Maximum)
 						{
-							nupVerticalPos.Value = actDiffY;
+							nupVerticalPos.Value = newY;
 						}
 					}					
 					else 

@@ -400,9 +400,9 @@ public partial class PreviewForm : System.Windows.Forms.Form
             // further argument the file is converted without showing the form.
             if (args.Length > 1)
 			{
-				for(int CLAnr=1; CLAnr<args.Length; CLAnr++)
+				for(int argIndex=1; argIndex<args.Length; argIndex++)
 				{
-					string argument=args[CLAnr];
+					string argument=args[argIndex];
 					string fileName;
 
 					// Only the character after the first one is examined, so the leading sign is
