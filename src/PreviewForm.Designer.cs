@@ -1113,7 +1113,7 @@ namespace SubtitleCreator
             this.labelDVDbuttons.Name = "labelDVDbuttons";
             this.labelDVDbuttons.Size = new System.Drawing.Size(240, 33);
             this.labelDVDbuttons.TabIndex = 1;
-            this.labelDVDbuttons.Text = "DVD playback not available (install DirextX and DVD decoder)";
+            this.labelDVDbuttons.Text = "DVD playback not available (install DirectX and DVD decoder)";
             this.labelDVDbuttons.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.labelDVDbuttons.Visible = false;
             // 

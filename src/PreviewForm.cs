@@ -391,7 +391,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
                 				"-h\t displays this help\n" +
 								"-px\t selects profile number x (numbering starts with 1, where 1 represents the default profile)\n" +
 								"-iIFO\t loads the IFO file (no spaces in path).\n\n" +
-								"Example:SubtitleCreator test.srt -p1 -iVTS_O1_0.IFO\n ",
+								"Example:SubtitleCreator test.srt -p1 -iVTS_01_0.IFO\n ",
 								"Available command line options",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				return;
 			}
@@ -417,7 +417,7 @@ public partial class PreviewForm : System.Windows.Forms.Form
                 							  		"-h\t displays this help\n" +
 													"-px\t selects profile number x (numbering starts with 1, where 1 represents the default profile)\n" +
 													"-iIFO\t loads the IFO file (no spaces in path).\n\n" +
-													"Example:SubtitleCreator test.srt -p1 -iVTS_O1_0.IFO\n ",
+													"Example:SubtitleCreator test.srt -p1 -iVTS_01_0.IFO\n ",
 													"Available command line options",MessageBoxButtons.OK,MessageBoxIcon.Information);
 							break;
 
