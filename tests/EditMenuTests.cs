@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using SubtitleCreator;
 using Xunit;
 
-// The Edit menu of the main window: one test a job, through the window's own handlers.
+// The Edit menu of the main window: one test for each item, through the window's own handlers.
 public class EditMenuTests : IDisposable
 {
 	const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;

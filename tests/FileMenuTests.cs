@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using SubtitleCreator;
 using Xunit;
 
-// The command line's help and installer option and the File menu: one test a job, through the
+// The command line's help and installer option and the File menu: one test for each item, through the
 // program's own code as Main joins it.
 public class FileMenuTests : IDisposable
 {

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using SubtitleCreator;
 using Xunit;
 
-// The main window: one test a job, through the window's own code as Main starts it.
+// The main window: one test for each task, through the window's own code as Main starts it.
 public class MainWindowTests : IDisposable
 {
 	const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
