@@ -1278,6 +1278,8 @@ namespace SubtitleCreator
             // Audio
             string[] myAudioFiles = Directory.GetFiles(TempPath, "*.dts");
             string[] myAudioFilesAC3 = Directory.GetFiles(TempPath, "*.ac3");
+            Array.Sort(myAudioFiles);
+            Array.Sort(myAudioFilesAC3);
             // DTS files come first, then AC3, and this order fixes each stream's number, its
             // language entry and its delay slot.
             string[] myAudioFilesAC3DTS = new String[myAudioFiles.Length + myAudioFilesAC3.Length];

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SubtitleCreator;
 using Xunit;
@@ -96,6 +97,29 @@ public class WizardTests : IDisposable
 		// Celltimes.txt: six cells, the last (90 minutes at 25 fps) 5 seconds short, as MuxMan needs.
 		Assert.Contains("Name=Segment_1_scn7", mxp);
 		Assert.Contains("Scene Time=01:29:55:00", mxp);
+	}
+
+	[Fact]
+	public void EachAudioStreamTakesItsOwnFileAndLanguage()
+	{
+		// Three audio streams: the count at 0x203, then an 8-byte entry each with its language at
+		// 0x206 + 8 x i. PgcDemux names their files by stream id, AudioFile_80 to AudioFile_82.
+		string[] languages = { "en", "de", "fr" };
+		byte[] data = File.ReadAllBytes(Path.Combine(dvd, "VTS_01_0.IFO"));
+		data[0x203] = 3;
+		for (int i = 1; i < 3; i++)
+		{
+			Array.Copy(data, 0x204, data, 0x204 + 8 * i, 8);
+			data[0x206 + 8 * i] = (byte)languages[i][0];
+			data[0x207 + 8 * i] = (byte)languages[i][1];
+		}
+		File.WriteAllBytes(Path.Combine(dvd, "VTS_01_0.IFO"), data);
+		DVDinfo.Instance.ReadIFO(settings.InputIFOFile);
+		string temp = DemuxAndWriteProject();
+		string mxp = File.ReadAllText(temp + "MuxManProject.mxp");
+		for (int i = 0; i < 3; i++)
+			Assert.Matches(@"Item=Audio Stream\s*\{\s*Stream Number=" + (i + 1) + @"\s+Language=" + languages[i] +
+				@"\s[^}]*File=" + Regex.Escape(temp + "AudioFile_8" + i + ".ac3"), mxp);
 	}
 
 	[Fact]
